@@ -1,0 +1,9 @@
+/// <summary>
+/// Google Play public key parts, stored as Base64 strings.
+/// </summary>
+public static class GooglePublicKeys
+{
+    public static string ModulusBase64 = "YOUR_GOOGLE_PLAY_KEY_MODULUS_BASE64";
+    public static string ExponentBase64 = "AQAB";
+    public static string PublicBase64 = "YOUR_GOOGLE_PLAY_PUBLIC_KEY_BASE64";
+}

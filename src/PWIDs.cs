@@ -1,0 +1,8 @@
+/// <summary>
+/// Holds the Pushwoosh application ID and GCM sender ID.
+/// </summary>
+public static class PWIDs 
+{
+	public static readonly string pushwooshID = "YOUR_PUSHWOOSH_APP_ID";
+	public static readonly string pushwooshGCM = "YOUR_GCM_SENDER_ID";
+}
