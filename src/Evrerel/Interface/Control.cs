@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Evrerel.Interface
+{
+	public class Control : MonoBehaviour
+	{
+		public float alpha = 1;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Evrerel
+{
+	public static class StoreParameters
+	{
+		public static string StoreKey
+		{
+			get { return GooglePublicKeys.PublicBase64; }
+		}
+	}
+}

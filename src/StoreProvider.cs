@@ -1,0 +1,6 @@
+using System;
+
+public class StoreProvider
+{
+	public static Func<string> StoreKey;
+}

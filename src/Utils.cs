@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public static class Utils
+{
+	public static bool autorotateActive = true;
+
+	public static string persistentDataPath
+	{
+		get { return Application.persistentDataPath; }
+	}
+}

@@ -1,0 +1,25 @@
+// Stand-in for the Unity engine's Behaviour (UnityEngine): a component that can be enabled and disabled.
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		bool isEnabled = true;
+
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				if (isEnabled == value)
+					return;
+				isEnabled = value;
+				Player.EnabledChanged(this);
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return isEnabled && owner.activeInHierarchy; }
+		}
+	}
+}

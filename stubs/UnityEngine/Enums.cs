@@ -1,0 +1,56 @@
+// Stand-in for the Unity engine's enums (UnityEngine), with the values the scripts use.
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		IPhonePlayer = 8,
+		Android = 11
+	}
+
+	public enum ScreenOrientation
+	{
+		Portrait = 1,
+		PortraitUpsideDown = 2,
+		LandscapeLeft = 3,
+		LandscapeRight = 4,
+		AutoRotation = 5
+	}
+
+	public enum ThreadPriority
+	{
+		Low = 0,
+		High = 4
+	}
+
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		SolidColor = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1
+	}
+
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Escape = 27,
+		LeftControl = 306,
+		LeftAlt = 308
+	}
+}
