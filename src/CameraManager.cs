@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System;
 using Evrerel.MathLib;
 using Evrerel.SolarWalk;
-using Evrerel.SolarWalk.States;
+using static Evrerel.SolarWalk.States;
 
 /// <summary>
 /// Wraps one plain camera plus a left/right pair that exists only while stereo is on. Cameras

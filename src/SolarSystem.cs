@@ -6,6 +6,7 @@ using UnityEngine;
 using Evrerel.Interface;
 using Evrerel.MathLib;
 using Evrerel.SolarWalk;
+using Evrerel.Astronomy;
 
 public class SolarSystem : Control
 {
@@ -1039,11 +1040,11 @@ public class SolarSystem : Control
 					Quaternion q = Quaternion.AngleAxis(0.1f, axe);
 					Quaternion q2 = Quaternion.AngleAxis(-0.1f, axe);
 
-					Vector3 pos1 = q * (SolarCameraManager.MainPosition - planetPos) + planetPos;
-					Vector3 pos2 = q2 * (SolarCameraManager.MainPosition - planetPos) + planetPos;
+					Vector3 zoomPos1 = q * (SolarCameraManager.MainPosition - planetPos) + planetPos;
+					Vector3 zoomPos2 = q2 * (SolarCameraManager.MainPosition - planetPos) + planetPos;
 
-					float dist1 = Vector3.Distance(pos1, otherPlanetPos);
-					float dist2 = Vector3.Distance(pos2, otherPlanetPos);
+					float dist1 = Vector3.Distance(zoomPos1, otherPlanetPos);
+					float dist2 = Vector3.Distance(zoomPos2, otherPlanetPos);
 					Quaternion q3 = dist1 > dist2 ? q2 : q;
 					for (int i = 0; i < 900; ++i)
 					{

@@ -71,7 +71,7 @@ public class SmallSolarBody {
     /// the epoch vary between bodies.
     /// </summary>
     public RotationModel GetRotationModel() {
-        return new Rotation.UniformRotationModel(rotationPeriodInDays,
+        return new Evrerel.Astronomy.Planets.Celestia.Rotation.UniformRotationModel(rotationPeriodInDays,
                            0,  // meridianAngle
                            rotationEpoch,
                            0,  // inclination

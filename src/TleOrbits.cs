@@ -12,6 +12,7 @@ using Zeptomoby.OrbitTools;
 using MiniJSON;
 
 using Evrerel.Network;
+using Evrerel.Astronomy;
 using Evrerel;
 
 

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 
 public static class Utils
@@ -7,5 +8,52 @@ public static class Utils
 	public static string persistentDataPath
 	{
 		get { return Application.persistentDataPath; }
+	}
+
+	/// Screen pixels per point (1 at 160 dpi), never below minimum.
+	public static float PixelScale(int minimum)
+	{
+		float scale = Screen.dpi > 0 ? Screen.dpi / 160f : 1f;
+		return Mathf.Max(minimum, scale);
+	}
+
+	public static void PrintPixelScale()
+	{
+		Debug.Log("Screen " + Screen.width + "x" + Screen.height + " at " + Screen.dpi + " dpi, pixel scale " + PixelScale(0));
+	}
+
+	public static byte[] LoadBinaryFromStreamingAssets(string path)
+	{
+		return File.ReadAllBytes(path);
+	}
+
+	public static string LoadTextFromStreamingAssets(string path)
+	{
+		return File.Exists(path) ? File.ReadAllText(path) : null;
+	}
+
+	public static string ReadAllText(string path)
+	{
+		return File.ReadAllText(path);
+	}
+
+	/// A perspective projection for a near plane of the given width and height, with the far plane at infinity.
+	public static Matrix4x4 GetInfiniteMatrix(float width, float height, float zNear)
+	{
+		return new Matrix4x4
+		{
+			m00 = 2f * zNear / width,
+			m11 = 2f * zNear / height,
+			m22 = -1f,
+			m23 = -2f * zNear,
+			m32 = -1f
+		};
+	}
+
+	public static void SetLayerRecursively(GameObject gameObject, int layer)
+	{
+		gameObject.layer = layer;
+		foreach (Transform child in gameObject.transform)
+			SetLayerRecursively(child.gameObject, layer);
 	}
 }

@@ -45,6 +45,8 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; }
 
+		public static bool runInBackground { get; set; }
+
 		public static AsyncOperation LoadLevelAdditiveAsync(string name)
 		{
 			Player.LoadScene(name, true);

@@ -13,6 +13,9 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor;
 		public Rect rect = new Rect(0, 0, 1, 1);
+		RenderTexture target;
+		RenderBuffer targetColor;
+		RenderBuffer targetDepth;
 		float customAspect;
 		bool customProjection;
 		Matrix4x4 projection;
@@ -99,7 +102,27 @@ namespace UnityEngine
 			transform.rotation = other.transform.rotation;
 		}
 
+		public RenderTexture targetTexture
+		{
+			get { return target; }
+			set
+			{
+				target = value;
+				targetColor = targetDepth = default(RenderBuffer);
+			}
+		}
+
+		public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer)
+		{
+			targetColor = colorBuffer;
+			targetDepth = depthBuffer;
+		}
+
 		public void Render()
+		{
+		}
+
+		public void RenderWithShader(Shader shader, string replacementTag)
 		{
 		}
 

@@ -53,4 +53,45 @@ namespace UnityEngine
 		LeftControl = 306,
 		LeftAlt = 308
 	}
+
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1,
+		ClampForever = 8
+	}
+
+	public enum TextureWrapMode
+	{
+		Repeat = 0,
+		Clamp = 1
+	}
+
+	public enum FilterMode
+	{
+		Point = 0,
+		Bilinear = 1
+	}
+
+	public enum TextureFormat
+	{
+		ARGB32 = 5
+	}
+
+	public enum RenderTextureFormat
+	{
+		ARGB32 = 0,
+		ARGBHalf = 2
+	}
+
+	public enum RenderTextureReadWrite
+	{
+		Default = 0,
+		Linear = 1
+	}
+
+	public enum LightmapsMode
+	{
+		NonDirectional = 0
+	}
 }

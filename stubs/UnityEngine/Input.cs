@@ -101,6 +101,11 @@ namespace UnityEngine
 			return keys.Contains(key);
 		}
 
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return keys.Contains(key);
+		}
+
 		public static bool GetKey(string name)
 		{
 			return keys.Any(k => k.ToString().ToLowerInvariant() == name.Replace(" ", "").ToLowerInvariant());

@@ -122,9 +122,12 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return Player.SceneObjects().Where(g => g.activeInHierarchy)
+			Component[] found = Player.SceneObjects().Where(g => g.activeInHierarchy)
 				.SelectMany(g => g.components).Where(c => c && type.IsInstanceOfType(c)
 					&& (!(c is Behaviour b) || b.enabled)).ToArray();
+			Array typed = Array.CreateInstance(type, found.Length);
+			Array.Copy(found, typed, found.Length);
+			return (Object[])typed;
 		}
 	}
 }

@@ -26,8 +26,8 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly List<KeyValuePair<string, bool>> sceneLoads = new List<KeyValuePair<string, bool>>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		static readonly Dictionary<string, Func<GameObject>> views = new Dictionary<string, Func<GameObject>>();
-		static readonly Dictionary<string, GameObject> builtViews = new Dictionary<string, GameObject>();
+		static readonly Dictionary<string, Func<Object>> views = new Dictionary<string, Func<Object>>();
+		static readonly Dictionary<string, Object> builtViews = new Dictionary<string, Object>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static readonly List<string[]> script = new List<string[]>();
 		static int suspended;
@@ -39,14 +39,14 @@ namespace UnityEngine
 			scenes[name] = builder;
 		}
 
-		public static void RegisterView(string path, Func<GameObject> builder)
+		public static void RegisterView(string path, Func<Object> builder)
 		{
 			views[path] = builder;
 		}
 
-		internal static GameObject LoadView(string path)
+		internal static Object LoadView(string path)
 		{
-			GameObject view;
+			Object view;
 			if (!builtViews.TryGetValue(path, out view) && views.ContainsKey(path))
 			{
 				bool outer = buildingAsset;
@@ -318,7 +318,7 @@ namespace UnityEngine
 			return SceneObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList().Where(m => m && m.live);
 		}
 
-		/// Runs one frame: scene loads, input, Start, Update, coroutines, LateUpdate, end of frame and destroys.
+		/// Runs one frame: scene loads, input, Start, Update, coroutines, animations, LateUpdate, end of frame and destroys.
 		public static void Frame()
 		{
 			Time.frameCount++;
@@ -337,6 +337,8 @@ namespace UnityEngine
 				if (m.started)
 					Call(m, "Update");
 			RunRoutines(false);
+			foreach (Animation a in Object.FindObjectsOfType(typeof(Animation)))
+				a.Advance(Time.deltaTime);
 			foreach (MonoBehaviour m in Live())
 				if (m.started)
 					Call(m, "LateUpdate");

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Resources (UnityEngine): registered views, then files under Resources/ beside the output.
+// Stand-in for the Unity engine's Resources (UnityEngine): registered views, then files under Resources/ beside the output (images as blank textures).
 using System;
 using System.IO;
 using System.Linq;
@@ -9,14 +9,22 @@ namespace UnityEngine
 	{
 		public static Object Load(string path)
 		{
-			GameObject view = Player.LoadView(path);
+			Object view = Player.LoadView(path);
 			if (view != null)
 				return view;
 			string folder = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
 			string file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
 			if (file == null)
 				return null;
+			string ext = Path.GetExtension(file).ToLowerInvariant();
+			if (ext == ".png" || ext == ".jpg" || ext == ".jpeg")
+				return Texture2D.Blank(File.ReadAllBytes(file), Path.GetFileName(path));
 			return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return new AsyncOperation();
 		}
 
 		public static Object Load(string path, Type type)

@@ -18,6 +18,16 @@ namespace UnityEngine
 			get { return 160; }
 		}
 
+		public static Resolution currentResolution
+		{
+			get { return new Resolution { width = width, height = height }; }
+		}
+
+		/// The device's screen keeps its size, so a requested resolution changes nothing.
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+		}
+
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
 		public static bool autorotateToPortrait { get; set; }

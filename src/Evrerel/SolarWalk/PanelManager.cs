@@ -279,7 +279,7 @@ namespace Evrerel.SolarWalk
 
                 // Blur rects are gathered from every stacked panel, not just the top, so lower
                 // panels stay blurred; null disables blur.
-                blurManager.bluredRects = resultRectInfo == null || !FeaturesAvailability.UseBlur? null : resultRectInfo.ToArray();
+                blurManager.bluredRects = resultRectInfo == null || FeaturesAvailability.UseBlur <= 0 ? null : resultRectInfo.ToArray();
 
                 if(!blurManager.busy)
                     blurManager.needRedraw = forceRedraw || this.forceRedraw;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class Audio
+{
+	public static void PlayClick()
+	{
+		Debug.Log("Audio: click");
+	}
+}

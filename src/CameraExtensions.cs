@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public static class CameraExtensions
+{
+	/// A screen point measured from the centre of the camera's pixel rect, as the HUD places its objects.
+	public static Vector2 ScreenToScreenCenteredPoint(this Camera camera, Vector2 screenPoint)
+	{
+		Rect rect = camera.pixelRect;
+		return new Vector2(screenPoint.x - rect.x - rect.width / 2, screenPoint.y - rect.y - rect.height / 2);
+	}
+}

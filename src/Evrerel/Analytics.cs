@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace Evrerel
+{
+	/// Usage events; this build prints them to the log.
+	public static class Analytics
+	{
+		public static void LogEvent(string category, string action, bool timed)
+		{
+			Debug.Log("Analytics " + category + " " + action);
+		}
+
+		public static void LogEvent(string category, string action, string label, bool timed)
+		{
+			Debug.Log("Analytics " + category + " " + action + " " + label);
+		}
+	}
+}

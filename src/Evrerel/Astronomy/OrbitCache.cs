@@ -1,0 +1,6 @@
+namespace Evrerel.Astronomy
+{
+	public class OrbitCache
+	{
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Evrerel
+{
+	public static class Device
+	{
+		/// A screen of 7 inches or more across.
+		public static bool IsTablet
+		{
+			get
+			{
+				float dpi = Screen.dpi > 0 ? Screen.dpi : 160f;
+				return Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / dpi >= 7f;
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public static class MouseManager
+{
+	public static void Update()
+	{
+	}
+}

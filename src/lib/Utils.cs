@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace lib
+{
+	public static class Utils
+	{
+		/// The suffix of the splash textures for this screen: its nearest proportion and orientation, e.g. "_4x3_landscape".
+		public static string ScreenProportionsAndOrientation
+		{
+			get
+			{
+				float longSide = Mathf.Max(Screen.width, Screen.height);
+				float shortSide = Mathf.Min(Screen.width, Screen.height);
+				float ratio = longSide / shortSide;
+				string proportions = ratio < 1.47f ? "_4x3" : ratio < 1.69f ? "_16x10" : "_16x9";
+				return proportions + (Screen.height > Screen.width ? "_portrait" : "_landscape");
+			}
+		}
+	}
+}
