@@ -1,5 +1,7 @@
 using UnityEngine;
+using UnityStandardAssets.ImageEffects;
 using Evrerel.Interface;
+using Evrerel.SolarWalk;
 
 /// <summary>
 /// The start: builds the boot scene, registers the main scene and the views, and runs the player loop.
@@ -16,29 +18,44 @@ public static class Program
 	{
 		Player.Reset();
 		Player.RegisterScene("Solar Walk", BuildMainScene);
-		Player.RegisterView("LoadingScreen/LoadingCamera", LoadingCameraView);
+		Views.Register();
 		new GameObject("RunApplication").AddComponent<RunApplication>();
 	}
 
+	/// <summary>
+	/// The main scene: what the code finds by name, path or type, with the components it takes from them. The
+	/// cameras draw sky, stars, star labels, bodies, HUD and interface in that order; HUD and interface are
+	/// orthographic in pixels. The main camera starts outside the solar system: the first selection flies from there.
+	/// Awake runs in the order of creation, so SolarSystem comes last.
+	/// </summary>
 	static void BuildMainScene()
 	{
+		new GameObject("Orientation", typeof(Orientation));
+		GameObject solarAnimator = new GameObject("SolarAnimator", typeof(Animation), typeof(SolarAnimator));
+		Views.Child(solarAnimator, "planets");
+		Camera mainCamera = Depth(Views.Child(solarAnimator, "MainCamera", typeof(Camera), typeof(GLLineRenderer), typeof(SunSurfaceEffect)), 10);
+		mainCamera.transform.position = new Vector3(0, 0, -SolarSystem.SOLAR_SYSTEM_SIZE);
+		Depth(new GameObject("SkyCamera", typeof(Camera)), 0);
+		Depth(new GameObject("StarCamera", typeof(Camera)), 1);
+		Depth(new GameObject("StarLabelCamera", typeof(Camera)), 2);
+		Depth(new GameObject("HudCamera", typeof(Camera), typeof(CameraSizeChanged)), 20).orthographic = true;
+		Depth(new GameObject("InterfaceCamera", typeof(Camera), typeof(CameraSizeChanged), typeof(BlurOptimized), typeof(CamerasEffectsManager)), 30).orthographic = true;
+		new GameObject("CameraManager", typeof(CameraManager));
 		new GameObject("SunLight");
-		new GameObject("planets").transform.parent = new GameObject("SolarAnimator").transform;
+		Views.Child(new GameObject("PanelManager"), "BlurManager", typeof(BlurManager));
+		GameObject ui = new GameObject("SolarWalkUI");
+		TimeManager timeManager = Views.Child(ui, "TimeManager", typeof(TimeManager)).GetComponent<TimeManager>();
+		timeManager.timePicker = Views.Child(timeManager.gameObject, "TimePicker", typeof(TimePicker)).GetComponent<TimePicker>();
+		timeManager.timeSpinner = Views.Child(timeManager.gameObject, "TimeSpinner", typeof(OriginalSpinner)).GetComponent<OriginalSpinner>();
+		ui.AddComponent<SolarWalkUI>().timeManager = timeManager;
+		GameObject solarSystem = new GameObject("SolarSystem", typeof(SunGlowFake));
+		solarSystem.AddComponent<SolarSystem>().sunGlowFake = solarSystem.GetComponent<SunGlowFake>();
 	}
 
-	static GameObject LoadingCameraView()
+	static Camera Depth(GameObject cameraObject, float depth)
 	{
-		GameObject view = new GameObject("LoadingCamera", typeof(Camera));
-		LoadingCamera loading = view.AddComponent<LoadingCamera>();
-		loading.logo = Child(view, "logo").AddComponent<Control>();
-		loading.background = Child(view, "background").AddComponent<Control>();
-		return view;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
+		Camera camera = cameraObject.GetComponent<Camera>();
+		camera.depth = depth;
+		return camera;
 	}
 }

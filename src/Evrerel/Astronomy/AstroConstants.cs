@@ -18,9 +18,9 @@ namespace Evrerel.Astronomy
 		public static readonly Quaternion GalaxyRotation = GalaToScreen;
 
 		/// <summary>
-		/// Star labels sit where the star points do: catalogue units times 10, then 1e-10.
+		/// Star labels sit where the star points do: catalogue units times 10.
 		/// </summary>
-		public static readonly float GalaLabelToScreenCoef = 1e-10f;
+		public static readonly float GalaLabelToScreenCoef = 1f;
 
 		/// <summary>
 		/// Distance attenuation of the star points, as for the galaxy points.
