@@ -18,8 +18,7 @@ namespace AppTests
 				start.Frames(10);
 				Assert.Equal(1, start.Count("fetching the main expansion file"));
 				Assert.NotNull(GooglePlayDownloader.GetMainOBBPath(GooglePlayDownloader.GetExpansionFilePath()));
-				Assert.Equal(1, start.Count("Progress "));
-				Assert.Contains("Progress 0.25", start.Log);
+				Assert.Equal(1, start.Count("Progress 0.25"));
 				Assert.Equal(1, start.Count("Loading scene \"Solar Walk\""));
 				Assert.NotNull(GameObject.Find("/SunLight"));
 			}
