@@ -1,16 +1,44 @@
 using System;
 
+/// <summary>
+/// Answers which sold items are unlocked. The satellites come with either product, the HD surfaces
+/// only with the one that unlocks everything.
+/// </summary>
 public class StoreProvider
 {
+	public const string FullProduct = "slw.satellites";
+	public const string AllProduct = "slw.all";
+
 	public static Func<string> StoreKey;
 
-	public static readonly StoreProvider Instance = new StoreProvider();
+	static StoreProvider instance;
+
+	StoreProvider()
+	{
+		Billing.Instance.InitGoogle(StoreKey());
+	}
 
 	/// <summary>
-	/// Nothing has been bought: no purchase is recorded yet.
+	/// Made on first use, after RunApplication has set StoreKey.
 	/// </summary>
+	public static StoreProvider Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = new StoreProvider();
+			}
+			return instance;
+		}
+	}
+
 	public bool ItemInstalled(string item)
 	{
-		return false;
+		if (item == "Satellites" && StoreEntry.IsInstalled(FullProduct))
+		{
+			return true;
+		}
+		return (item == "Satellites" || item.StartsWith("HD")) && StoreEntry.IsInstalled(AllProduct);
 	}
 }

@@ -1,0 +1,5 @@
+public enum StoreItemState
+{
+	NotInstalled,
+	Installed
+}
