@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 
@@ -48,6 +49,16 @@ public static class Utils
 			m23 = -2f * zNear,
 			m32 = -1f
 		};
+	}
+
+	public static void ColorizeRecursively(Transform root, Func<string, Color> colorByKey)
+	{
+		Evrerel.Interface.UIUtils.ColorizeRecursively(root, colorByKey);
+	}
+
+	public static void ChangeStyleRecursively(Transform root, Func<string, Color> colorByKey, Func<string, int> fontSizeByKey)
+	{
+		Evrerel.Interface.UIUtils.ChangeStyleRecursively(root, colorByKey, fontSizeByKey);
 	}
 
 	public static void SetLayerRecursively(GameObject gameObject, int layer)

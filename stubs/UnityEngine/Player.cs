@@ -371,6 +371,9 @@ namespace UnityEngine
 				case "back":
 					Input.Press(KeyCode.Escape);
 					break;
+				case "type":
+					TouchScreenKeyboard.Type(string.Join(" ", line.Skip(2)));
+					break;
 				case "dump":
 					Dump();
 					break;

@@ -2,6 +2,11 @@ using UnityEngine;
 
 namespace Evrerel.Interface
 {
+	/// <summary>
+	/// Base of the interface: a rect laid out in its parent Control's rect (the screen for a root Control),
+	/// and the touches that MouseManager delivers to it. A Control that does not handle a click or a move
+	/// passes it on to its parent Control, so a drag over a list's row scrolls the list.
+	/// </summary>
 	public class Control : MonoBehaviour
 	{
 		public enum anchor
@@ -19,7 +24,8 @@ namespace Evrerel.Interface
 		public Vector2 DesignSize;
 		public bool mouseControl = true;
 
-		Rect screenRect;
+		internal Rect screenRect;
+		float shownAlpha = 1;
 
 		public bool MouseControl
 		{
@@ -39,21 +45,40 @@ namespace Evrerel.Interface
 			get { return new Vector2(screenRect.width, screenRect.height) / PixelScale; }
 		}
 
+		internal Control ParentControl
+		{
+			get
+			{
+				for (Transform t = transform.parent; t != null; t = t.parent)
+				{
+					Control c = t.GetComponent<Control>();
+					if (c != null)
+						return c;
+				}
+				return null;
+			}
+		}
+
 		public virtual void Awake()
 		{
 		}
 
+		/// A root Control lays out itself and everything under it each frame.
 		public virtual void Update()
 		{
+			if (ParentControl == null)
+				Layout();
 		}
 
 		void OnEnable()
 		{
+			MouseManager.Register(this);
 			OnEnableImplEvrerel();
 		}
 
 		void OnDisable()
 		{
+			MouseManager.Unregister(this);
 			OnDisableImplEvrerel();
 		}
 
@@ -70,6 +95,27 @@ namespace Evrerel.Interface
 			gameObject.SetActive(active);
 		}
 
+		/// The component T on the child called name: a direct child, or at any depth when recursive.
+		public T GetChild<T>(string name, bool recursive = true)
+		{
+			Transform child = recursive ? FindDeep(transform, name) : transform.Find(name);
+			return child != null ? child.GetComponent<T>() : default(T);
+		}
+
+		static Transform FindDeep(Transform root, string name)
+		{
+			foreach (Transform child in root)
+				if (child.name == name)
+					return child;
+			foreach (Transform child in root)
+			{
+				Transform found = FindDeep(child, name);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
 		/// Places the control in its parent's rect (the screen when there is none): along each axis,
 		/// BOTH_SIDE stretches between the borders, the other anchors keep DesignSize.
 		public void Layout(Control parent = null)
@@ -79,8 +125,44 @@ namespace Evrerel.Interface
 			float x, y, width, height;
 			Place(Anchor[0], area.x, area.width, BorderMin.x * scale, BorderMax.x * scale, DesignSize.x * scale, out x, out width);
 			Place(Anchor[1], area.y, area.height, BorderMin.y * scale, BorderMax.y * scale, DesignSize.y * scale, out y, out height);
-			screenRect = new Rect(x, y, width, height);
+			LayoutIn(new Rect(x, y, width, height), parent);
+		}
+
+		/// Takes the rect, moves the object to its centre (interface space: screen pixels from the screen's
+		/// centre), shows its alpha times its parent's, then lays out the Controls under it.
+		internal void LayoutIn(Rect rect, Control parent)
+		{
+			screenRect = rect;
+			transform.position = new Vector3(rect.x + rect.width / 2 - Screen.width / 2, rect.y + rect.height / 2 - Screen.height / 2, transform.position.z);
+			shownAlpha = alpha * (parent != null ? parent.shownAlpha : 1);
+			Renderer r = GetComponent<Renderer>();
+			if (r != null && r.sharedMaterial != null && r.sharedMaterial.color.a != shownAlpha)
+			{
+				Color c = r.material.color;
+				c.a = shownAlpha;
+				r.material.color = c;
+			}
 			OnLayout();
+			LayoutChildren();
+		}
+
+		protected virtual void LayoutChildren()
+		{
+			LayoutUnder(transform);
+		}
+
+		void LayoutUnder(Transform t)
+		{
+			foreach (Transform child in t)
+			{
+				if (!child.gameObject.activeSelf)
+					continue;
+				Control c = child.GetComponent<Control>();
+				if (c != null)
+					c.Layout(this);
+				else
+					LayoutUnder(child);
+			}
 		}
 
 		static void Place(anchor side, float start, float length, float min, float max, float design, out float position, out float extent)
@@ -114,6 +196,8 @@ namespace Evrerel.Interface
 
 		public virtual void OnClick(Vector2 clickPos)
 		{
+			if (ParentControl != null)
+				ParentControl.OnClick(clickPos);
 		}
 
 		public virtual void OnEnd()
@@ -122,22 +206,32 @@ namespace Evrerel.Interface
 
 		public virtual void OnMove(Vector2 pos, Vector2 deltaPos)
 		{
+			if (ParentControl != null)
+				ParentControl.OnMove(pos, deltaPos);
 		}
 
 		public virtual void OnMove2(Vector2[] pos, Vector2[] deltaPos)
 		{
+			if (ParentControl != null)
+				ParentControl.OnMove2(pos, deltaPos);
 		}
 
 		public virtual void OnMoveRight(Vector2 pos, Vector2 delta)
 		{
+			if (ParentControl != null)
+				ParentControl.OnMoveRight(pos, delta);
 		}
 
 		public virtual void OnSlide(Vector2 pos, Vector2 deltaPos, float deltaTime)
 		{
+			if (ParentControl != null)
+				ParentControl.OnSlide(pos, deltaPos, deltaTime);
 		}
 
 		public virtual void OnWheel(float dy)
 		{
+			if (ParentControl != null)
+				ParentControl.OnWheel(dy);
 		}
 	}
 }

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace Evrerel.Interface
+{
+	/// <summary>
+	/// A line of text in the interface, coloured and sized by the style named in colorTag.
+	/// </summary>
+	public class SpriteText : Control
+	{
+		public enum HorizontalAlignment
+		{
+			Left,
+			Center,
+			Right
+		}
+
+		public string colorTag;
+		public float BaseCharacterSize = 1;
+		public Color color = Color.white;
+		public HorizontalAlignment alignment;
+
+		public string Text { get; set; }
+
+		public void SetColor(Color value)
+		{
+			color = value;
+		}
+
+		public void SetHorizontalAlignment(HorizontalAlignment value)
+		{
+			alignment = value;
+		}
+
+		/// The size in design units that the text is fitted to.
+		public void SetExpectedWidthAndHeight(int width, int height)
+		{
+			DesignSize = new Vector2(width, height);
+		}
+	}
+}
