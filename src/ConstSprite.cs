@@ -41,6 +41,18 @@ public class ConstSprite : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Setting it rebuilds the quad.
+	/// </summary>
+	public bool IsDirty
+	{
+		set
+		{
+			if (value)
+				UpdateMesh();
+		}
+	}
+
+	/// <summary>
 	/// The sprite's tint, kept for its quad; materials are shared between sprites.
 	/// </summary>
 	public void SetColors(Color color)

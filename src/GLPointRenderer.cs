@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 
-using Evrerel.Resources;
 
 public class GLPointRenderer : MonoBehaviour {
 

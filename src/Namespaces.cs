@@ -11,10 +11,6 @@ namespace ObjectsInfo
 {
 }
 
-namespace Evrerel.Resources
-{
-}
-
 namespace Evrerel.SolarWalk.Logic
 {
 }

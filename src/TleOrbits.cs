@@ -158,9 +158,9 @@ public class TleOrbits
         {
             // Only artificial satellites whose name matches an orbit key get a new trajectory.
             // Others keep their current one.
-            if (p.IsArtificialSatellite && orbits.ContainsKey(p.name))
+            if (p.IsArtificialSatellite && orbits.ContainsKey("sat" + p.name))
             {
-                p.Trajectory = new PlanetTrajectory(p.name, new ArtificialSatelliteObjectMath(orbits[p.name]), true);
+                p.Trajectory = new PlanetTrajectory(p.name, new ArtificialSatelliteObjectMath(orbits["sat" + p.name]), true);
             }
         }
     }

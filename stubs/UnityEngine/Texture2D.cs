@@ -16,6 +16,15 @@ namespace UnityEngine
 			this.format = format;
 		}
 
+		/// Takes the size of a PNG or JPEG image file; the pixels are not kept.
+		public bool LoadImage(byte[] data)
+		{
+			Texture2D image = Blank(data, name);
+			pixelWidth = image.pixelWidth;
+			pixelHeight = image.pixelHeight;
+			return true;
+		}
+
 		/// A blank texture the size of a PNG or JPEG image file (1x1 when the header can't be read).
 		internal static Texture2D Blank(byte[] data, string name)
 		{
