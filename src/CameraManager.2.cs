@@ -153,6 +153,7 @@ public class CameraManager : BaseCameraManager
         };
         _deviceCameras = new List<Camera>(_externalCameras);
         _deviceCameras.Add(InterfaceCamera);
+        if (ExternalScreenManager.HasExternalTexture) UpdateExternalCameras(ExternalScreenManager.externalTexture);
 
         SunEffectManager.Instance.EffectActive += EnableSunEffect;
         SunEffectManager.Instance.ObjectChanged +=
@@ -747,7 +748,7 @@ public class CameraManager : BaseCameraManager
         mainSurfaceEffect.enableShaft = leftSurfaceEffect.enableShaft;
         mainSurfaceEffect.sunColor = leftSurfaceEffect.sunColor;
 
-        stereoTVRenderObject.Cleanup();
+        stereoTVRenderObject?.Cleanup();
         Destroy(stereoTVRenderObject);
         stereoTVRenderObject = null;
 

@@ -19,6 +19,7 @@ public static class Program
 		Player.Reset();
 		Player.RegisterScene("Solar Walk", BuildMainScene);
 		Views.Register();
+		new GameObject("ExternalScreenManager", typeof(ExternalScreenManager));
 		new GameObject("RunApplication").AddComponent<RunApplication>();
 	}
 

@@ -2550,6 +2550,8 @@ public class SolarSystem : Control
 
 		UpdateStereoInfo();
 
+		UpdateDisplayMode();
+
 		UpdateSunEffect();
 
 		Platform.WindowInfo.UpdateMainWindow();
