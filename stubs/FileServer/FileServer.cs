@@ -41,6 +41,9 @@ public class FileServer : IDisposable
 		catch (ObjectDisposedException)
 		{
 		}
+		catch (InvalidOperationException)
+		{
+		}
 	}
 
 	void Answer(NetworkStream stream)
