@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
-using Evrerel.Interface;
 using Evrerel.SolarWalk;
 
 /// <summary>
@@ -45,9 +44,7 @@ public static class Program
 		new GameObject("SunLight");
 		Views.Child(new GameObject("PanelManager"), "BlurManager", typeof(BlurManager));
 		GameObject ui = new GameObject("SolarWalkUI");
-		TimeManager timeManager = Views.Child(ui, "TimeManager", typeof(TimeManager)).GetComponent<TimeManager>();
-		timeManager.timePicker = Views.Child(timeManager.gameObject, "TimePicker", typeof(TimePicker)).GetComponent<TimePicker>();
-		timeManager.timeSpinner = Views.Child(timeManager.gameObject, "TimeSpinner", typeof(OriginalSpinner)).GetComponent<OriginalSpinner>();
+		TimeManager timeManager = TimeViews.BuildTimeControls(ui.transform);
 		ui.AddComponent<SolarWalkUI>().timeManager = timeManager;
 		GameObject solarSystem = new GameObject("SolarSystem", typeof(SunGlowFake));
 		solarSystem.AddComponent<SolarSystem>().sunGlowFake = solarSystem.GetComponent<SunGlowFake>();

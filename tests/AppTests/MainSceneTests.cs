@@ -40,9 +40,9 @@ namespace AppTests
 				double jd = TimeMachineManager.JD;
 				start.Frames(30);
 				Assert.InRange(TimeMachineManager.JD - jd, 1.9, 2.1);
-				Planet earth = SolarSystem.Instance.earth, sun = SolarSystem.Instance.sun;
-				Vector3 seen = earth.LastPosition - sun.LastPosition;
-				Vector3 expected = PrimaryPlanets.earth.GetPosition(TimeMachineManager.JD);
+				Planet saturn = SolarSystem.Instance.saturn, sun = SolarSystem.Instance.sun;
+				Vector3 seen = saturn.LastPosition - sun.LastPosition;
+				Vector3 expected = PrimaryPlanets.saturn.GetPosition(TimeMachineManager.JD);
 				Assert.True(Vector3.Angle(seen, expected) < 0.1f);
 			}
 		}

@@ -27,6 +27,7 @@ namespace AppTests
 
 		public void Boot()
 		{
+			MouseManager.UnregisterAll();
 			Program.Boot();
 		}
 
