@@ -8,4 +8,9 @@ public static class CameraExtensions
 		Rect rect = camera.pixelRect;
 		return new Vector2(screenPoint.x - rect.x - rect.width / 2, screenPoint.y - rect.y - rect.height / 2);
 	}
+
+	public static Vector2 WorldToScreenCenteredPoint(this Camera camera, Vector3 position)
+	{
+		return camera.ScreenToScreenCenteredPoint(camera.WorldToScreenPoint(position));
+	}
 }

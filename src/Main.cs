@@ -18,6 +18,7 @@ public static class Program
 		Player.Reset();
 		Player.RegisterScene("Solar Walk", BuildMainScene);
 		Views.Register();
+		MovieViews.Register();
 		new GameObject("ExternalScreenManager", typeof(ExternalScreenManager));
 		new GameObject("RunApplication").AddComponent<RunApplication>();
 	}

@@ -67,4 +67,13 @@ public static class Utils
 		foreach (Transform child in gameObject.transform)
 			SetLayerRecursively(child.gameObject, layer);
 	}
+
+	/// The path of the object below its root, as an animation on the root names its curves' targets.
+	public static string GetGameObjectPath(GameObject gameObject)
+	{
+		string path = gameObject.name;
+		for (Transform t = gameObject.transform.parent; t != null && t.parent != null; t = t.parent)
+			path = t.name + "/" + path;
+		return path;
+	}
 }

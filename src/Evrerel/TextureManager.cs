@@ -73,6 +73,14 @@ namespace Evrerel
 			onLoaded(texture);
 		}
 
+		/// The texture at once, or null. The flag (the caller's is always true) changes nothing here.
+		public Texture LoadTextureSynch(string name, int size, bool flag)
+		{
+			Texture texture = null;
+			GetTexture(name, size, loaded => texture = loaded);
+			return texture;
+		}
+
 		public void AddRef(string name, int size, Texture texture)
 		{
 			Entry entry;
