@@ -22,6 +22,10 @@ namespace Evrerel.Interface
 			Seek(pos);
 		}
 
+		public override void OnClick(Vector2 clickPos)
+		{
+		}
+
 		public override void OnEnd()
 		{
 			if (OnChanged != null)
