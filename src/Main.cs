@@ -19,6 +19,7 @@ public static class Program
 		Player.RegisterScene("Solar Walk", BuildMainScene);
 		Views.Register();
 		MovieViews.Register();
+		TouchViews.Register();
 		new GameObject("ExternalScreenManager", typeof(ExternalScreenManager));
 		new GameObject("RunApplication").AddComponent<RunApplication>();
 	}
