@@ -13,4 +13,11 @@ public static class CameraExtensions
 	{
 		return camera.ScreenToScreenCenteredPoint(camera.WorldToScreenPoint(position));
 	}
+
+	public static TValue GetOrElse<TKey, TValue>(this System.Collections.Generic.Dictionary<TKey, TValue> dictionary, TKey key)
+	{
+		TValue value;
+		dictionary.TryGetValue(key, out value);
+		return value;
+	}
 }

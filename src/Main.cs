@@ -18,8 +18,10 @@ public static class Program
 		Player.Reset();
 		Player.RegisterScene("Solar Walk", BuildMainScene);
 		Views.Register();
+		PanelViews.Register();
 		MovieViews.Register();
 		TouchViews.Register();
+		SceneViews.Register();
 		new GameObject("ExternalScreenManager", typeof(ExternalScreenManager));
 		new GameObject("RunApplication").AddComponent<RunApplication>();
 	}
@@ -44,10 +46,15 @@ public static class Program
 		Depth(new GameObject("InterfaceCamera", typeof(Camera), typeof(CameraSizeChanged), typeof(BlurOptimized), typeof(CamerasEffectsManager)), 30).orthographic = true;
 		new GameObject("CameraManager", typeof(CameraManager));
 		new GameObject("SunLight");
-		Views.Child(new GameObject("PanelManager"), "BlurManager", typeof(BlurManager));
+		GameObject panels = new GameObject("PanelManager", typeof(Evrerel.Interface.Control));
+		panels.GetComponent<Evrerel.Interface.Control>().mouseControl = false;
+		Views.Child(panels, "BlurManager", typeof(BlurManager));
 		GameObject ui = new GameObject("SolarWalkUI");
 		TimeManager timeManager = TimeViews.BuildTimeControls(ui.transform);
-		ui.AddComponent<SolarWalkUI>().timeManager = timeManager;
+		SolarWalkUI solarWalkUI = ui.AddComponent<SolarWalkUI>();
+		solarWalkUI.timeManager = timeManager;
+		solarWalkUI.panelManager = panels.AddComponent<Evrerel.SolarWalk.PanelManager>();
+		solarWalkUI.panelManager.parentObject = panels;
 		GameObject solarSystem = new GameObject("SolarSystem", typeof(SunGlowFake));
 		solarSystem.AddComponent<SolarSystem>().sunGlowFake = solarSystem.GetComponent<SunGlowFake>();
 	}

@@ -9,7 +9,7 @@ public class NagScreen : Panel
 	Button backButton;
 	Button restoreButton;
 	
-	PanelManager panelManager;
+	Evrerel.SolarWalk.PanelManager panelManager;
 		
 	StoreEntry _seFull;
 	StoreEntry _seAll;
@@ -62,13 +62,13 @@ public class NagScreen : Panel
 	
 	void Start()
 	{
-		panelManager = GameObject.Find("PanelManager").GetComponent<PanelManager>();
+		panelManager = GameObject.Find("PanelManager").GetComponent<Evrerel.SolarWalk.PanelManager>();
 	}
 	
 	public void CloseNagScreen()
 	{
 		Audio.PlayClick();
-		panelManager.Close<NagScreen>();
+		panelManager.Close(this);
 	}
 	
 	public override void OnLayout()

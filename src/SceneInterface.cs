@@ -21,7 +21,7 @@ public class SceneInterface : Control, IInterfaceObject
 
 	private Control[] controls;
 	
-	public PanelManager panelManager;
+	public Evrerel.Interface.PanelManager panelManager;
 	
 	private static SceneInterface _instance;
 	public static SceneInterface Instance

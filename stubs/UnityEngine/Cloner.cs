@@ -65,9 +65,17 @@ namespace UnityEngine
 				bool engine = type.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (engine || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly
-						&& !typeof(Delegate).IsAssignableFrom(f.FieldType))
+						&& Serialized(f.FieldType))
 						f.SetValue(copy, Remap(f.GetValue(source), map));
 			}
+		}
+
+		/// The field types the engine copies: values, strings, objects, arrays and lists, and serializable classes.
+		static bool Serialized(Type t)
+		{
+			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsArray
+				|| t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) || t.IsClass && t.IsDefined(typeof(SerializableAttribute), false)
+					&& !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map)

@@ -66,6 +66,8 @@ namespace UnityEngine
 		/// Empties the scene, registries and clock, as a fresh start of the player.
 		public static void Reset()
 		{
+			foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null))
+				DestroyNow(go);
 			objects.Clear();
 			pending.Clear();
 			routines.Clear();

@@ -47,6 +47,7 @@ namespace AppTests
 
 		public void Dispose()
 		{
+			Player.Reset();
 			Console.SetOut(console);
 			Directory.Delete(Application.DataRoot, true);
 		}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The overlay of a scene.
+/// </summary>
+public interface IInterfaceObject
+{
+}
