@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// A rig of four 90° cameras, created at runtime and parented to this object's Camera.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Evrerel
@@ -107,6 +108,17 @@ namespace Evrerel
 			{
 				_textures.Remove(Key(name, size));
 				UnityEngine.Object.Destroy(entry.texture);
+			}
+		}
+
+		/// <summary>
+		/// Forgets the texture whatever its references, so that the caller can destroy it.
+		/// </summary>
+		public void FreeTextureMemory(Texture texture)
+		{
+			foreach (string key in _textures.Where(pair => pair.Value.texture == texture).Select(pair => pair.Key).ToList())
+			{
+				_textures.Remove(key);
 			}
 		}
 

@@ -16,5 +16,10 @@ namespace lib
 				return proportions + (Screen.height > Screen.width ? "_portrait" : "_landscape");
 			}
 		}
+
+		public static Matrix4x4 GetInfiniteMatrix(float width, float height, float zNear)
+		{
+			return global::Utils.GetInfiniteMatrix(width, height, zNear);
+		}
 	}
 }

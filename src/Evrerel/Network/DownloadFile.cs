@@ -19,6 +19,7 @@ namespace Evrerel.Network
 		{
 			Success,
 			Failed,
+			NotModified,
 			Complete = Success
 		}
 
