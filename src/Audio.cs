@@ -16,6 +16,8 @@ public static class Audio
 
 	public static void PlayClick()
 	{
+		if (!Evrerel.SolarWalk.States.isSounds)
+			return;
 		Debug.Log("Audio: click");
 	}
 }

@@ -19,6 +19,7 @@ public static class Program
 		Player.RegisterScene("Solar Walk", BuildMainScene);
 		Views.Register();
 		PanelViews.Register();
+		MenuViews.Register();
 		MovieViews.Register();
 		TouchViews.Register();
 		SceneViews.Register();

@@ -6,6 +6,7 @@ using Evrerel.Interface;
 using Evrerel.Interface.Menu;
 using Evrerel.SolarWalk;
 using lib;
+using PanelManager = Evrerel.SolarWalk.PanelManager;
 
 /// <summary>
 /// Sliding menu. Shift 0 shows the main list, and 1 shows the opened item (settings, share list or
@@ -91,13 +92,13 @@ public class MenuView : Panel, IMenu
 		cameras.Add(SolarSystem.Instance.SolarCameraManager.SkyCamera.camera);
 		cameras.Add(SolarSystem.Instance.SolarCameraManager.StarCamera.camera);
 		
-		GameObject leftCamera = SolarSystem.Instance.SolarCameraManager.LeftAnaglyphMainCamera;
+		Camera leftCamera = SolarSystem.Instance.SolarCameraManager.LeftAnaglyphMainCamera;
 		if (leftCamera != null)
 		{
 			cameras.Add(leftCamera.camera);
 		}
 		
-		GameObject rightCamera = SolarSystem.Instance.SolarCameraManager.RightAnaglyphMainCamera;
+		Camera rightCamera = SolarSystem.Instance.SolarCameraManager.RightAnaglyphMainCamera;
 		if (rightCamera != null)
 		{
 			cameras.Add(rightCamera.camera);

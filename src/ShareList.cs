@@ -103,14 +103,14 @@ public class ShareList : ListControl
 		List<Camera> cameras = new List<Camera>();
 		cameras.Add(SolarSystem.Instance.SolarCameraManager.SkyCamera.camera);
 		cameras.Add(SolarSystem.Instance.SolarCameraManager.StarCamera.camera);
-		GameObject left = SolarSystem.Instance.SolarCameraManager.LeftAnaglyphMainCamera;
+		Camera left = SolarSystem.Instance.SolarCameraManager.LeftAnaglyphMainCamera;
 		// The anaglyph cameras are added only when present; the order decides the compositing
 		// order of the screenshot.
 		if (left != null)
 		{
 			cameras.Add(left.camera);
 		}
-		GameObject right = SolarSystem.Instance.SolarCameraManager.RightAnaglyphMainCamera;
+		Camera right = SolarSystem.Instance.SolarCameraManager.RightAnaglyphMainCamera;
 		if (right != null)
 		{
 			cameras.Add(right.camera);

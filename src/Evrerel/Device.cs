@@ -13,5 +13,11 @@ namespace Evrerel
 				return Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / dpi >= 7f;
 			}
 		}
+
+		/// The graphics quality the device runs at: high where it can show the high-resolution surfaces.
+		public static string Quality
+		{
+			get { return FeaturesAvailability.HiSurfaceCapable ? "High" : "Low"; }
+		}
 	}
 }

@@ -21,5 +21,18 @@ namespace lib
 		{
 			return global::Utils.GetInfiniteMatrix(width, height, zNear);
 		}
+
+		/// A copy of the view at Prefabs/path, and its component T.
+		public static T CreateComponent<T>(string path) where T : Component
+		{
+			return ((GameObject)Object.Instantiate(Resources.Load("Prefabs/" + path))).GetComponent<T>();
+		}
+
+		/// The component T on the scene object of that name or path; null when there is none.
+		public static T FindComponent<T>(string name) where T : Component
+		{
+			GameObject found = GameObject.Find(name);
+			return found != null ? found.GetComponent<T>() : null;
+		}
 	}
 }

@@ -75,6 +75,7 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
+		RGB24 = 3,
 		ARGB32 = 5
 	}
 

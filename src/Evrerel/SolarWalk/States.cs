@@ -17,6 +17,10 @@ namespace Evrerel.SolarWalk
 		}
 
 		public static event Action OnDisplayModeChanged;
+		public static event Action OnSoundChanged;
+		public static event Action OnMusicChanged;
+		public static event Action OnOrreryChanged;
+		public static event Action OnScreenStatusChanged;
 
 		public static DisplayMode displayMode
 		{
@@ -54,7 +58,46 @@ namespace Evrerel.SolarWalk
 		public static bool isOrreryMode
 		{
 			get { return PlayerPrefs.GetInt("isOrreryMode", 0) != 0; }
-			set { PlayerPrefs.SetInt("isOrreryMode", value ? 1 : 0); }
+			set
+			{
+				PlayerPrefs.SetInt("isOrreryMode", value ? 1 : 0);
+				OnOrreryChanged.Raise();
+			}
+		}
+
+		public static bool isSounds
+		{
+			get { return PlayerPrefs.GetInt("isSounds", 1) != 0; }
+			set
+			{
+				PlayerPrefs.SetInt("isSounds", value ? 1 : 0);
+				OnSoundChanged.Raise();
+			}
+		}
+
+		public static bool isMusic
+		{
+			get { return PlayerPrefs.GetInt("isMusic", 1) != 0; }
+			set
+			{
+				PlayerPrefs.SetInt("isMusic", value ? 1 : 0);
+				OnMusicChanged.Raise();
+			}
+		}
+
+		/// What a second display shows; mirroring is chosen on or off, off showing the content on both.
+		public static ScreenStatus screenStatus
+		{
+			get { return (ScreenStatus)PlayerPrefs.GetInt("screenStatus", (int)ScreenStatus.Both); }
+		}
+
+		public static bool IsMirroring
+		{
+			set
+			{
+				PlayerPrefs.SetInt("screenStatus", (int)(value ? ScreenStatus.Mirroring : ScreenStatus.Both));
+				OnScreenStatusChanged.Raise();
+			}
 		}
 
 		public static bool isNow
