@@ -79,7 +79,7 @@ public class InfoProvider : PictureProvider
 		galleryProvider.RequestMediaData(imageId, picData =>
 		{
 			if (picData != null)
-				galleryProvider.RequestMediaAttachment(imageId, imageAttachment(picData, isThumb), path => { });
+				galleryProvider.RequestMediaAttachment(imageId, imageAttachment(picData, isThumb), path => { GalleryVList list = (GalleryVList)Object.FindObjectOfType(typeof(GalleryVList)); if (isThumb && list) list.ThumbUpdate(imageId); });
 		});
 	}
 

@@ -23,6 +23,7 @@ public static class Program
 		MovieViews.Register();
 		TouchViews.Register();
 		SceneViews.Register();
+		GalleryViews.Register();
 		new GameObject("ExternalScreenManager", typeof(ExternalScreenManager));
 		new GameObject("RunApplication").AddComponent<RunApplication>();
 	}

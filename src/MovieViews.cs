@@ -130,6 +130,9 @@ public static class MovieViews
 		At(film, "movie/camera1/MainCamera1", typeof(Camera), typeof(CameraSizeChanged));
 		At(film, "movie/camera2/MainCamera2", typeof(Camera));
 		Rendered(At(film, "movie/shutter", typeof(Billboard)));
+		PhotoCarousel carousel = At(film, "PhotoCarousel", typeof(PhotoCarousel)).GetComponent<PhotoCarousel>();
+		carousel.Inert();
+		carousel.photos = Array.ConvertAll(new[] { "launch", "venus1", "venus2", "earth", "jupiter", "saturn" }, n => (Texture)new Texture2D(240, 180) { name = n });
 		film.AddComponent<CassiniHelper>();
 		film.AddComponent<CassiniAuxHelper>();
 		return film;

@@ -48,14 +48,16 @@ public static class SceneViews
 		return view;
 	}
 
-	/// The title along the top and the text below it.
+	/// The title along the top, the text below it and the gallery along the bottom.
 	static GameObject InfoViewView()
 	{
 		GameObject view = new GameObject("InfoView", typeof(InfoView));
 		Place<SpriteText>(view, "Title", Control.anchor.BOTH_SIDE, Control.anchor.MAX_SIDE, 0, 44).colorTag = "navigationTextColor";
 		SpriteText text = Place<SpriteText>(view, "Text", Control.anchor.BOTH_SIDE, Control.anchor.BOTH_SIDE, 0, 0);
 		text.BorderMax = new Vector2(0, 44);
+		text.BorderMin = new Vector2(0, 250);
 		text.colorTag = "PanelContentInterface";
+		Place<GalleryVList>(view, "Gallery", Control.anchor.BOTH_SIDE, Control.anchor.MIN_SIDE, 0, 250);
 		return view;
 	}
 

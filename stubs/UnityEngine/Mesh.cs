@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Mesh (UnityEngine): vertices and the bounds recalculated from them.
+// Stand-in for the Unity engine's Mesh (UnityEngine): vertices and the bounds recalculated from them, UVs and triangles kept.
 namespace UnityEngine
 {
 	public sealed class Mesh : Object
@@ -6,6 +6,10 @@ namespace UnityEngine
 		Vector3[] vertexList = new Vector3[0];
 
 		public Bounds bounds { get; set; }
+
+		public Vector2[] uv { get; set; }
+
+		public int[] triangles { get; set; }
 
 		public Vector3[] vertices
 		{

@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Evrerel.Interface;
+using Evrerel.SolarWalk;
+using UnityEngine;
+using Xunit;
+
+namespace AppTests
+{
+	/// <summary>
+	/// Pictures in the interface: the info panel's gallery from a replacement server on 127.0.0.1, and the Cassini
+	/// film's photo carousel.
+	/// </summary>
+	public class PhotoTests : IDisposable
+	{
+		readonly Start start = new Start();
+		readonly string served = Path.Combine(Application.DataRoot, "served");
+		readonly FileServer server;
+
+		public PhotoTests()
+		{
+			server = new FileServer(served);
+			Environment.SetEnvironmentVariable("DOWNLOAD_SERVER", server.Url);
+			start.Boot();
+			start.Frames(150);
+		}
+
+		public void Dispose()
+		{
+			server.Dispose();
+			Environment.SetEnvironmentVariable("DOWNLOAD_SERVER", null);
+			start.Dispose();
+		}
+
+		void Serve(string path, string text)
+		{
+			Serve(path, System.Text.Encoding.UTF8.GetBytes(text));
+		}
+
+		void Serve(string path, byte[] content)
+		{
+			string file = Path.Combine(served, path);
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllBytes(file, content);
+		}
+
+		/// The header of a PNG image of that size.
+		static byte[] Png(int width, int height)
+		{
+			byte[] png = new byte[33];
+			new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }.CopyTo(png, 0);
+			png[18] = (byte)(width >> 8);
+			png[19] = (byte)width;
+			png[22] = (byte)(height >> 8);
+			png[23] = (byte)height;
+			return png;
+		}
+
+		/// A tap at the place that dump shows for the object, played from an input file.
+		void Tap(GameObject target)
+		{
+			string file = Path.Combine(Application.DataRoot, "input.txt");
+			Vector3 p = target.transform.position;
+			File.WriteAllText(file, (Time.frameCount + 1) + " tap " + (p.x + Screen.width / 2) + " " + (p.y + Screen.height / 2));
+			Player.Run(new[] { "--input", file, "--frames", (Time.frameCount + 10).ToString() });
+		}
+
+		[Fact]
+		public void EarthsInfoPanelListsItsGalleryLoadsTheThumbnailsAndATapDownloadsThePicture()
+		{
+			// The gallery's singletons would keep an earlier test's cache folder and downloads.
+			typeof(Evrerel.GalleryProvider).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			typeof(InfoProvider).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Serve("gallery.example/-/tags/index", "{\"rows\":[{\"key\":\"Earth\",\"value\":\"Earth\",\"id\":\"folder_2_earth\"}]}");
+			Serve("gallery.example/-/folders/earth", "{\"rows\":[{\"id\":\"earth-1\"},{\"id\":\"earth-2\"}]}");
+			foreach (string id in new[] { "earth-1", "earth-2" })
+			{
+				Serve("gallery.example/-/" + id, "{\"_id\":\"" + id + "\",\"data\":{\"name\":\"" + id + "\"},"
+					+ "\"_attachments\":{\"240x180\":{\"content_type\":\"image/png\"},\"1024x768\":{\"content_type\":\"image/png\"}}}");
+				Serve("gallery-cdn.example/gallery-v2/" + id + "/240x180", Png(240, 180));
+				Serve("gallery-cdn.example/gallery-v2/" + id + "/1024x768", Png(1024, 768));
+			}
+			SolarSystem solarSystem = SolarSystem.Instance;
+			solarSystem.SetSelectedPlanet(solarSystem.GetPlanetByName("Earth"), false, false);
+			start.Frames(10);
+			Tap(GameObject.Find("/SolarWalkUI/DynamicLabel/RightButton"));
+			start.Frames(60);
+
+			Sprite[] thumbs = GameObject.Find("/PanelManager/InfoView/Gallery").GetComponentsInChildren<Sprite>();
+			Assert.Equal(new[] { "thumb0", "thumb1" }, thumbs.Select(t => t.name));
+			Assert.All(thumbs, t => Assert.Equal(240, t.texture.width));
+			Tap(GameObject.Find("button1"));
+			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "Gallery", "earth-2_1024x768.png")));
+			Assert.Equal(1024, GameObject.Find("/PanelManager/InfoView/Pic1/main").GetComponent<ConstSprite>().material.mainTexture.width);
+		}
+
+		[Fact]
+		public void ATapOnACarouselPhotoInTheCassiniFilmPausesItAndATapOnTheBigPictureResumesIt()
+		{
+			UnityEngine.Object.Instantiate(Resources.Load("Movies/Cassini"));
+			start.Frames(2);
+			FormMovie movie = FormMovie.Instance;
+
+			Tap(GameObject.Find("PhotoCarousel/Photo3"));
+			double time = movie.time;
+			start.Frames(30);
+			Assert.True(GameObject.Find("PhotoCarousel/BigPicture").activeSelf);
+			Assert.False(movie.isPlaying);
+			Assert.Equal(time, movie.time);
+			Tap(GameObject.Find("PhotoCarousel/BigPicture"));
+			Assert.Null(GameObject.Find("PhotoCarousel/BigPicture"));
+			Assert.True(movie.isPlaying);
+		}
+	}
+}
