@@ -67,7 +67,7 @@ public class SolarWalkUI : Control
 	public override void Update()
 	{
 		base.Update();
-		bool hidden = panelManager.IsAnyOpen() || hideInterface;
+		bool hidden = panelManager.IsAnyOpen() || hideInterface || !SolarSystem.Instance.gameObject.activeSelf;
 		bool time = SolarSystem.Instance.WantTimeMachine();
 		foreach (Control control in controls)
 		{
