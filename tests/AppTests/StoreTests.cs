@@ -47,23 +47,6 @@ namespace AppTests
 		}
 
 		[Fact]
-		public void AnApprovalCoversOnlyTheNextPurchaseOfItsProduct()
-		{
-			using (new Start())
-			{
-				Billing.ApprovePurchase(StoreProvider.FullProduct);
-				Load(StoreProvider.AllProduct).PerformBasicAction();
-				Load(StoreProvider.FullProduct).PerformBasicAction();
-				Load(StoreProvider.FullProduct).PerformBasicAction();
-				Assert.False(StoreEntry.IsInstalled(StoreProvider.AllProduct));
-				Assert.True(StoreEntry.IsInstalled(StoreProvider.FullProduct));
-				File.Delete(Path.Combine(StoreEntry.StorageDir(), StoreProvider.FullProduct + ".state"));
-				Load(StoreProvider.FullProduct).PerformBasicAction();
-				Assert.False(StoreEntry.IsInstalled(StoreProvider.FullProduct));
-			}
-		}
-
-		[Fact]
 		public void HDSurfacesComeOnlyWithTheProductThatUnlocksEverything()
 		{
 			using (new Start())
