@@ -26,8 +26,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int length => _keys.Count;
-
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			if (timeStart == timeEnd)

@@ -16,14 +16,12 @@ namespace UnityEngine
 		RenderTexture target;
 		RenderBuffer targetColor;
 		RenderBuffer targetDepth;
-		float customAspect;
 		bool customProjection;
 		Matrix4x4 projection;
 
 		public float aspect
 		{
-			get { return customAspect > 0 ? customAspect : pixelRect.width / pixelRect.height; }
-			set { customAspect = value; }
+			get { return pixelRect.width / pixelRect.height; }
 		}
 
 		public Rect pixelRect
@@ -76,7 +74,6 @@ namespace UnityEngine
 
 		public void ResetAspect()
 		{
-			customAspect = 0;
 		}
 
 		public void ResetWorldToCameraMatrix()
@@ -95,7 +92,6 @@ namespace UnityEngine
 			clearFlags = other.clearFlags;
 			backgroundColor = other.backgroundColor;
 			rect = other.rect;
-			customAspect = other.customAspect;
 			customProjection = other.customProjection;
 			projection = other.projection;
 			transform.position = other.transform.position;

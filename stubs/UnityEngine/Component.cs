@@ -38,11 +38,6 @@ namespace UnityEngine
 			return owner.GetComponent(type);
 		}
 
-		public T[] GetComponents<T>()
-		{
-			return owner.GetComponents<T>();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return owner.GetComponentInChildren<T>();

@@ -11,10 +11,7 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Portrait = 1,
-		PortraitUpsideDown = 2,
 		LandscapeLeft = 3,
-		LandscapeRight = 4,
 		AutoRotation = 5
 	}
 
@@ -42,13 +39,11 @@ namespace UnityEngine
 	{
 		Began = 0,
 		Moved = 1,
-		Stationary = 2,
 		Ended = 3
 	}
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		LeftControl = 306,
 		LeftAlt = 308
@@ -63,13 +58,11 @@ namespace UnityEngine
 
 	public enum TextureWrapMode
 	{
-		Repeat = 0,
 		Clamp = 1
 	}
 
 	public enum FilterMode
 	{
-		Point = 0,
 		Bilinear = 1
 	}
 

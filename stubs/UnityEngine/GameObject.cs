@@ -42,11 +42,6 @@ namespace UnityEngine
 			get { return this; }
 		}
 
-		public Camera camera
-		{
-			get { return GetComponent<Camera>(); }
-		}
-
 		public bool activeSelf
 		{
 			get { return active; }

@@ -18,7 +18,6 @@ namespace UnityEngine
 				}
 				return sharedMesh;
 			}
-			set { sharedMesh = value; }
 		}
 	}
 }

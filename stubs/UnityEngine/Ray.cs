@@ -16,7 +16,6 @@ namespace UnityEngine
 		public Vector3 direction
 		{
 			get { return _direction; }
-			set { _direction = value.normalized; }
 		}
 
 		public Vector3 GetPoint(float distance) => origin + _direction * distance;

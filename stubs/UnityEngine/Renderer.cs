@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		public Material[] sharedMaterials
 		{
-			get { return (Material[])materialList.Clone(); }
 			set { materialList = (Material[])value.Clone(); }
 		}
 

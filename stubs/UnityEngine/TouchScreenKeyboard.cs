@@ -9,7 +9,6 @@ namespace UnityEngine
 
 		public bool active
 		{
-			get { return open == this; }
 			set { open = value ? this : open == this ? null : open; }
 		}
 

@@ -16,15 +16,6 @@ namespace UnityEngine
 
 		public float this[int index]
 		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
 			set
 			{
 				switch (index)
