@@ -13,8 +13,6 @@ public class ConstSprite : MonoBehaviour
 	public int uv_height;
 	public float xy_width;
 
-	Color _color = Color.white;
-
 	public void UpdateMesh()
 	{
 		MeshFilter meshFilter = GetComponent<MeshFilter>();
@@ -53,10 +51,9 @@ public class ConstSprite : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The sprite's tint, kept for its quad; materials are shared between sprites.
+	/// The sprite's tint; nothing is drawn here.
 	/// </summary>
 	public void SetColors(Color color)
 	{
-		_color = color;
 	}
 }

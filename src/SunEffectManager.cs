@@ -34,7 +34,6 @@ public class SunEffectManager
 	{
 		effect.sunTransform = sunTransform;
 		effect.sunColor = mainColor;
-		effect.glowColor = glowColor;
 		effect.enableBlur = blur;
 	}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The sun surface image effect on an eye camera: the sun it follows, its colours and whether blur
+/// The sun surface image effect on an eye camera: the sun it follows, its colour and whether blur
 /// and shafts are on. Drawing is the renderer's part.
 /// </summary>
 public class SunSurfaceEffect : MonoBehaviour
@@ -15,5 +15,4 @@ public class SunSurfaceEffect : MonoBehaviour
 	public bool enableBlur;
 	public bool enableShaft = true;
 	public Color sunColor = Color.white;
-	public Color glowColor = Color.white;
 }

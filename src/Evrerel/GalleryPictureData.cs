@@ -4,26 +4,20 @@ using Evrerel.MathLib;
 namespace Evrerel
 {
 	/// <summary>
-	/// One gallery picture: its id, captions, and the attachments it comes in, named "WxH" by size.
+	/// One gallery picture: its name and the attachments it comes in, named "WxH" by size.
 	/// </summary>
 	public class GalleryPictureData
 	{
-		public string id;
 		public Vector2I[] sizes;
 		public string name;
-		public string description;
-		public string copyright;
 
 		Dictionary<string, string> contentTypes;
 
 		public GalleryPictureData(string id, Vector2I[] sizes, Dictionary<string, string> contentTypes, string name, string description, string copyright)
 		{
-			this.id = id;
 			this.sizes = sizes;
 			this.contentTypes = contentTypes;
 			this.name = name;
-			this.description = description;
-			this.copyright = copyright;
 		}
 
 		public string ContentType(string attachmentId)

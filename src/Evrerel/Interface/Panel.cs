@@ -133,7 +133,7 @@ namespace Evrerel.Interface
 		/// The screen rects the panel covers, blurred behind it.
 		public RectInfo[] Rects()
 		{
-			return new[] { new RectInfo { rect = screenRect } };
+			return new[] { new RectInfo() };
 		}
 	}
 }

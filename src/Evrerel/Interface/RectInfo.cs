@@ -1,12 +1,9 @@
-using UnityEngine;
-
 namespace Evrerel.Interface
 {
 	/// <summary>
-	/// A screen rect that a panel covers, for the blur behind it.
+	/// A screen area that a panel covers, for the blur behind it; nothing is drawn, so its bounds are not kept.
 	/// </summary>
 	public struct RectInfo
 	{
-		public Rect rect;
 	}
 }

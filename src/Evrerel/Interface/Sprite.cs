@@ -3,13 +3,12 @@ using UnityEngine;
 namespace Evrerel.Interface
 {
 	/// <summary>
-	/// A textured quad in the interface: its texture (or an icon of an atlas), material and the UV rect shown.
+	/// A textured quad in the interface: its texture (or an atlas of icons), material and the UV rect shown.
 	/// </summary>
 	public class Sprite : Control
 	{
 		public Texture texture;
 		public Material material;
-		public string icon;
 		public float uv_left;
 		public float uv_top;
 		public float uv_width;
@@ -26,7 +25,6 @@ namespace Evrerel.Interface
 		public void SetTexture(string atlasPath, string iconName)
 		{
 			SetTexture(UnityEngine.Resources.Load(atlasPath) as Texture);
-			icon = iconName;
 		}
 
 		public void SetMaterial(Material value)

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Evrerel.Interface
 {
 	/// <summary>
-	/// A line of text in the interface, coloured and sized by the style named in colorTag.
+	/// A line of text in the interface, sized by the style named in colorTag; its colour is not drawn.
 	/// </summary>
 	public class SpriteText : Control
 	{
@@ -16,19 +16,15 @@ namespace Evrerel.Interface
 
 		public string colorTag;
 		public float BaseCharacterSize = 1;
-		public Color color = Color.white;
-		public HorizontalAlignment alignment;
 
 		public string Text { get; set; }
 
 		public void SetColor(Color value)
 		{
-			color = value;
 		}
 
 		public void SetHorizontalAlignment(HorizontalAlignment value)
 		{
-			alignment = value;
 		}
 
 		/// The size in design units that the text is fitted to.

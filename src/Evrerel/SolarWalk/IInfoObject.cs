@@ -5,20 +5,10 @@ namespace Evrerel.SolarWalk
 	/// </summary>
 	public interface IInfoObject
 	{
-		string ObjectTag { get; }
-
 		string Title { get; set; }
-
-		string ParentName { get; }
-
-		bool AtlasAvailability { get; }
 
 		string GalleryTag { get; }
 
 		string[] GetFactsIdentifiers();
-
-		string GetFiguresKind();
-
-		string GetValueForKey(string key);
 	}
 }
