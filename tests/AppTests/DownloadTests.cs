@@ -18,34 +18,18 @@ namespace AppTests
 	public class DownloadTests : IDisposable
 	{
 		readonly Start start = new Start();
-		readonly string served = Path.Combine(Application.DataRoot, "served");
-		readonly FileServer server;
+		readonly Served served;
 
 		public DownloadTests()
 		{
 			Player.Reset();
-			server = new FileServer(served);
-			Environment.SetEnvironmentVariable("DOWNLOAD_SERVER", server.Url);
+			served = new Served();
 		}
 
 		public void Dispose()
 		{
-			server.Dispose();
-			Environment.SetEnvironmentVariable("DOWNLOAD_SERVER", null);
+			served.Dispose();
 			start.Dispose();
-		}
-
-		string Serve(string path, byte[] content)
-		{
-			string file = Path.Combine(served, path);
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			File.WriteAllBytes(file, content);
-			return file;
-		}
-
-		void Serve(string path, string text)
-		{
-			Serve(path, System.Text.Encoding.UTF8.GetBytes(text));
 		}
 
 		static string Bundled
@@ -83,7 +67,7 @@ namespace AppTests
 			{
 				using (GZipStream zip = new GZipStream(gz, CompressionMode.Compress))
 					zip.Write(System.Text.Encoding.UTF8.GetBytes(newer));
-				Serve("static.tle-mirror.example/images/satellites/SolarWalk.gz", gz.ToArray());
+				served.Serve("static.tle-mirror.example/images/satellites/SolarWalk.gz", gz.ToArray());
 			}
 			Planet iss = Satellite("25544"), iridium = Satellite("10967");
 			Vector3D iridiumBefore = Position(iridium.Trajectory, 2461400);
@@ -101,7 +85,7 @@ namespace AppTests
 		[Fact]
 		public void WithTheServerDownTheBundledElementsStay()
 		{
-			server.Dispose();
+			served.Dispose();
 			Planet iss = Satellite("25544");
 			PlanetTrajectory bundled = iss.Trajectory;
 
@@ -118,12 +102,12 @@ namespace AppTests
 		[Fact]
 		public void TheGalleryListsAFolderAndKeepsItsPicturesInTheCache()
 		{
-			Serve("gallery.example/-/tags/index", "{\"rows\":[{\"key\":\"Earth\",\"value\":\"Earth\",\"id\":\"folder_2_earth\"}]}");
-			Serve("gallery.example/-/folders/earth", "{\"rows\":[{\"id\":\"pic1\"},{\"id\":\"pic2\"}]}");
-			Serve("gallery.example/-/pic1", "{\"_id\":\"pic1\",\"data\":{\"name\":\"Blue marble\"},"
+			served.Serve("gallery.example/-/tags/index", "{\"rows\":[{\"key\":\"Earth\",\"value\":\"Earth\",\"id\":\"folder_2_earth\"}]}");
+			served.Serve("gallery.example/-/folders/earth", "{\"rows\":[{\"id\":\"pic1\"},{\"id\":\"pic2\"}]}");
+			served.Serve("gallery.example/-/pic1", "{\"_id\":\"pic1\",\"data\":{\"name\":\"Blue marble\"},"
 				+ "\"_attachments\":{\"98x98\":{\"content_type\":\"image/png\"},\"1024x768\":{\"content_type\":\"image/png\"}}}");
 			byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G' };
-			Serve("gallery-cdn.example/gallery-v2/pic1/98x98", png);
+			served.Serve("gallery-cdn.example/gallery-v2/pic1/98x98", png);
 			GalleryProvider gallery = new GalleryProvider();
 			List<string> pictures = null;
 			string image = null;
@@ -140,7 +124,7 @@ namespace AppTests
 			Assert.Equal(Path.Combine(Application.temporaryCachePath, "Gallery", "pic1_98x98.png"), image);
 			Assert.Equal(png, File.ReadAllBytes(image));
 
-			server.Dispose();
+			served.Dispose();
 			string cached = null;
 			gallery.RequestMediaAttachment("pic1", "98x98", path => cached = path);
 			Assert.Equal(image, cached);
@@ -149,7 +133,7 @@ namespace AppTests
 		[Fact]
 		public void GalleryIdsThatLeaveTheCacheAreRefused()
 		{
-			Serve("gallery.example/-/folders/earth", "{\"rows\":[{\"id\":\"../../files/evil\"}]}");
+			served.Serve("gallery.example/-/folders/earth", "{\"rows\":[{\"id\":\"../../files/evil\"}]}");
 			GalleryProvider gallery = new GalleryProvider();
 			List<string> pictures = null;
 
@@ -166,7 +150,7 @@ namespace AppTests
 		[Fact]
 		public void ALaunchNoticeShowsOnceAndNotOnTheNextStart()
 		{
-			Serve("couchdb.notifications.example/app-notifications/solarwalk-google-free", "{\"notifications\":["
+			served.Serve("couchdb.notifications.example/app-notifications/solarwalk-google-free", "{\"notifications\":["
 				+ "{\"id\":\"n1\",\"tag\":\"launch\",\"title\":\"New pictures\",\"text\":\"Saturn's gallery grew.\"},"
 				+ "{\"id\":\"n2\",\"tag\":\"info\",\"title\":\"Info\",\"text\":\"\"}]}");
 			List<string> shown = new List<string>();

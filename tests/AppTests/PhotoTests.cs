@@ -16,34 +16,19 @@ namespace AppTests
 	public class PhotoTests : IDisposable
 	{
 		readonly Start start = new Start();
-		readonly string served = Path.Combine(Application.DataRoot, "served");
-		readonly FileServer server;
+		readonly Served served;
 
 		public PhotoTests()
 		{
-			server = new FileServer(served);
-			Environment.SetEnvironmentVariable("DOWNLOAD_SERVER", server.Url);
+			served = new Served();
 			start.Boot();
 			start.Frames(150);
 		}
 
 		public void Dispose()
 		{
-			server.Dispose();
-			Environment.SetEnvironmentVariable("DOWNLOAD_SERVER", null);
+			served.Dispose();
 			start.Dispose();
-		}
-
-		void Serve(string path, string text)
-		{
-			Serve(path, System.Text.Encoding.UTF8.GetBytes(text));
-		}
-
-		void Serve(string path, byte[] content)
-		{
-			string file = Path.Combine(served, path);
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			File.WriteAllBytes(file, content);
 		}
 
 		/// The header of a PNG image of that size.
@@ -73,14 +58,14 @@ namespace AppTests
 			// The gallery's singletons would keep an earlier test's cache folder and downloads.
 			typeof(Evrerel.GalleryProvider).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			typeof(InfoProvider).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			Serve("gallery.example/-/tags/index", "{\"rows\":[{\"key\":\"Earth\",\"value\":\"Earth\",\"id\":\"folder_2_earth\"}]}");
-			Serve("gallery.example/-/folders/earth", "{\"rows\":[{\"id\":\"earth-1\"},{\"id\":\"earth-2\"}]}");
+			served.Serve("gallery.example/-/tags/index", "{\"rows\":[{\"key\":\"Earth\",\"value\":\"Earth\",\"id\":\"folder_2_earth\"}]}");
+			served.Serve("gallery.example/-/folders/earth", "{\"rows\":[{\"id\":\"earth-1\"},{\"id\":\"earth-2\"}]}");
 			foreach (string id in new[] { "earth-1", "earth-2" })
 			{
-				Serve("gallery.example/-/" + id, "{\"_id\":\"" + id + "\",\"data\":{\"name\":\"" + id + "\"},"
+				served.Serve("gallery.example/-/" + id, "{\"_id\":\"" + id + "\",\"data\":{\"name\":\"" + id + "\"},"
 					+ "\"_attachments\":{\"240x180\":{\"content_type\":\"image/png\"},\"1024x768\":{\"content_type\":\"image/png\"}}}");
-				Serve("gallery-cdn.example/gallery-v2/" + id + "/240x180", Png(240, 180));
-				Serve("gallery-cdn.example/gallery-v2/" + id + "/1024x768", Png(1024, 768));
+				served.Serve("gallery-cdn.example/gallery-v2/" + id + "/240x180", Png(240, 180));
+				served.Serve("gallery-cdn.example/gallery-v2/" + id + "/1024x768", Png(1024, 768));
 			}
 			SolarSystem solarSystem = SolarSystem.Instance;
 			solarSystem.SetSelectedPlanet(solarSystem.GetPlanetByName("Earth"), false, false);
