@@ -196,7 +196,7 @@ namespace AppTests
 				solarSystem.ShowAtlas(true);
 				start.Frames(60);
 				POIItem[] shown = moon.POIs.GetComponentsInChildren<POIItem>().Where(p => p.gameObject.activeInHierarchy).ToArray();
-				Assert.Contains(shown, p => p.name == "Mare Imbrium" && p.spriteText.Text == "Mare Imbrium");
+				Assert.Contains(shown, p => p.name == "Mare Crisium" && p.spriteText.Text == "Mare Crisium");
 				solarSystem.ShowAtlas(false);
 				start.Frames(1);
 				Assert.DoesNotContain(moon.POIs.GetComponentsInChildren<POIItem>(), p => p.gameObject.activeInHierarchy);

@@ -51,11 +51,11 @@ namespace Evrerel.MathLib
 
 		/// <summary>
 		/// Point on the unit sphere of a body for an east longitude and latitude: y to the north pole,
-		/// longitude 0 on -x, east counter-clockwise seen from the north.
+		/// longitude 0 on +x, east counter-clockwise seen from the north, as POIItem bends its label onto the sphere.
 		/// </summary>
 		public static Vector3 LonLatRadToDecart(float lon, float lat)
 		{
-			return new Vector3(-Mathf.Cos(lat) * Mathf.Cos(lon), Mathf.Sin(lat), -Mathf.Cos(lat) * Mathf.Sin(lon));
+			return new Vector3(Mathf.Cos(lat) * Mathf.Cos(lon), Mathf.Sin(lat), Mathf.Cos(lat) * Mathf.Sin(lon));
 		}
 
 		public static Vector3 LonLatDegToDecart(float lon, float lat)
