@@ -48,15 +48,24 @@ public static class SceneViews
 		return view;
 	}
 
-	/// The title along the top, the text below it and the gallery along the bottom.
+	/// The title along the top, the Interior and Atlas switches under it, the text below them (or the atlas's places
+	/// under the back to its categories) and the gallery along the bottom.
 	static GameObject InfoViewView()
 	{
 		GameObject view = new GameObject("InfoView", typeof(InfoView));
 		Place<SpriteText>(view, "Title", Control.anchor.BOTH_SIDE, Control.anchor.MAX_SIDE, 0, 44).colorTag = "navigationTextColor";
+		Place<Switcher>(view, "Interior", Control.anchor.MIN_SIDE, Control.anchor.MAX_SIDE, 160, 44).BorderMax = new Vector2(0, 44);
+		Place<Switcher>(view, "Atlas", Control.anchor.MAX_SIDE, Control.anchor.MAX_SIDE, 160, 44).BorderMax = new Vector2(0, 44);
 		SpriteText text = Place<SpriteText>(view, "Text", Control.anchor.BOTH_SIDE, Control.anchor.BOTH_SIDE, 0, 0);
-		text.BorderMax = new Vector2(0, 44);
+		text.BorderMax = new Vector2(0, 88);
 		text.BorderMin = new Vector2(0, 250);
 		text.colorTag = "PanelContentInterface";
+		Button back = Place<Button>(view, "AtlasBack", Control.anchor.BOTH_SIDE, Control.anchor.MAX_SIDE, 0, 44);
+		back.BorderMax = new Vector2(0, 88);
+		Place<SpriteText>(back.gameObject, "title", Control.anchor.BOTH_SIDE, Control.anchor.BOTH_SIDE, 0, 0).colorTag = "navigationTextColor";
+		AtlasList list = Place<AtlasList>(view, "AtlasList", Control.anchor.BOTH_SIDE, Control.anchor.BOTH_SIDE, 0, 0);
+		list.BorderMax = new Vector2(0, 132);
+		list.BorderMin = new Vector2(0, 250);
 		Place<GalleryVList>(view, "Gallery", Control.anchor.BOTH_SIDE, Control.anchor.MIN_SIDE, 0, 250);
 		return view;
 	}

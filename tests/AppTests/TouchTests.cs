@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Evrerel.Interface;
 using Evrerel.SolarWalk;
 using Evrerel.Space.Planets;
 using UnityEngine;
@@ -26,6 +27,19 @@ namespace AppTests
 		{
 			Vector3 p = SolarSystem.Instance.SolarCameraManager.MainCamera.WorldToScreenPoint(body.LastPosition);
 			return "0 tap " + p.x + " " + p.y;
+		}
+
+		/// A tap at the place that dump shows for an interface object.
+		static string Tap(GameObject control)
+		{
+			Vector3 p = control.transform.position;
+			return "0 tap " + (p.x + Screen.width / 2) + " " + (p.y + Screen.height / 2);
+		}
+
+		/// The row of the info screen's list of the atlas's places with that title.
+		static GameObject Place(string title)
+		{
+			return GameObject.Find("/PanelManager/InfoView/AtlasList").GetComponentsInChildren<SpriteText>().First(t => t.Text == title).gameObject;
 		}
 
 		/// MouseManager's registry is static and outlives a test's scene, as a process would not; each test starts it empty.
@@ -170,11 +184,9 @@ namespace AppTests
 				Assert.Equal(SolarSystem.State.InfoScreen, solarSystem.CurrentState);
 				Assert.Equal(camera.GetDistanceToObjectByScreenSize(0.8f, solarSystem.moon.Radius), camera.Distance, 4);
 
-				solarSystem.ShowInterior(true);
-				start.Frames(90);
+				Play(90, Tap(GameObject.Find("/PanelManager/InfoView/Interior")));
 				Assert.NotNull(solarSystem.moon.TiltTransform.Find("dissection(Clone)"));
-				solarSystem.ShowInterior(false);
-				start.Frames(90);
+				Play(90, Tap(GameObject.Find("/PanelManager/InfoView/Interior")));
 				Assert.Null(solarSystem.moon.TiltTransform.Find("dissection(Clone)"));
 
 				solarSystem.InfoAppear(false);
@@ -193,17 +205,19 @@ namespace AppTests
 				Planet moon = solarSystem.moon;
 				solarSystem.InfoAppear(true);
 				start.Frames(50);
-				solarSystem.ShowAtlas(true);
-				start.Frames(60);
+				Play(60, Tap(GameObject.Find("/PanelManager/InfoView/Atlas")));
 				POIItem[] shown = moon.POIs.GetComponentsInChildren<POIItem>().Where(p => p.gameObject.activeInHierarchy).ToArray();
 				Assert.Contains(shown, p => p.name == "Mare Crisium" && p.spriteText.Text == "Mare Crisium");
-				solarSystem.ShowAtlas(false);
-				start.Frames(1);
+				Play(2, Tap(Place("Craters")));
+				Play(120, Tap(Place("Tycho")));
+				PlanetAtlas atlas = moon.atlas;
+				FeatureData tycho = atlas.GetFeatureDataByName("Tycho");
+				Vector3 toCamera = solarSystem.SolarCameraManager.MainPosition - moon.SurfaceTransform.position;
+				Assert.InRange(Vector3.Angle(moon.SurfaceTransform.TransformDirection(tycho.loc), toCamera), 0, 3.5f);
+				Play(2, Tap(GameObject.Find("/PanelManager/InfoView/Atlas")));
 				Assert.DoesNotContain(moon.POIs.GetComponentsInChildren<POIItem>(), p => p.gameObject.activeInHierarchy);
 
-				PlanetAtlas atlas = moon.atlas;
 				Assert.Equal(20, atlas.FeatureDataCount);
-				FeatureData tycho = atlas.GetFeatureDataByName("Tycho");
 				Assert.Equal(-43.3f, tycho.lat, 3);
 				Assert.Equal(-11.2f, tycho.lon, 3);
 				Assert.Equal(85f / (moon.Radius * 6371), tycho.drawSize, 5);

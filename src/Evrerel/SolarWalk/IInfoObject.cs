@@ -9,6 +9,8 @@ namespace Evrerel.SolarWalk
 
 		string GalleryTag { get; }
 
+		bool AtlasAvailability { get; }
+
 		string[] GetFactsIdentifiers();
 	}
 }
