@@ -176,10 +176,11 @@ public class SolarWalkUI : Control
 	{
 		SolarSystem solarSystem = SolarSystem.Instance;
 		Planet sun = solarSystem.sun;
-		foreach (Planet primary in solarSystem.primaryPlanets)
+		foreach (Planet body in solarSystem.primaryPlanets)
 		{
-			Planet body = primary.ParentPlanet != null && primary.ParentPlanet != sun ? primary.ParentPlanet : primary;
-			List<string> children = body == sun ? null : body.Children.Where(c => !c.IsArtificialSatellite).Select(c => c.name).ToList();
+			// Pluto's moons stand beside it under the hidden helper Pluto_b.
+			Planet parent = body.ParentPlanet != null && body.ParentPlanet != sun ? body.ParentPlanet : body;
+			List<string> children = body == sun ? null : parent.Children.Where(c => c != body && !c.IsArtificialSatellite).Select(c => c.name).ToList();
 			search.AddSolarObject(body.name, children, true);
 		}
 		foreach (Planet body in sun.Children)
