@@ -5,8 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// Turns the touches (the mouse on desktop) into the callbacks of the active Controls. A gesture runs from
-/// the first finger down to the last one up and belongs to the topmost Control under the first finger:
-/// the deepest in the hierarchy, and of those the latest enabled; a list's rows count only inside the list.
+/// the first finger down to the last one up and belongs to the topmost Control under the first finger: those
+/// of the latest opened Panel there come before the Panels beneath, then the deepest in the hierarchy, and of
+/// those the latest enabled; a list's rows count only inside the list.
 /// A finger that stays within a few points of where it began makes a click; beyond that it moves; a second
 /// finger makes the moves two-finger ones and the gesture is then neither a click nor a slide. A finger
 /// still moving fast when it lifts makes a slide.
@@ -151,22 +152,25 @@ public static class MouseManager
 	static Control HitTest(Vector2 pos)
 	{
 		Control best = null;
-		int bestDepth = -1;
+		int bestDepth = -1, bestPanel = -1;
 		foreach (Control c in controls.ToArray())
 		{
 			if (!c || !c.MouseControl || !c.isActiveAndEnabled || !c.screenRect.Contains(pos))
 				continue;
-			int depth = 0;
+			int depth = 0, panel = -1;
 			bool clipped = false;
-			for (Transform t = c.transform.parent; t != null && !clipped; t = t.parent, depth++)
+			for (Transform t = c.transform; t != null && !clipped; t = t.parent, depth++)
 			{
 				ListControl list = t.GetComponent<ListControl>();
 				clipped = list != null && !list.screenRect.Contains(pos);
+				if (t.GetComponent<Panel>() != null)
+					panel = controls.IndexOf(t.GetComponent<Panel>());
 			}
-			if (!clipped && depth >= bestDepth)
+			if (!clipped && (panel > bestPanel || panel == bestPanel && depth >= bestDepth))
 			{
 				best = c;
 				bestDepth = depth;
+				bestPanel = panel;
 			}
 		}
 		return best;

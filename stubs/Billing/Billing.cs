@@ -56,6 +56,7 @@ public class Billing
 
 	public void restoreItems()
 	{
+		Console.WriteLine("Billing: restore found nothing");
 		if (onRestoredItems != null)
 		{
 			onRestoredItems(new string[0]);
