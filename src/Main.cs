@@ -32,7 +32,8 @@ public static class Program
 	/// The main scene: what the code finds by name, path or type, with the components it takes from them. The
 	/// cameras draw sky, stars, star labels, bodies, HUD and interface in that order; HUD and interface are
 	/// orthographic in pixels. The main camera starts outside the solar system: the first selection flies from there.
-	/// Awake runs in the order of creation, so SolarSystem comes last.
+	/// Awake runs in the order of creation, so SolarSystem comes last; its object goes before SolarWalkUI's, since a
+	/// scene change destroys them in that order and the state SolarSystem saves then reads the live time controls.
 	/// </summary>
 	static void BuildMainScene()
 	{
@@ -51,13 +52,13 @@ public static class Program
 		GameObject panels = new GameObject("PanelManager", typeof(Evrerel.Interface.Control));
 		panels.GetComponent<Evrerel.Interface.Control>().mouseControl = false;
 		Views.Child(panels, "BlurManager", typeof(BlurManager));
+		GameObject solarSystem = new GameObject("SolarSystem", typeof(SunGlowFake));
 		GameObject ui = new GameObject("SolarWalkUI");
 		TimeManager timeManager = TimeViews.BuildTimeControls(ui.transform);
 		SolarWalkUI solarWalkUI = ui.AddComponent<SolarWalkUI>();
 		solarWalkUI.timeManager = timeManager;
 		solarWalkUI.panelManager = panels.AddComponent<Evrerel.SolarWalk.PanelManager>();
 		solarWalkUI.panelManager.parentObject = panels;
-		GameObject solarSystem = new GameObject("SolarSystem", typeof(SunGlowFake));
 		solarSystem.AddComponent<SolarSystem>().sunGlowFake = solarSystem.GetComponent<SunGlowFake>();
 	}
 

@@ -218,6 +218,7 @@ public class TimeMachineManager
     {
         if (SolarWalkUI.Instance)
         {
+            SelectedTimeUnit = jdmode;
             SolarWalkUI.Instance.timeManager.SetJDPerSec(jdPerSec, jdmode);
         }
     }
