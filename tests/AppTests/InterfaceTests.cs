@@ -122,15 +122,17 @@ namespace AppTests
 			Assert.Equal("Mars", Selected.name);
 		}
 
-		[Fact]
-		public void AGroupOpensItsChildrenAndAChildIsSelected()
+		[Theory]
+		[InlineData("Mars", new[] { "Phobos", "Deimos" })]
+		[InlineData("Pluto", new[] { "Charon" })]
+		public void AGroupOpensItsChildrenAndAChildIsSelected(string group, string[] children)
 		{
 			Tap("/SolarWalkUI/SearchButton");
-			Tap(Row("Mars").transform.Find("SatellitesButton").gameObject);
-			Assert.Equal(new[] { "Phobos", "Deimos" }, Rows("ChildList"));
-			Assert.Equal("Mars", GameObject.Find("/PanelManager/SearchView/NavigationBar/Title").GetComponent<SpriteText>().Text);
-			Tap(Row("Deimos", "ChildList"));
-			Assert.Equal("Deimos", Selected.name);
+			Tap(Row(group).transform.Find("SatellitesButton").gameObject);
+			Assert.Equal(children, Rows("ChildList"));
+			Assert.Equal(group, GameObject.Find("/PanelManager/SearchView/NavigationBar/Title").GetComponent<SpriteText>().Text);
+			Tap(Row(children.Last(), "ChildList"));
+			Assert.Equal(children.Last(), Selected.name);
 		}
 
 		[Fact]
@@ -188,15 +190,20 @@ namespace AppTests
 
 		// Back key and lists
 
-		[Fact]
-		public void TheBackKeyClosesTheTopPanelOnly()
+		[Theory]
+		[InlineData(null)]
+		[InlineData("/PanelManager/NagScreen/NavigationBar/BackButton")]
+		public void TheBackKeyOrBackButtonClosesTheTopPanelOnly(string backButton)
 		{
 			Back();
 			Assert.Equal("Saturn", Selected.name);
 			Tap("/SolarWalkUI/SearchButton");
 			Tap("/PanelManager/SearchView/SearchTab/MissionButton");
 			Tap(Row("International Space Station"));
-			Back();
+			if (backButton == null)
+				Back();
+			else
+				Tap(backButton);
 			Assert.False(IsOpen(PanelType.NagScreen));
 			Assert.True(IsOpen(PanelType.Search));
 			Back();

@@ -6,12 +6,14 @@ namespace AppTests
 {
 	public class SceneTests
 	{
-		/// Boots, leaves Mars selected, chooses the scene as search does, then plays the input lines (frames from 180).
+		/// Boots, leaves Mars selected and days chosen in the time controls, chooses the scene as search does, then
+		/// plays the input lines (frames from 180).
 		static void OpenScene(Start start, params string[] input)
 		{
 			start.Boot();
 			start.Frames(150);
 			SolarSystem.Instance.SetSelectedPlanet(SolarSystem.Instance.mars, false, false);
+			SolarWalkUI.Instance.timeManager.timePicker.GetChild<Evrerel.Interface.CheckBox>("Days").OnClick(Vector2.zero);
 			start.Frames(30);
 			SolarSystem.Instance.SatelliteSelectedFromSearch("Scene4");
 			string file = Path.Combine(Application.DataRoot, "input.txt");
@@ -62,6 +64,7 @@ namespace AppTests
 				Assert.True(start.Log.LastIndexOf("Loading scene \"Solar Walk\"") > start.Log.IndexOf("Loading scene \"Scene4\""));
 				Assert.Null(GameObject.Find("/SceneInterface"));
 				Assert.Equal("Mars", SolarSystem.Instance.SelectedPlanet.name);
+				Assert.Equal(2, TimeMachineManager.SelectedTimeUnit);
 			}
 		}
 
