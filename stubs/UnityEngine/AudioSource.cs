@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's AudioSource (UnityEngine): keeps its clip, position, mute and whether it would be playing; plays nothing.
+// Stand-in for the Unity engine's AudioSource (UnityEngine): keeps its clip, position, volume, mute and whether it would be playing; plays nothing.
 namespace UnityEngine
 {
 	public sealed class AudioSource : Behaviour
@@ -6,6 +6,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool mute;
 		public float time;
+		public float volume = 1;
 
 		public bool isPlaying { get; private set; }
 

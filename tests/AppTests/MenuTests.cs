@@ -119,6 +119,26 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void TheMusicSwitchStopsAndStartsTheMusicThatLaunchStarted()
+		{
+			using (Start start = new Start())
+			{
+				OpenMenu(start);
+				Audio.Launch();
+				AudioSource music = GameObject.Find("/Audio").GetComponent<AudioSource>();
+				Assert.True(music.isPlaying);
+				Tap(start, Shown("Settings"));
+				Tap(start, Shown("Music").transform.parent.Find("switcher"));
+				Assert.False(music.isPlaying);
+				Audio.Launch();
+				Assert.False(music.isPlaying);
+				Tap(start, Shown("Music").transform.parent.Find("switcher"));
+				Assert.True(music.isPlaying);
+				Assert.Contains("Audio: music stops", start.Log);
+			}
+		}
+
+		[Fact]
 		public void ShareByMailWritesTheScreenshotAndHandsItToTheMail()
 		{
 			using (Start start = new Start())
