@@ -29,7 +29,8 @@ public class ExternalScreenManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Maps a position on the device screen to the same place on the external texture.
+	/// Maps a position on the device screen to the same place on the external texture, through the central crop to the
+	/// device's aspect that CameraRenderTexture shows.
 	/// </summary>
 	public static Vector2 ConvertPosition(Vector2 position)
 	{
@@ -37,7 +38,8 @@ public class ExternalScreenManager : MonoBehaviour
 		{
 			return position;
 		}
-		return new Vector2(position.x * externalTexture.width / Screen.width, position.y * externalTexture.height / Screen.height);
+		float scale = Mathf.Min((float)externalTexture.width / Screen.width, (float)externalTexture.height / Screen.height);
+		return new Vector2(externalTexture.width + (2 * position.x - Screen.width) * scale, externalTexture.height + (2 * position.y - Screen.height) * scale) / 2;
 	}
 
 	void Awake()

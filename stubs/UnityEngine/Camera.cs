@@ -24,10 +24,15 @@ namespace UnityEngine
 			get { return pixelRect.width / pixelRect.height; }
 		}
 
+		Vector2 targetSize
+		{
+			get { return target != null ? new Vector2(target.width, target.height) : new Vector2(Screen.width, Screen.height); }
+		}
+
 		public Rect pixelRect
 		{
-			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
+			get { return new Rect(rect.x * targetSize.x, rect.y * targetSize.y, rect.width * targetSize.x, rect.height * targetSize.y); }
+			set { rect = new Rect(value.x / targetSize.x, value.y / targetSize.y, value.width / targetSize.x, value.height / targetSize.y); }
 		}
 
 		public int pixelWidth
@@ -72,6 +77,7 @@ namespace UnityEngine
 			customProjection = false;
 		}
 
+		// The aspect always follows the pixel rect of the screen or the target texture, so no set aspect is left to drop.
 		public void ResetAspect()
 		{
 		}

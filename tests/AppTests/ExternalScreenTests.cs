@@ -86,6 +86,21 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void ATapOnALabelSelectsItsBodyThroughTheCropTheDeviceShows()
+		{
+			Run((start, changes) =>
+			{
+				ExternalDisplay.Connect(1920, 1080);
+				start.Frames(150);
+				// The device shows the display's texture cropped to its own 4:3: 1080 texture pixels in 768.
+				Vector2 tap = (Vector2)GameObject.Find("/Sun/target").transform.position / (1080f / 768) + new Vector2(512, 384);
+				Input.Drag(tap, tap, 1);
+				start.Frames(2);
+				Assert.Equal("Sun", SolarSystem.Instance.SelectedPlanet.name);
+			});
+		}
+
+		[Fact]
 		public void StereoTvSplitsTheEyesOnTheDisplayAndEndsWhenItIsPulledOut()
 		{
 			Run((start, changes) =>
