@@ -376,6 +376,10 @@ namespace UnityEngine
 				case "type":
 					TouchScreenKeyboard.Type(string.Join(" ", line.Skip(2)));
 					break;
+				case "link":
+					foreach (MonoBehaviour m in Live())
+						Call(m, "TapLink", string.Join(" ", line.Skip(2)));
+					break;
 				case "dump":
 					Dump();
 					break;

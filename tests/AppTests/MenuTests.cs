@@ -55,6 +55,15 @@ namespace AppTests
 			return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().First(c => c.isActiveAndEnabled && c.name == name);
 		}
 
+		/// Names links of the shown page from an input file, one a frame.
+		static void Links(params string[] texts)
+		{
+			string input = Path.Combine(Application.persistentDataPath, "input.txt");
+			int frame = Time.frameCount;
+			File.WriteAllLines(input, texts.Select((text, i) => frame + 1 + i + " link " + text));
+			Player.Run(new[] { "--frames", (frame + texts.Length).ToString(), "--input", input });
+		}
+
 		[Fact]
 		public void TheMenuShowsTheSectionsAndItemsOfMenuJson()
 		{
@@ -144,15 +153,15 @@ namespace AppTests
 				WebView page = menu.GetChild<WebView>("WebView");
 				Assert.Contains("Credits Version " + new HtmlProvider().GetVersionString(), page.Text);
 				Assert.DoesNotContain("%", page.Text);
-				Assert.True(page.TapLink("ESA"));
+				Links("ESA");
 				Assert.Contains("OpenURL http://www.esa.int", start.Log);
 
 				Tap(start, menu.GetChild<NavigationBar>("ItemBar").GetChild<Button>("BackButton"));
 				Tap(start, Shown("Feedback"));
 				Assert.StartsWith("Feedback Tell us", page.Text);
-				Assert.True(page.TapLink("Write to us"));
+				Links("Write to us", "ESA");
 				Assert.Contains("Share e-mail to=support@vendor.example subject=Support attachment= body=OS: ", start.Log);
-				Assert.False(page.TapLink("ESA"));
+				Assert.Equal(start.Log.IndexOf("OpenURL"), start.Log.LastIndexOf("OpenURL"));
 			}
 		}
 

@@ -45,11 +45,11 @@ namespace Evrerel.Interface
 
 		/// <summary>
 		/// A tap on the link that shows this text. Its address, relative to LocalHtmlPath, goes to OnUrlLoading;
-		/// when that lets it through, the view loads the local page there. False when the page has no such link.
+		/// when that lets it through, the view loads the local page there. False when the shown page has no such link.
 		/// </summary>
 		public bool TapLink(string text)
 		{
-			foreach (Match link in Regex.Matches(html ?? "", "<a\\s[^>]*href=\"([^\"]*)\"[^>]*>(.*?)</a>", RegexOptions.Singleline))
+			foreach (Match link in Regex.Matches(visible ? html ?? "" : "", "<a\\s[^>]*href=\"([^\"]*)\"[^>]*>(.*?)</a>", RegexOptions.Singleline))
 			{
 				if (PlainText(link.Groups[2].Value) != text)
 					continue;
