@@ -427,6 +427,8 @@ public class CameraManager : BaseCameraManager
             TurnStereoTvOff();
         }
 
+        cameraManagerDisplayMode = mode;
+
         if (mode == Evrerel.SolarWalk.States.DisplayMode.Anaglyph)
         {
             TurnAnaglyphOn();
@@ -435,8 +437,6 @@ public class CameraManager : BaseCameraManager
         {
             TurnStereoTvOn();
         }
-
-        cameraManagerDisplayMode = mode;
     }
 
     private void PrepareAnaglyphCamera(ref Camera sideCamera, bool isLeftSide)

@@ -69,6 +69,20 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void StereoTvGivesItsNewEyeCamerasTheSmallFrustumAsItTurnsOn()
+		{
+			using (Start start = new Start())
+			{
+				start.Boot();
+				start.Frames(150);
+				States.displayMode = States.DisplayMode.StereoTV;
+				SolarSystem.Instance.UpdateDisplayMode();
+				Assert.Equal(Cameras.StarCamera.projectionMatrix, Cameras.Main.Left.projectionMatrix);
+				Assert.Equal(Cameras.StarCamera.projectionMatrix, Cameras.Main.Right.projectionMatrix);
+			}
+		}
+
+		[Fact]
 		public void StereoTvTurnsOffWithNoExternalScreenEverConnected()
 		{
 			using (Start start = new Start())
