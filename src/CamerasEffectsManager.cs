@@ -405,11 +405,12 @@ public class CamerasEffectsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabled so it is only drawn by this manager. The list is kept sorted by depth.
+    /// Disabled while effects are active, so it is only drawn by this manager. The list is kept
+    /// sorted by depth.
     /// </summary>
     public void AddMainCamera(Camera camera)
     {
-        camera.enabled = false;
+        camera.enabled = !isVisualEffectsActiveHDR && !isVisualEffectsActiveBlur;
         mainCameras.Add(camera);
         mainCameras.Sort((x, y) => x.depth.CompareTo(y.depth));
     }

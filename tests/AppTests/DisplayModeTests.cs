@@ -45,6 +45,28 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void WithoutBlurTheAnaglyphEyeCamerasDrawThemselves()
+		{
+			int blur = FeaturesAvailability.UseBlur;
+			FeaturesAvailability.UseBlur = 0;
+			try
+			{
+				using (Start start = new Start())
+				{
+					start.Boot();
+					start.Frames(150);
+					Switch(start, States.DisplayMode.Anaglyph);
+					Assert.True(GameObject.Find("MainCameraAnaglyphLeft").GetComponent<Camera>().enabled);
+					Assert.True(GameObject.Find("MainCameraAnaglyphRight").GetComponent<Camera>().enabled);
+				}
+			}
+			finally
+			{
+				FeaturesAvailability.UseBlur = blur;
+			}
+		}
+
+		[Fact]
 		public void EachModeReplacesTheRigBeforeIt()
 		{
 			using (Start start = new Start())
