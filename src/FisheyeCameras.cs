@@ -154,7 +154,7 @@ public class FisheyeCameras : MonoBehaviour {
 
 	void Update () {
 		// All four cameras share one near value, so leftCamera stands for the whole rig.
-		if( GetComponent<Camera>().nearClipPlane!= leftCamera.nearClipPlane)
+		if( GetComponent<Camera>() !=null && GetComponent<Camera>().nearClipPlane!= leftCamera.nearClipPlane)
 		{
 			UpdateZnear();
 		}

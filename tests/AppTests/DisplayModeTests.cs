@@ -105,6 +105,18 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void AFisheyeRigOnAnObjectWithoutACameraRunsItsFrames()
+		{
+			using (Start start = new Start())
+			{
+				start.Boot();
+				new GameObject("Fisheye").AddComponent<FisheyeCameras>();
+				start.Frames(2);
+				Assert.Equal(0, start.Count("Exception"));
+			}
+		}
+
+		[Fact]
 		public void StereoTvTurnsOffWithNoExternalScreenEverConnected()
 		{
 			using (Start start = new Start())
