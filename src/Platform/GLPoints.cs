@@ -17,9 +17,10 @@ namespace Platform
 			case RuntimePlatform.OSXPlayer:
 				_impl = new Platform.Mac.GLPointsImpl();
 				break;
-			// No renderer is assigned on iPhone, so _impl stays null there and any call through
-			// this class throws.
+			// There is no point renderer for iPhone here, so it gets the empty one, as other
+			// platforms do.
 			case RuntimePlatform.IPhonePlayer:
+				_impl = new GLPointsImplNULL();
 				break;
 			case RuntimePlatform.Android:
 				if (FeaturesAvailability.SupportVertexProgram) {
