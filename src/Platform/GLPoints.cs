@@ -48,10 +48,14 @@ namespace Platform
             IntPtr colorsPtr = colorsHandle.AddrOfPinnedObject();
 			IntPtr sizesPtr = sizesHandle.AddrOfPinnedObject();
 			
-			PointRendererArrays ret = _impl.GenerateArrays(verticesPtr, colorsPtr, sizesPtr, vertices.Length);
-			verticesHandle.Free();
-			colorsHandle.Free();
-			sizesHandle.Free();
+			PointRendererArrays ret;
+			try {
+				ret = _impl.GenerateArrays(verticesPtr, colorsPtr, sizesPtr, vertices.Length);
+			} finally {
+				verticesHandle.Free();
+				colorsHandle.Free();
+				sizesHandle.Free();
+			}
 			
 			return ret;
 		}
@@ -79,15 +83,21 @@ namespace Platform
 		public static void UpdatePointColor(PointRendererArrays arrays, int index, ColorByte[] colors) {
 			GCHandle colorsHandle = GCHandle.Alloc(colors, GCHandleType.Pinned);
 			IntPtr colorsPtr = colorsHandle.AddrOfPinnedObject();
-			_impl.UpdatePointColor(arrays, index, colorsPtr);
-			colorsHandle.Free();
+			try {
+				_impl.UpdatePointColor(arrays, index, colorsPtr);
+			} finally {
+				colorsHandle.Free();
+			}
 		}
 		
 		public static void UpdatePointPosition(PointRendererArrays arrays, int index, float[] positions) {
 			GCHandle positionsHandle = GCHandle.Alloc(positions, GCHandleType.Pinned);
 			IntPtr positionsPtr = positionsHandle.AddrOfPinnedObject();
-			_impl.UpdatePointPosition(arrays, index, positionsPtr);
-			positionsHandle.Free();
+			try {
+				_impl.UpdatePointPosition(arrays, index, positionsPtr);
+			} finally {
+				positionsHandle.Free();
+			}
 		}
 	}
 }
