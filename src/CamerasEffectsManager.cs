@@ -172,6 +172,11 @@ public class CamerasEffectsManager : MonoBehaviour
             RenderTexture.ReleaseTemporary(rt);
             rt = null;
         }
+        if (blurRT != null)
+        {
+            RenderTexture.ReleaseTemporary(blurRT);
+            blurRT = null;
+        }
     }
 
     private void DisableAllEffects()
@@ -423,12 +428,14 @@ public class CamerasEffectsManager : MonoBehaviour
 
     public void AddPreBlurCamera(Camera camera)
     {
+        camera.enabled = !isVisualEffectsActiveHDR && !isVisualEffectsActiveBlur;
         preBlurCameras.Add(camera);
         preBlurCameras.Sort((x, y) => x.depth.CompareTo(y.depth));
     }
 
     public void RemovePreBlurCamera(Camera camera)
     {
+        camera.enabled = true;
         preBlurCameras.Remove(camera);
     }
 
