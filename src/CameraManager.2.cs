@@ -154,7 +154,13 @@ public class CameraManager : BaseCameraManager
         _deviceCameras = new List<Camera>(_externalCameras);
         _deviceCameras.Add(InterfaceCamera);
         if (ExternalScreenManager.HasExternalTexture) UpdateExternalCameras(ExternalScreenManager.externalTexture);
+    }
 
+    /// <summary>
+    /// The handlers are added on each enable, as OnDisable removes them.
+    /// </summary>
+    private void OnEnable()
+    {
         SunEffectManager.Instance.EffectActive += EnableSunEffect;
         SunEffectManager.Instance.ObjectChanged +=
             SetSurfaceEffectParams;
