@@ -21,6 +21,10 @@ public class CameraRenderTexture : MonoBehaviour {
 		material = new Material(Shader.Find("Unlit/Texture"));
 		thisCamera.cullingMask = 0;
 	}
+	
+	private void OnDestroy(){
+		Destroy(material);
+	}
 		
 	private void OnPostRender () {
 		// determine the aspect ratio of the texture we will be rendering to

@@ -229,7 +229,7 @@ public class MovieInterface : Control
 	{
 		if (focus == true)
 		{
-			AndroidJavaObject plugin = new AndroidJavaObject("com.vitotechnology.plugin.FullscreenPlugin");
+			using AndroidJavaObject plugin = new AndroidJavaObject("com.vitotechnology.plugin.FullscreenPlugin");
 			if (plugin != null)
 				plugin.Call("SetFullscreen", true);
 				

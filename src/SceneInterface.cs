@@ -153,7 +153,7 @@ public class SceneInterface : Control, IInterfaceObject
 	{
 		if(focus)
 		{
-			AndroidJavaObject processor = new AndroidJavaObject("com.vitotechnology.plugin.FullscreenPlugin");
+			using AndroidJavaObject processor = new AndroidJavaObject("com.vitotechnology.plugin.FullscreenPlugin");
 			processor?.Call("SetFullscreen", true);
 		}
 	}

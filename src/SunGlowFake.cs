@@ -84,12 +84,14 @@ public class SunGlowFake : MonoBehaviour
         if (glow1ObjectR != null)
 		{
 			glow1ObjectR.SetActive(false);
+            Destroy(glow1ObjectR.GetComponent<Renderer>().sharedMaterial);
             Destroy(glow1ObjectR);
             glow1ObjectR = null;
 		}
 		if (glow2ObjectR != null)
 		{
 			glow2ObjectR.SetActive(false);
+			Destroy(glow2ObjectR.GetComponent<Renderer>().sharedMaterial);
 			Destroy(glow2ObjectR);
 			glow2ObjectR = null;
 		}			
@@ -151,8 +153,10 @@ public class SunGlowFake : MonoBehaviour
 			if (glow1ObjectR == null) return;
 			glow1ObjectR.SetActive(false);
 			glow2ObjectR.SetActive(false);
+			Destroy(glow1ObjectR.GetComponent<Renderer>().sharedMaterial);
 			Destroy(glow1ObjectR);
 			glow1ObjectR = null;
+			Destroy(glow2ObjectR.GetComponent<Renderer>().sharedMaterial);
 			Destroy(glow2ObjectR);
 			glow2ObjectR = null;
 			
