@@ -11,17 +11,21 @@ public class CountInstance : MonoBehaviour {
 	// constructor       
 	public CountInstance() {
 		string thisName = GetType ().Name;
-		if (!instanceCount.ContainsKey (thisName)) {
-			instanceCount [thisName] = 0;
+		lock (instanceCount) {
+			if (!instanceCount.ContainsKey (thisName)) {
+				instanceCount [thisName] = 0;
+			}
+			instanceCount [thisName]++;
+			Debug.Log (thisName + " constructor count = " + instanceCount [thisName]);
 		}
-		instanceCount [thisName]++;
-		Debug.Log (thisName + " constructor count = " + instanceCount [thisName]);
 	}
 
 	// destructor
 	~CountInstance() {
 		string thisName = GetType ().Name;
-		instanceCount [thisName]--;
-		Debug.Log (thisName + " destructor count = " + instanceCount [thisName]);
+		lock (instanceCount) {
+			instanceCount [thisName]--;
+			Debug.Log (thisName + " destructor count = " + instanceCount [thisName]);
+		}
 	}
 }

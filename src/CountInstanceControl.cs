@@ -11,17 +11,21 @@ public class CountInstanceControl : Control {
 	// constructor       
 	public CountInstanceControl() {
 		string thisName = GetType ().Name;
-		if (!instanceCount.ContainsKey (thisName)) {
-			instanceCount [thisName] = 0;
+		lock (instanceCount) {
+			if (!instanceCount.ContainsKey (thisName)) {
+				instanceCount [thisName] = 0;
+			}
+			instanceCount [thisName]++;
+			UnityEngine.Debug.Log (thisName + " constructor count = " + instanceCount [thisName]);
 		}
-		instanceCount [thisName]++;
-		UnityEngine.Debug.Log (thisName + " constructor count = " + instanceCount [thisName]);
 	}
 
 	// destructor
 	~CountInstanceControl() {
 		string thisName = GetType ().Name;
-		instanceCount [thisName]--;
-		UnityEngine.Debug.Log (thisName + " destructor count = " + instanceCount [thisName]);
+		lock (instanceCount) {
+			instanceCount [thisName]--;
+			UnityEngine.Debug.Log (thisName + " destructor count = " + instanceCount [thisName]);
+		}
 	}
 }

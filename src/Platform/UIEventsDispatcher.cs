@@ -47,8 +47,9 @@ public abstract class UIEventsDispatcher
 	/// invoked once.
 	/// </summary>
 	public static void OnApplicationDidBecomeActiveEvent() {
-        if (applicationDidBecomeActiveEvent != null) {
-			applicationDidBecomeActiveEvent();
+		DispatcherEvent handler = applicationDidBecomeActiveEvent;
+        if (handler != null) {
+			handler();
 		}
 	}
 }
