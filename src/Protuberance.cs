@@ -117,7 +117,7 @@ public class Protuberance : MonoBehaviour {
             } else {
                 var sh = Shader.Find("Proto");
                 spMainRenderer.material.shader = sh;
-                spMain.gameObject.layer = 0;
+                spMain.gameObject.layer = gameObject.layer;
                 spAnaglyph.gameObject.SetActive(false);
             }
         }

@@ -212,9 +212,10 @@ public class TouchEvents : MonoBehaviour
 					}
 					if (mouseOnMove == false && Input.GetMouseButton(0))
 					{
-						// The first frame with the button pressed only records the position;
-						// movement is reported from the next frame.
+						// The first frame with the button pressed only records the position and
+						// time; movement is reported from the next frame.
 						lastMousePosition = Input.mousePosition;
+						lastMousePositionTime = Time.time;
 						mouseOnMove = true;
 					}
 					if (mouseOnMove == true && !Input.GetMouseButton(0))
