@@ -679,8 +679,7 @@ public class PlanetLoader {
             40,
             40f,
             true);
-        // Unlike the other satellites, this one gets no getTLEStrings call, so its tle1 and tle2
-        // stay unset.
+        sOrbit6.getTLEStrings(out sat27424.tle1, out sat27424.tle2);
         sat27424.minCameraDistanceToPlanet = 5f;
         sat27424.maxJDPerSecond = 0.005f;
         
@@ -923,10 +922,8 @@ public class PlanetLoader {
             int starCount2 = Convert.ToInt32(streamReader.ReadLine());
             int starCount = starCount1 + starCount2;
             var result = new List<StarInfo>(starCount);
-            // Numbers are parsed with the current culture's format. On a system that uses a comma
-            // as the decimal separator, a file written with dots will parse differently or throw,
-            // so the file and the culture must agree.
-            var numberFormat = CultureInfo.CurrentCulture.NumberFormat;
+            // The file writes numbers with dots, so they are parsed the same on any culture.
+            var numberFormat = CultureInfo.InvariantCulture.NumberFormat;
             for (int starIndex = 0; starIndex < starCount; ++starIndex) {
                 // The name line is read only to advance the reader. Stars get a generated "star" +
                 // index id instead, so a name line must still be present for every record.

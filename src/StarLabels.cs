@@ -262,7 +262,7 @@ public class StarLabels : MonoBehaviour
 				{
 					int otherId = index;
 					Vector3 currentSunStarPosCurDiff = _starInfos[id].Position - _starInfos[otherId].Position;
-			        Vector3 middlePos = (_starInfos[id].Position + _starInfos[id].Position)/2 - _starInfos[index].Position;
+			        Vector3 middlePos = (_starInfos[id].Position + _starInfos[otherId].Position)/2 - _starInfos[index].Position;
 
 	                float currentSunStarPositionDiffdMagnitude = currentSunStarPosCurDiff.magnitude;
 	                float middlePosMagnitude = middlePos.magnitude;

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Evrerel.Astronomy;
 using UnityEngine;
 using Xunit;
@@ -25,6 +27,8 @@ namespace AppTests
 				Assert.Equal("Saturn", SolarSystem.Instance.SelectedPlanet.name);
 				var names = SolarSystem.Instance.AllPlanets.Select(p => p.name).ToList();
 				Assert.Empty(Bodies.Except(names));
+				ColorByte sirius = SolarSystem.Instance.pointsManager.starsPointsData.Colors[1];
+				Assert.Equal(new Color(sirius.r / 255f, sirius.g / 255f, sirius.b / 255f), SolarSystem.Instance.AllStars[1].CaptionColor);
 			}
 		}
 
@@ -44,6 +48,28 @@ namespace AppTests
 				Vector3 seen = saturn.LastPosition - sun.LastPosition;
 				Vector3 expected = PrimaryPlanets.saturn.GetPosition(TimeMachineManager.JD);
 				Assert.True(Vector3.Angle(seen, expected) < 0.1f);
+			}
+		}
+
+		[Fact]
+		public void StarsReadTheSameOnACultureWithADecimalComma()
+		{
+			FieldInfo cache = typeof(PlanetLoader).GetField("_starInfos", BindingFlags.NonPublic | BindingFlags.Static);
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			try
+			{
+				CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+				cache.SetValue(null, null);
+				StarInfo vega = PlanetLoader.StarInfos[5];
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				cache.SetValue(null, null);
+				Assert.Equal(vega.Position, PlanetLoader.StarInfos[5].Position);
+				Assert.Equal(vega.Radius, PlanetLoader.StarInfos[5].Radius);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+				cache.SetValue(null, null);
 			}
 		}
 
