@@ -274,6 +274,7 @@ public class Planet : MonoBehaviour, IInfoObject {
                 shaderString = shaderString.Remove(shaderString.IndexOf("Gloss"), 5);
             }
         }
+        Object.DestroyObject(MainMaterialRight);
         MainMaterialRight = new Material(MainMaterial);
 
         MainMaterial.shader = Shader.Find(shaderString + "_L");
@@ -469,12 +470,12 @@ public class Planet : MonoBehaviour, IInfoObject {
             surfaceRightRenderer.sharedMaterial = MainMaterialRight;
         }
         _needTexture[i] = false;
-        if (isNative && _currentTextureName[i] != null && _currentTextureIndex[i] != -1) {
+        if (_currentTextureName[i] != null && _currentTextureIndex[i] != -1) {
             tManager.RemoveRef(_currentTextureName[i], TextureDesiredSizes[_currentTextureIndex[i]]);
         }
-        // From here the slot's pending request counts as the held texture.
+        // From here the slot's pending request counts as the held texture; a direct one holds no count.
         _currentTextureName[i] = _newTextureName[i];
-        _currentTextureIndex[i] = _newTextureIndex[i];
+        _currentTextureIndex[i] = isNative ? _newTextureIndex[i] : -1;
     }
 
     void Update() {
@@ -1125,7 +1126,7 @@ public class Planet : MonoBehaviour, IInfoObject {
     /// </summary>
     public void UpdatePosition(double jd, Planet selectedPlanet) {
         Planet p = selectedPlanet;
-        while (p.ParentPlanet != null && p.ParentPlanet.name != "sun") {
+        while (p.ParentPlanet != null && p.ParentPlanet.name != "Sun") {
             p = p.ParentPlanet;
         }
         UpdatePositionRecursive(jd, -p.GetRealPositionByJD(jd));

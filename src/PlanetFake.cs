@@ -197,6 +197,7 @@ public class PlanetFake : MonoBehaviour {
                 material.SetTexture("_" + _textureString[i] + "Tex", null);
             }
         }
+        Destroy(material);
 	}
 
     public void UpdateMesh(float planetScreenSize) {
@@ -361,7 +362,7 @@ public class PlanetFake : MonoBehaviour {
         //Place atmosphere   
         if (_atmosphereTransform != null) {
             // Placement needs the camera outside the surface.
-            if (cameraDistance > 0 && cameraDistance > surfaceScale) {
+            if (cameraDistance > 0 && cameraDistance > radius) {
                     PlaceObjectBeforeCamByTangent(radius, radius*0.2f, cameraPos, cameraDistance, _atmosphereTransform);
 
                 //ATMOSPHERE SCALING (clouds stratifield now)

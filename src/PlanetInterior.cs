@@ -31,9 +31,10 @@ public class PlanetInterior
             // The child node names use the planet name with its first letter upper-cased, while
             // the resource path keeps the name as given.
             string name = char.ToUpper(ownerPlanet.name[0]) + ownerPlanet.name.Substring(1);
-            _interior = (GameObject)Object.Instantiate(Resources.Load("PlanetSection/" + ownerPlanet.name + "/dissection"));
-            if (_interior == null)
+            Object section = Resources.Load("PlanetSection/" + ownerPlanet.name + "/dissection");
+            if (section == null)
                 return;
+            _interior = (GameObject)Object.Instantiate(section);
             _interiorTransform = _interior.transform;
             _interiorTransform.parent = ownerPlanet.TiltTransform;
             _interiorTransform.localPosition = Vector3.zero;
@@ -42,7 +43,7 @@ public class PlanetInterior
             _interiorOuter = _interior.transform.FindChild(name).gameObject;
             _interiorOuterSector = _interior.transform.FindChild(name + "_Outer_Sector").gameObject;
 
-            Material[] materials = _interiorOuter.GetComponent<Renderer>().materials;
+            Material[] materials = _interiorOuter.GetComponent<Renderer>().sharedMaterials;
 
             for (int i = 0; i < materials.Length; ++i )
             {

@@ -99,7 +99,7 @@ public static class PlanetUtils {
     // The return value is the fraction of the sun left uncovered, used as a light factor.
     return (anglec > angsh + anglep)  
       ? (anglec + angsh - anglep) / (2 * anglec)
-        : (anglec - anglep) / (anglec);
+        : Mathf.Max(0.0f, (anglec - anglep) / (anglec));
   }
 
   public static string GetTextureName(string TextureBaseName,

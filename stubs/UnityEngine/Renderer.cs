@@ -21,6 +21,7 @@ namespace UnityEngine
 
 		public Material[] sharedMaterials
 		{
+			get { return (Material[])materialList.Clone(); }
 			set { materialList = (Material[])value.Clone(); }
 		}
 

@@ -1,6 +1,8 @@
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using Evrerel;
 using Evrerel.Astronomy;
 using UnityEngine;
 using Xunit;
@@ -48,6 +50,13 @@ namespace AppTests
 				Vector3 seen = saturn.LastPosition - sun.LastPosition;
 				Vector3 expected = PrimaryPlanets.saturn.GetPosition(TimeMachineManager.JD);
 				Assert.True(Vector3.Angle(seen, expected) < 0.1f);
+
+				// Selecting Titan keeps Saturn's system at the origin, and the Sun where the frame put it.
+				TimeMachineManager.SetJDSpeedAndMode(0, 0);
+				start.Frames(2);
+				Vector3 sunAt = sun.LastPosition;
+				SolarSystem.Instance.SetSelectedPlanet(SolarSystem.Instance.GetPlanetByName("Titan"), false, false);
+				Assert.True((sun.LastPosition - sunAt).magnitude < 1e-4f * sunAt.magnitude);
 			}
 		}
 
@@ -70,6 +79,35 @@ namespace AppTests
 			{
 				CultureInfo.CurrentCulture = culture;
 				cache.SetValue(null, null);
+			}
+		}
+
+		[Fact]
+		public void APlanetWiderThanTheSunLeavesNoLightButNotLessThanNone()
+		{
+			Vector3 flare = Vector3.zero;
+			float light = PlanetUtils.CalculateSunIntersection(0.5f, new Vector3(0.3f, 0, 10), new Vector3(0, 0, 100), Vector3.zero, 100, 1, ref flare);
+			Assert.Equal(0f, light);
+		}
+
+		[Fact]
+		public void ABlurredTextureFromTheResourcesLetsTheSharpOneGo()
+		{
+			using (Start start = new Start())
+			{
+				start.Boot();
+				start.Frames(150);
+				SolarSystem.Instance.SetSelectedPlanet(SolarSystem.Instance.mars, false, false);
+				start.Frames(30);
+				string sharp = Path.Combine(Application.streamingAssetsPath, "ETCTextures/Main/Mars00");
+				int[] sizes = { 256, 512, 1024, 2048 };
+				Assert.Contains(sizes, size => TextureManager.Instance.GetTextureSimple(sharp, size) != null);
+				Player.RegisterView("PlanetTextures/Main/Mars01", () => new Texture2D(256, 256));
+				TimeMachineManager.Now = false;
+				TimeMachineManager.SetJDSpeedAndMode(2, 0);
+				start.Frames(30);
+				Assert.Equal(1, SolarSystem.Instance.mars.BlurIndex);
+				Assert.DoesNotContain(sizes, size => TextureManager.Instance.GetTextureSimple(sharp, size) != null);
 			}
 		}
 
