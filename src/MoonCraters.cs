@@ -119,6 +119,7 @@ public class MoonCraters : MonoBehaviour
                 _inactiveSprites.Add(locs[i].simpleSprite);
                 locs[i].textMesh = null;
                 locs[i].simpleSprite = null;
+                locs[i].collider = null;
             }
             locs[i].scale = 0f;
         }
@@ -253,7 +254,7 @@ public class MoonCraters : MonoBehaviour
 
                 // Text bounds change with the text, so the collider is fetched and resized only
                 // after the text is set.
-                if(locs[i].textMesh.text != locs[i].name)
+                if(locs[i].collider == null || locs[i].textMesh.text != locs[i].name)
                 {
                     locs[i].textMesh.text = Localization.Localize(locs[i].name);
                     var box = locs[i].textMesh.transform.parent.gameObject;

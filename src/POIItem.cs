@@ -52,6 +52,8 @@ public class POIItem : MonoBehaviour {
         Mesh m = spriteText.mesh;
         if (m == null) {
             Debug.Log("MESH IS NULL (" + data.name + ")");
+            spriteText.isPlaneMesh = true;
+            return;
         }        
         float lambda0 = lon * Mathf.Deg2Rad;
         float phi0 = lat * Mathf.Deg2Rad;

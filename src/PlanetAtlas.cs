@@ -84,8 +84,10 @@ public class PlanetAtlas {
                 _catData[_data[i].kind].fdIndexes.Add(i);
             }
         }
-        catch (System.IO.FileLoadException e) {
+        catch (System.IO.IOException e) {
             Debug.Log("ERROR: LoadAtlas FileNotLoaded with exception" + e);
+            _data = new FeatureData[0];
+            _catData = new Category[0];
         }
     }
 

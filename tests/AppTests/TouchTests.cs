@@ -225,6 +225,12 @@ namespace AppTests
 				Assert.Null(atlas.GetFeatureDataByName("Nowhere").name);
 				foreach (string body in new[] { "Mars", "Venus", "Earth" })
 					Assert.True(solarSystem.GetPlanetByName(body).atlas.FeatureDataCount > 10);
+
+				// A body with no atlas file gets an empty atlas.
+				PlanetAtlas none = new PlanetAtlas();
+				none.LoadAtlas(solarSystem.GetPlanetByName("Jupiter"));
+				Assert.Equal(0, none.FeatureDataCount);
+				none.UpdatePOIItems();
 			}
 		}
 	}
