@@ -83,13 +83,17 @@ public class PictureItem : MonoBehaviour
         }
         PictureItemStorage.DeactivateItem(this);
 
+        // The texture that GetMainTexID made goes with the item's use; the next use makes its own.
+        if (!isDummy)
+            Destroy(main.material.mainTexture);
         isDummy = true;
     }
 
 	public void Update()
 	{
         Vector2 sz = GetItemSize(identificator);
-        if (sz != _size)
+        bool resized = sz != _size;
+        if (resized)
         {
             _size = sz;
 
@@ -114,7 +118,8 @@ public class PictureItem : MonoBehaviour
 		transform.localPosition = pos;
 
         float realScale = GetItemScale(identificator, false);
-        if (realScale != main.gameObject.transform.localScale.x)
+        // A new size changes the background's width, so its scale is computed again too.
+        if (realScale != main.gameObject.transform.localScale.x || resized)
         {
             main.gameObject.transform.localScale = new Vector3(realScale, realScale, realScale);
                 
@@ -136,7 +141,7 @@ public class PictureItem : MonoBehaviour
         return (Mathf.Abs(realPos.x - pos.x) < realSize.x / 2.0f && Mathf.Abs(realPos.y - pos.y) < realSize.y / 2.0f);
     }
 
-    public int GetMainTexID()
+    public System.IntPtr GetMainTexID()
     {
         if (isDummy)
         {
@@ -150,8 +155,8 @@ public class PictureItem : MonoBehaviour
         Texture2D t = (Texture2D)main.material.mainTexture;
 
         t.wrapMode = TextureWrapMode.Clamp;
-        // Returns the native GPU handle cast to int so outside code can draw straight into the
-        // texture.
-        return (int)t.GetNativeTexturePtr();
+        // Returns the native GPU handle, pointer-sized, so outside code can draw straight into
+        // the texture.
+        return t.GetNativeTexturePtr();
     }
 }

@@ -12,8 +12,9 @@ public class PictureItemStorage
 
     public static PictureItem ActivateItem(Transform parent, int id)
     {
-        // The pool grows by one new prefab instance whenever it is empty, so activation never
-        // fails for lack of items.
+        // Items destroyed with their storage by a scene load leave the pool. It grows by one new
+        // prefab instance whenever it is empty, so activation never fails for lack of items.
+        _inactive.RemoveAll(pic => !pic);
         if (_inactive.Count == 0)
         {
             GameObject picPrefab = (GameObject)Resources.Load("PictureItem");

@@ -530,13 +530,11 @@ namespace Evrerel
                 foreach (string attachmentName in attachments.Keys)
                 {
                     // "320x240" splits into 320 and 240; a name with no 'x' or more than one is
-                    // skipped entirely.
+                    // no size, but its content type is still recorded.
                     var parts = attachmentName.Split(new char[] {'x'});
-                    if (parts.Length != 2)
-                        continue;
 
                     Vector2I size = default(Vector2I);
-                    if (Int32.TryParse(parts[0], out size.x) && Int32.TryParse(parts[1], out size.y))
+                    if (parts.Length == 2 && Int32.TryParse(parts[0], out size.x) && Int32.TryParse(parts[1], out size.y))
                     {
                         attachmentsSizes.Add(size);
                     }
@@ -609,7 +607,7 @@ namespace Evrerel
         /// </summary>
         public string ImagePath(string imageId, string attachmentId)
         {
-            if (media.ContainsKey(imageId))
+            if (media.ContainsKey(imageId) && media[imageId] != null)
             {
                 return GalleryFilePath(imageId + "_" + attachmentId + media[imageId].Extension(attachmentId));
             }

@@ -60,12 +60,14 @@ namespace Evrerel
 
         /// <summary>
         /// Chains the metadata request and the attachment request, then loads the file; nothing is
-        /// reported if the file is missing.
+        /// reported if the data does not parse or the file is missing.
         /// </summary>
         public void GetTextureByMediaId(string mediaId, bool isThumb, Action<string, Texture2D> textureUpdate)
         {
             galleryProvider.RequestMediaData(mediaId, delegate(GalleryPictureData picData)
                 {
+                    if (picData == null)
+                        return;
                     galleryProvider.RequestMediaAttachment(mediaId, imageAttachment(picData, isThumb), delegate(string path)
                         {
                             if (File.Exists(path))

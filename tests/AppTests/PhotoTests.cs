@@ -52,8 +52,8 @@ namespace AppTests
 			Player.Run(new[] { "--input", file, "--frames", (Time.frameCount + 10).ToString() });
 		}
 
-		[Fact]
-		public void EarthsInfoPanelListsItsGalleryLoadsTheThumbnailsAndATapDownloadsThePicture()
+		/// Serves Earth's gallery of two pictures (the second's data as given) and opens Earth's info panel.
+		void OpenEarthsGallery(string earth2 = null)
 		{
 			// The gallery's singletons would keep an earlier test's cache folder and downloads.
 			typeof(Evrerel.GalleryProvider).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -63,15 +63,34 @@ namespace AppTests
 			foreach (string id in new[] { "earth-1", "earth-2" })
 			{
 				served.Serve("gallery.example/-/" + id, "{\"_id\":\"" + id + "\",\"data\":{\"name\":\"" + id + "\"},"
-					+ "\"_attachments\":{\"240x180\":{\"content_type\":\"image/png\"},\"1024x768\":{\"content_type\":\"image/png\"}}}");
+					+ "\"_attachments\":{\"240x180\":{\"content_type\":\"image/png\"},\"1024x768\":{\"content_type\":\"image/png\"},\"original\":{\"content_type\":\"image/jpeg\"}}}");
 				served.Serve("gallery-cdn.example/gallery-v2/" + id + "/240x180", Png(240, 180));
 				served.Serve("gallery-cdn.example/gallery-v2/" + id + "/1024x768", Png(1024, 768));
 			}
+			if (earth2 != null)
+				served.Serve("gallery.example/-/earth-2", earth2);
 			SolarSystem solarSystem = SolarSystem.Instance;
 			solarSystem.SetSelectedPlanet(solarSystem.GetPlanetByName("Earth"), false, false);
 			start.Frames(10);
 			Tap(GameObject.Find("/SolarWalkUI/DynamicLabel/RightButton"));
 			start.Frames(60);
+		}
+
+		/// The back key closes the info panel, and a tap on the label's button opens it again.
+		void ReopenInfo()
+		{
+			string file = Path.Combine(Application.DataRoot, "input.txt");
+			File.WriteAllText(file, (Time.frameCount + 1) + " back");
+			Player.Run(new[] { "--input", file, "--frames", (Time.frameCount + 100).ToString() });
+			Tap(GameObject.Find("/SolarWalkUI/DynamicLabel/RightButton"));
+			start.Frames(60);
+		}
+
+		[Fact]
+		public void EarthsInfoPanelListsItsGalleryLoadsTheThumbnailsAndATapDownloadsThePicture()
+		{
+			OpenEarthsGallery();
+			Assert.EndsWith("earth-1_original.jpg", Evrerel.GalleryProvider.Instance.ImagePath("earth-1", "original"));
 
 			Sprite[] thumbs = GameObject.Find("/PanelManager/InfoView/Gallery").GetComponentsInChildren<Sprite>();
 			Assert.Equal(new[] { "thumb0", "thumb1" }, thumbs.Select(t => t.name));
@@ -79,6 +98,38 @@ namespace AppTests
 			Tap(GameObject.Find("button1"));
 			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "Gallery", "earth-2_1024x768.png")));
 			Assert.Equal(1024, GameObject.Find("/PanelManager/InfoView/Pic1/main").GetComponent<ConstSprite>().material.mainTexture.width);
+		}
+
+		[Fact]
+		public void APictureWhoseDataDoesNotParseLeavesTheOtherThumbnailsAndTheirPictures()
+		{
+			OpenEarthsGallery("{");
+			ReopenInfo();
+			Sprite[] thumbs = GameObject.Find("/PanelManager/InfoView/Gallery").GetComponentsInChildren<Sprite>();
+			Assert.Equal(new[] { "thumb0", "thumb1" }, thumbs.Select(t => t.name));
+			Tap(GameObject.Find("button1"));
+			Assert.DoesNotContain("Exception", start.Log);
+			Tap(GameObject.Find("button0"));
+			Assert.Equal(1024, GameObject.Find("/PanelManager/InfoView/Pic0/main").GetComponent<ConstSprite>().material.mainTexture.width);
+		}
+
+		[Fact]
+		public void APooledPictureDropsItsDrawnTextureAndASceneLoadLeavesThePoolUsable()
+		{
+			OpenEarthsGallery();
+			Tap(GameObject.Find("button1"));
+			PictureItem picture = GameObject.Find("/PanelManager/InfoView/Pic1").GetComponent<PictureItem>();
+			picture.GetMainTexID();
+			Texture drawn = picture.main.material.mainTexture;
+			Tap(GameObject.Find("button0"));
+			Assert.False(drawn);
+
+			ReopenInfo();
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Solar Walk");
+			start.Frames(150);
+			OpenEarthsGallery();
+			Tap(GameObject.Find("button0"));
+			Assert.NotNull(GameObject.Find("/PanelManager/InfoView/Pic0/main"));
 		}
 
 		[Fact]

@@ -83,7 +83,7 @@ namespace Evrerel.SolarWalk {
 					}
 				}
 				
-				this.galleryTagsUpdated();
+				if (this.galleryTagsUpdated != null) this.galleryTagsUpdated();
 			}
 			catch (Exception)
 			{
@@ -97,9 +97,9 @@ namespace Evrerel.SolarWalk {
 			
 			if (this.galleryTags.Count == 0) 
 			{
-				// This handler is never removed, so every later tags update also reloads this
-				// gallery name.
-				this.galleryTagsUpdated += () => { this.UpdateGallery(objectGalleryName); };
+				// Replaces any earlier waiting gallery and removes itself when it runs, so only the
+				// latest gallery name loads once the tags arrive.
+				this.galleryTagsUpdated = () => { this.galleryTagsUpdated = null; this.UpdateGallery(objectGalleryName); };
 				this.UpdateGalleryTags();
 				return;
 			}

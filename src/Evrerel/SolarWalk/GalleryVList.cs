@@ -170,7 +170,8 @@ namespace Evrerel.SolarWalk
                 return;
 
             // find item
-            Control itemCtrl = GetItem(0, index / PicsInRow);
+            // The rows were built with picsInRow, which may differ from the current size's count.
+            Control itemCtrl = GetItem(0, index / Math.Max(picsInRow, 1));
             if (itemCtrl != null)
             {
                 var itemGo = itemCtrl.gameObject;
@@ -184,7 +185,8 @@ namespace Evrerel.SolarWalk
                     TextureLoader.LoadTextureDirect("file://" + thumbPath,
                         delegate(Texture2D texture)
                         {
-                            if (texture != null)
+                            // The sprite may be destroyed by the time the load finishes, as in CreateItem.
+                            if (texture != null && thumbSprite != null)
                             {
                                 Material mat = Instantiate(Resources.Load("Materials/SimpleColored")) as Material;
                                 thumbSprite.SetMaterial(mat);
