@@ -241,6 +241,8 @@ public class MenuView : Panel, IMenu
 	void CloseItemImmediately()
 	{
 		_webView.SetVisibility(false);
+		// A slide still running is dropped, so it does not finish on an item already closed.
+		_shiftAnimation = new AnimatedFloat() { OnFinish = OnAnimationFinished };
 		Shift = 0;
 		SetMainActive(true);
 		SetItemActive(false);

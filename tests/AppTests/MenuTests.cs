@@ -213,5 +213,26 @@ namespace AppTests
 				Assert.False(menu.gameObject.activeSelf);
 			}
 		}
+
+		[Fact]
+		public void TheMenuClosedDuringAPagesSlideBackOpensAgainOnItsList()
+		{
+			using (Start start = new Start())
+			{
+				MenuView menu = OpenMenu(start);
+				Vector3 credits = Shown("Credits").transform.position;
+				string input = Path.Combine(Application.persistentDataPath, "input.txt");
+				int frame = Time.frameCount;
+				// The main bar's back button is still in reach two frames into the page's slide; the back key
+				// then slides the page back while the menu closes.
+				File.WriteAllLines(input, new[] { frame + 1 + " tap " + (credits.x + 512) + " " + (credits.y + 384), frame + 3 + " tap 15 746", frame + 9 + " back" });
+				Player.Run(new[] { "--frames", (frame + 40).ToString(), "--input", input });
+				Assert.False(menu.gameObject.activeSelf);
+				Tap(start, GameObject.Find("/SolarWalkUI/MenuButton").transform);
+				Assert.DoesNotContain("Exception", start.Log);
+				Assert.True(menu.GetChild<MenuList>("MenuList").gameObject.activeSelf);
+				Assert.False(menu.GetChild<NavigationBar>("ItemBar").gameObject.activeSelf);
+			}
+		}
 	}
 }
