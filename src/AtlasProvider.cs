@@ -166,7 +166,7 @@ public class AtlasProvider
         _currentGroup = -1;
         atlasResults.Clear();
 
-        if (!searchMode)
+        if (!searchMode || CurrentAtlas == null)
             return;
 
         // compile regex pattern

@@ -133,12 +133,12 @@ public class SearchList : Evrerel.Interface.ListControl
         Texture icon = item.Icon;
         if (icon == null)
         {
-            // The icon is only ever hidden here, never shown again, so a reused row whose earlier
-            // item had no icon keeps it hidden.
             sprite.gameObject.SetActive(false);
         }
         else
         {
+            // A reused row may have hidden the icon for its earlier item.
+            sprite.gameObject.SetActive(true);
             sprite.SetTexture(icon);
         }
 

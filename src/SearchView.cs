@@ -102,6 +102,9 @@ public class SearchView : Panel
     {
         base.OnDestroy();
         editText.OnTextChanged -= OnSearchTextChanged;
+        Orientation []objects = FindObjectsOfType(typeof(Orientation)) as Orientation[];
+        if (objects.Length > 0)
+            objects[0].OrientationChanged -= ScrollToStart;
     }
 
     private void ScrollToStart()

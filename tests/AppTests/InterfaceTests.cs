@@ -113,6 +113,17 @@ namespace AppTests
 		}
 
 		[Fact]
+		public void ARowReusedForABodyWithAnIconShowsTheIcon()
+		{
+			Player.RegisterView("Textures/Interface/Search/Planets/Venussmall", () => new Texture2D(48, 48));
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Solar Walk");
+			start.Frames(150);
+			Tap("/SolarWalkUI/SearchButton");
+			Type("Venus");
+			Assert.True(Row("Venus").transform.Find("icon").gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void ABodyChosenInTheSearchIsSelectedAndThePanelCloses()
 		{
 			Tap("/SolarWalkUI/SearchButton");
