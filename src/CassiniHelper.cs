@@ -470,7 +470,7 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		if(_formMovie.starsCamera.gameObject.activeSelf != _camera2.gameObject.activeSelf) _formMovie.starsCamera.gameObject.SetActive(_camera2.gameObject.activeSelf);
 		
 		_shutter.gameObject.SetActive(false);
-		_pipStill.gameObject.SetActive(false);	
+		_pipStill.gameObject.SetActive(pip);	
 		_pipBlink.gameObject.SetActive(pip);		
 		_pipFrame.SetActive(!fullScreen);
 		

@@ -147,7 +147,7 @@ public class Movie02Helper : MonoBehaviour
         // Each blue arrow appears 5 frames after its season name hides (1680 to 1685, and so on)
         // and stays up to the end of the season section, about frame 2600.
         envBlueWinterActivity.Keys.Add(new SimpleKey<bool>((float)(1685 / fps), true));
-        envBlueWinterActivity.Keys.Add(new SimpleKey<bool>((float)(2557 / fps), false));
+        envBlueWinterActivity.Keys.Add(new SimpleKey<bool>((float)(2600 / fps), false));
         formMovie.AddObjectActivityCurve("movie/blue_win", envBlueWinterActivity);
         
         EnvelopeBoolean envBlueSpringActivity = new EnvelopeBoolean();

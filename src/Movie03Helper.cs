@@ -196,7 +196,8 @@ public class Movie03Helper : MonoBehaviour
         // penumbra shadow
         EnvelopeBoolean envPenumbraActivity = new EnvelopeBoolean();
         envPenumbraActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envPenumbraActivity.Keys.Add(new SimpleKey<bool>((float)(450 / fps), true));
+        // Shown from 400, where its alpha curve starts to fade it in.
+        envPenumbraActivity.Keys.Add(new SimpleKey<bool>((float)(400 / fps), true));
         envPenumbraActivity.Keys.Add(new SimpleKey<bool>((float)(1120 / fps), false));
         formMovie.AddObjectActivityCurve("movie/shad_penumbra", envPenumbraActivity);
 

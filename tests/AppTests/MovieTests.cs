@@ -92,6 +92,7 @@ namespace AppTests
 				Hold(start, movie, 6000 / 24f);
 				Assert.True(Shown(movie, "movie/___Earth"));
 				Assert.Equal("MainCamera2", movie.MainCameraCurrent.name);
+				Assert.True(movie.transform.Find("pip/PiPstill/PiPblink").gameObject.activeInHierarchy);
 				movie = Open(start, "Movie04");
 				Hold(start, movie, 30);
 				Assert.Equal(movie.GetComponent<Movie04Helper>().cameras[1], movie.MainCameraCurrent);
