@@ -80,6 +80,14 @@ public class MenuView : Panel, IMenu
 		shadow.transform.parent = transform;
 	}
 
+	public override void OnDestroy()
+	{
+		base.OnDestroy();
+		var orientations = FindObjectsOfType(typeof(Orientation)) as Orientation[];
+		if (_mainList != null && orientations != null && orientations.Length > 0)
+			orientations[0].OrientationChanged -= _mainList.UpdateScrollability;
+	}
+
 	public void Share()
 	{
 		var text = Localization.Localize("FACEBOOK_NAME");
