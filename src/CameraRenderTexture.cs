@@ -22,7 +22,7 @@ public class CameraRenderTexture : MonoBehaviour {
 		thisCamera.cullingMask = 0;
 	}
 	
-	private void OnDestroy(){
+	private void OnDestroy () {
 		Destroy(material);
 	}
 		
