@@ -43,8 +43,8 @@ namespace Evrerel.SolarWalk
         List<Camera> cameras;
 
 		/// <summary>
-		/// Open/close progress: 0 means fully shown, 1 means fully hidden, matching the 1 to 0
-		/// animation in Open and 0 to 1 in Close.
+		/// Open/close progress: 0 means fully hidden, 1 means fully shown, matching the 0 to 1
+		/// animation in Open and 1 to 0 in Close.
 		/// </summary>
 		float _ShiftCurrent;
         AnimatedFloat shiftAnimation = new AnimatedFloat();
@@ -478,7 +478,7 @@ namespace Evrerel.SolarWalk
                 currentPanel.DidOpen();
                 OnPanelDidOpened(currentPanel);
             };
-            // Opening animates progress from 1 (hidden) to 0 (shown) over animationTime seconds;
+            // Opening animates progress from 0 (hidden) to 1 (shown) over animationTime seconds;
             // with 0.25 it takes a quarter second.
             shiftAnimation.StartAnimation(1.0f, 0.0f, Curve.Linear, animationTime);
         }
@@ -549,7 +549,7 @@ namespace Evrerel.SolarWalk
             panel.WillClose();
             OnPanelWillClose(panel);
 
-            // Starts from fully hidden before animating 0 to 1; the value is set for listeners
+            // Starts from fully shown before animating 1 to 0; the value is set for listeners
             // before the animation takes over.
             ShiftCurrent = 1.0f;
 
@@ -565,8 +565,8 @@ namespace Evrerel.SolarWalk
                 if (panelStack.Count != 0)
                     panelStack.Pop();
 
-                // The panel below becomes current and is left at progress 1, hidden, so it does
-                // not redraw as revealed.
+                // The panel below becomes current and is left at progress 1, shown, so it does
+                // not redraw as if animating.
                 if (panelStack.Count != 0)
                 {
                     currentPanel = panelStack.Peek();
