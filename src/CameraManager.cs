@@ -123,9 +123,9 @@ public class CameraManager : BaseCameraManager
         var starLabelGameObject = GameObject.Find("/StarLabelCamera");
         StarLabelCamera = starLabelGameObject.GetComponent<Camera>();
 
-        // Half the vertical field of view in radians; 0.017453292 is pi/180. With a 60 degree FOV
+        // Half the vertical field of view in radians. With a 60 degree FOV
         // this gives 0.5236, so Tangent is about 0.577.
-        float fov = 0.017453292f * MainCamera.fieldOfView * 0.5f;
+        float fov = Mathf.Deg2Rad * MainCamera.fieldOfView * 0.5f;
         Tangent = Mathf.Tan(fov);
         InverseTangent = 1 / Tangent;
         // InverseSin is used to fit a sphere to the view: a sphere of radius r fills the
