@@ -250,29 +250,29 @@ public class CameraManager : BaseCameraManager
             // The stereo convergence point is twice the current distance, capped by
             // MaxFocusPointsDistance. The eye offset is a fixed fraction of that distance, 0.002
             // for anaglyph and 0.0025 for stereo TV, so depth stays similar at any scale.
-            float maxDistance = Mathf.Min(Distance * 2, MaxFocusPointsDistance);
+            float focusDistance = Mathf.Min(Distance * 2, MaxFocusPointsDistance);
             float eyeSeparation = cameraManagerDisplayMode == Evrerel.SolarWalk.States.DisplayMode.Anaglyph ? .002f : .0025f;
-            float focusDistance = maxDistance * eyeSeparation;
+            float eyeOffset = focusDistance * eyeSeparation;
 
-            Vector3 lookPos = MainCameraTransform.position + MainCameraTransform.TransformDirection(Vector3.forward) * maxDistance;
+            Vector3 lookPos = MainCameraTransform.position + MainCameraTransform.TransformDirection(Vector3.forward) * focusDistance;
             if (cameraManagerDisplayMode == Evrerel.SolarWalk.States.DisplayMode.Anaglyph)
             {
-                UpdateSideCamera(LeftAnaglyphMainCamera.gameObject, MainCamera.gameObject, focusDistance, lookPos, MainUp, true);
-                UpdateSideCamera(RightAnaglyphMainCamera.gameObject, MainCamera.gameObject, focusDistance, lookPos, MainUp, false);
+                UpdateSideCamera(LeftAnaglyphMainCamera.gameObject, MainCamera.gameObject, eyeOffset, lookPos, MainUp, true);
+                UpdateSideCamera(RightAnaglyphMainCamera.gameObject, MainCamera.gameObject, eyeOffset, lookPos, MainUp, false);
             }
             else if (cameraManagerDisplayMode == Evrerel.SolarWalk.States.DisplayMode.StereoTV)
             {
-                UpdateSideCamera(Main.Left.gameObject.gameObject, MainCamera.gameObject, focusDistance, lookPos, MainUp, true);
-                UpdateSideCamera(Main.Right.gameObject.gameObject, MainCamera.gameObject, focusDistance, lookPos, MainUp, false);
+                UpdateSideCamera(Main.Left.gameObject, MainCamera.gameObject, eyeOffset, lookPos, MainUp, true);
+                UpdateSideCamera(Main.Right.gameObject, MainCamera.gameObject, eyeOffset, lookPos, MainUp, false);
 
                 // Star convergence grows with zoom from 200000 toward twice the maximum distance.
                 // The 1e-10 scaling below matches the scaled star camera position.
-                float starMaxDistance = Mathf.Lerp(200000f, MAX_CAMERA_DISTANCE * 2f, Distance / MAX_CAMERA_DISTANCE);
-                float starFocusDistance = starMaxDistance * .0035f;
-                Vector3 starLookPos = MainPosition + StarCamera.transform.TransformDirection(Vector3.forward) * starMaxDistance;
+                float starFocusDistance = Mathf.Lerp(200000f, MAX_CAMERA_DISTANCE * 2f, Distance / MAX_CAMERA_DISTANCE);
+                float starEyeOffset = starFocusDistance * .0035f;
+                Vector3 starLookPos = MainPosition + StarCamera.transform.TransformDirection(Vector3.forward) * starFocusDistance;
                 Vector3 starUp = StarCamera.transform.TransformDirection(Vector3.up);
-                UpdateSideCamera(Stars.Left.gameObject, StarCamera.gameObject, starFocusDistance * (float)1E-10, starLookPos * (float)1E-10, starUp, true);
-                UpdateSideCamera(Stars.Right.gameObject, StarCamera.gameObject, starFocusDistance * (float)1E-10, starLookPos * (float)1E-10, starUp, false);
+                UpdateSideCamera(Stars.Left.gameObject, StarCamera.gameObject, starEyeOffset * (float)1E-10, starLookPos * (float)1E-10, starUp, true);
+                UpdateSideCamera(Stars.Right.gameObject, StarCamera.gameObject, starEyeOffset * (float)1E-10, starLookPos * (float)1E-10, starUp, false);
 
                 // Sky
                 Sky.Left.transform.rotation = MainRotation;
