@@ -365,15 +365,15 @@ public class CameraManager : BaseCameraManager
 
     public void NormalizeAlphaTheta()
     {
-        bool normalizeFlag = Theta > Mathf.PI / 2f;
-        bool normalizeFlag2 = Theta < -Mathf.PI / 2f;
+        bool pastNorthPole = Theta > Mathf.PI / 2f;
+        bool pastSouthPole = Theta < -Mathf.PI / 2f;
 
-        if (normalizeFlag || normalizeFlag2)
+        if (pastNorthPole || pastSouthPole)
         {
             // Past a pole, the latitude is reflected and the longitude turned half a circle. For
             // example, Theta = 100 degrees becomes 80 degrees with Alpha + 180 degrees, which is
             // the same direction.
-            Theta = (normalizeFlag ? 1 : -1) * Mathf.PI - Theta;
+            Theta = (pastNorthPole ? 1 : -1) * Mathf.PI - Theta;
             Alpha += Mathf.PI;
         }
 
