@@ -13,7 +13,7 @@ using lib;
 public class CameraManager : BaseCameraManager
 {
     private const float MAX_CAMERA_DISTANCE_OLD_DEVICE_ORRERY = 30000f;
-    private const float MAX_CAMERA_DISTANCE_OLD_DEVICE_PROPOTIONAL = 3000000f;
+    private const float MAX_CAMERA_DISTANCE_OLD_DEVICE_PROPORTIONAL = 3000000f;
     public const float MAX_CAMERA_DISTANCE = 200000000000000f;
     private const float MIN_DISTANCE_ATLAS_COEFFICIENT = 1.05f;
 
@@ -396,7 +396,7 @@ public class CameraManager : BaseCameraManager
             // 3000000 otherwise.
             _maxDistance = States.isOrreryMode
                                ? MAX_CAMERA_DISTANCE_OLD_DEVICE_ORRERY
-                               : MAX_CAMERA_DISTANCE_OLD_DEVICE_PROPOTIONAL;
+                               : MAX_CAMERA_DISTANCE_OLD_DEVICE_PROPORTIONAL;
         }
 
         // This is the distance at which the object's radius fills Planet.TARGET_SCREEN_SIZE of the
@@ -719,21 +719,21 @@ public class CameraManager : BaseCameraManager
         }
     }
 
-    private void SetSurfaceEffectParams(Transform sunTransfrom, Color sunColor, Color glowTint, bool blur)
+    private void SetSurfaceEffectParams(Transform sunTransform, Color sunColor, Color glowTint, bool blur)
     {
         if(Main.IsStereo)
         {
             SunSurfaceEffect effectLeft = Main.Left.gameObject.GetComponent<SunSurfaceEffect>();
             SunSurfaceEffect effectRight = Main.Right.gameObject.GetComponent<SunSurfaceEffect>();
 
-            SunEffectManager.SetSurfaceEffectParams(effectLeft, sunTransfrom, sunColor, glowTint, blur);
-            SunEffectManager.SetSurfaceEffectParams(effectRight, sunTransfrom, sunColor, glowTint, blur);
+            SunEffectManager.SetSurfaceEffectParams(effectLeft, sunTransform, sunColor, glowTint, blur);
+            SunEffectManager.SetSurfaceEffectParams(effectRight, sunTransform, sunColor, glowTint, blur);
         }
         else
         {
             SunSurfaceEffect effect = MainCamera.gameObject.GetComponent<SunSurfaceEffect>();
 
-            SunEffectManager.SetSurfaceEffectParams(effect, sunTransfrom, sunColor, glowTint, blur);
+            SunEffectManager.SetSurfaceEffectParams(effect, sunTransform, sunColor, glowTint, blur);
         }
     }
 
