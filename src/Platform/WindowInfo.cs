@@ -242,8 +242,7 @@ namespace Platform
 			
 			public float YDisplacement ()
 			{
-				Single res = __getYDisplacement();
-				return res;
+				return __getYDisplacement();
 			}
 			
 			/// <summary>

@@ -10,8 +10,7 @@ namespace Platform.Android
 		#region IGLPointsImpl implementation
 		public PointRendererArrays GenerateArrays (System.IntPtr verteces, System.IntPtr colors, System.IntPtr sizes, int count)
 		{
-			PointRendererArrays ret = Native.__generatePointArrays(verteces, colors, sizes, count);
-			return ret;
+			return Native.__generatePointArrays(verteces, colors, sizes, count);
 		}
 		
 		public void UpdatePointColor (PointRendererArrays arrays, int index, System.IntPtr colors)

@@ -19,8 +19,7 @@ namespace Platform.Mac
 		/// number of points behind them.
 		/// </summary>
 		public virtual PointRendererArrays GenerateArrays(IntPtr verteces, IntPtr  colors, IntPtr  sizes, int count) {
-			PointRendererArrays ret = Native.__generatePointArrays(verteces, colors, sizes, count);
-			return ret;
+			return Native.__generatePointArrays(verteces, colors, sizes, count);
 		}
 		
 		public virtual void UpdatePointColor(PointRendererArrays arrays, int index, IntPtr colors) {
