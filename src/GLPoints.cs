@@ -108,7 +108,7 @@ public class GLPointsData
 	// Set Point Color (Alpha too)
 	public void SetPointColor(int index, Color c)
 	{
-		(Colors[index]) = new ColorByte(c.r, c.g, c.b, c.a);
+		Colors[index] = new ColorByte(c.r, c.g, c.b, c.a);
 		// Writes both the CPU copy and the native buffer so a later UpdateVBO keeps this colour.
 		GLPoints.UpdatePointColor(VBO, index, new ColorByte[] { new ColorByte(c.r, c.g, c.b, c.a) });
 	}
@@ -116,7 +116,7 @@ public class GLPointsData
 	// Set Point Position
 	public void SetPointPosition(int index, Vector3 p)
 	{
-		(Points[index]) = p;
+		Points[index] = p;
 		GLPoints.UpdatePointPosition(VBO, index, new float[] { p.x, p.y, p.z });
 	}
 }
