@@ -31,7 +31,7 @@ namespace Platform.Mac {
     /// A 1x1 texture whose instance ID tags the queued updates and is passed as the plugin event
     /// ID.
     /// </summary>
-    private static Texture2D tmp = new Texture2D(1, 1);
+    private static Texture2D pluginEventTexture = new Texture2D(1, 1);
 
     public virtual PointRendererArrays GenerateArrays (
                      System.IntPtr verteces,
@@ -46,13 +46,13 @@ namespace Platform.Mac {
                                          System.IntPtr colors) {
       // The last argument is the byte size of one item: 4 for an RGBA byte colour, 12 for three
       // floats of position.
-      Native.__queueUpdateVBOItem(tmp.GetInstanceID(), arrays.Colors, colors, index, 4);
-      GL.IssuePluginEvent(tmp.GetInstanceID());
+      Native.__queueUpdateVBOItem(pluginEventTexture.GetInstanceID(), arrays.Colors, colors, index, 4);
+      GL.IssuePluginEvent(pluginEventTexture.GetInstanceID());
     }
 
     public virtual void UpdatePointPosition(PointRendererArrays arrays, int index, System.IntPtr positions) {
-      Native.__queueUpdateVBOItem(tmp.GetInstanceID(), arrays.Points, positions, index, 12);
-      GL.IssuePluginEvent(tmp.GetInstanceID());
+      Native.__queueUpdateVBOItem(pluginEventTexture.GetInstanceID(), arrays.Points, positions, index, 12);
+      GL.IssuePluginEvent(pluginEventTexture.GetInstanceID());
     }
 
     public virtual void DrawPoints(int CameraID,
