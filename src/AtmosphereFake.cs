@@ -23,14 +23,14 @@ public class AtmosphereFake : MonoBehaviour
 		Vector3 L = TargetObject.position - MainCamera.transform.position;
 		float d = TargetObject.localScale.x;//model radius = 1 */
 		float h = d * 0.2f;
-        float tmp1 = L.magnitude;
-        float tmp2 = d * d;
+        float distance = L.magnitude;
+        float radiusSquared = d * d;
 		// Tangent-cone geometry, with d as the sphere radius: cp = d²/|L| and np is the radius of
 		// the visible rim. Example: d = 1, |L| = 2 gives cp = 0.5, np ≈ 0.866. The camera must
 		// stay outside the sphere, otherwise np is NaN.
-		float cp =  tmp2 / tmp1;
-		float np = Mathf.Sqrt(tmp2 - cp * cp);
-		float w =  tmp1 - cp;
+		float cp =  radiusSquared / distance;
+		float np = Mathf.Sqrt(radiusSquared - cp * cp);
+		float w =  distance - cp;
 		// By similar triangles, the rim is shrunk to the plane lying h closer to the camera.
 		float nw = np * (w - h) / w;
 		Vector3 ofs = -L.normalized * (cp + h);
