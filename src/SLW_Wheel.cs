@@ -20,12 +20,12 @@ public class SLW_Wheel : MonoBehaviour
 
         var speed = diff / Time.deltaTime;
 
-        float dceleration = 0.610f;
+        float diameter = 0.610f;
         // The angle in degrees is distance / (0.61 / 2), so a move of 0.305 units turns about 57.3
         // degrees.
-        float wheelCircle = 57.29578f * (diff.magnitude * 2 * Mathf.PI / (dceleration * Mathf.PI));
+        float angle = 57.29578f * (diff.magnitude * 2 * Mathf.PI / (diameter * Mathf.PI));
         // The sign of the body's velocity along its right axis sets the direction of spin.
-        transform.localRotation *= Quaternion.AngleAxis(wheelCircle * Mathf.Sign(Vector3.Dot(body.right, speed)), rotateAround);
+        transform.localRotation *= Quaternion.AngleAxis(angle * Mathf.Sign(Vector3.Dot(body.right, speed)), rotateAround);
 
         prev = body.position;
     }
