@@ -81,15 +81,15 @@ public class GroundFromSpace : MonoBehaviour {
 		SetMaterialFloat("_InnerRadius", innerRadius, ref prev_InnerRadius);
 		// Per channel, 1/λ⁴·Kr·ESun + Km·ESun. With the default red 0.65, 1/0.65⁴ ≈ 5.60.
 		SetMaterialColor("_InvWaveLengthESun", new Vector4(
-			pow(waveLength[0],4) * KrESun + KmESun,
-			pow(waveLength[1],4) * KrESun + KmESun,
-			pow(waveLength[2],4) * KrESun + KmESun,
+			inversePow(waveLength[0],4) * KrESun + KmESun,
+			inversePow(waveLength[1],4) * KrESun + KmESun,
+			inversePow(waveLength[2],4) * KrESun + KmESun,
 			0.5f * KrESun + KmESun
 		), ref prev_InvWaveLengthESun);
 		SetMaterialColor("_InvWaveLength4PI", new Vector4(
-			pow(waveLength[0],4) * Kr4PI + Km4PI,
-			pow(waveLength[1],4) * Kr4PI + Km4PI,
-			pow(waveLength[2],4) * Kr4PI + Km4PI,
+			inversePow(waveLength[0],4) * Kr4PI + Km4PI,
+			inversePow(waveLength[1],4) * Kr4PI + Km4PI,
+			inversePow(waveLength[2],4) * Kr4PI + Km4PI,
 			0.5f * Kr4PI + Km4PI
 		), ref prev_InvWaveLength4PI);
 		SetMaterialFloat("_Scale", scale, ref prev_Scale);
@@ -101,7 +101,7 @@ public class GroundFromSpace : MonoBehaviour {
 	/// <summary>
 	/// Returns 1/f^p rather than f^p, so a zero wavelength channel yields infinity.
 	/// </summary>
-	float pow(float f, int p) {
+	float inversePow(float f, int p) {
 		return 1.0f / Mathf.Pow(f, p);
 	}
 
