@@ -15,12 +15,12 @@ public class Protuberance : MonoBehaviour {
     public ConstSprite spMain, spAnaglyph;
     public Renderer spMainRenderer, spAnaglyphRenderer;
     public ProtoStorage protoStorage;
-    private static Material m1;
-    private static Material m2;
+    private static Material arcMaterial;
+    private static Material stillMaterial;
 
     /// <summary>
-    /// There is a 40% chance (draw at or below 0.4) of a still, growing flare with material m2.
-    /// Otherwise the flare is a rotating arc with m1 that turns 100 to 106 degrees over its life.
+    /// There is a 40% chance (draw at or below 0.4) of a still, growing flare with stillMaterial.
+    /// Otherwise the flare is a rotating arc with arcMaterial that turns 100 to 106 degrees over its life.
     /// </summary>
     public void Activate(Color color, Transform parent) {
         angleStart = Mathfx.RandomNumber(SolarSystem.rnd, 0, 360);
@@ -29,19 +29,19 @@ public class Protuberance : MonoBehaviour {
             angleSpeed = 0f;
             // Reading renderer.material yields a per-renderer copy named after the shared one,
             // hence StartsWith. The copy is destroyed before the shared material is assigned.
-            if (!spMainRenderer.material.name.StartsWith(m2.name)) {
+            if (!spMainRenderer.material.name.StartsWith(stillMaterial.name)) {
                 DestroyImmediate(spMainRenderer.material);
                 DestroyImmediate(spAnaglyphRenderer.material);
-                spMainRenderer.material = m2;
-                spAnaglyphRenderer.material = m2;
+                spMainRenderer.material = stillMaterial;
+                spAnaglyphRenderer.material = stillMaterial;
             }
             targetScale = Mathfx.RandomNumber(SolarSystem.rnd, 0.001f, 0.003f);
         } else {
-            if (!spMainRenderer.material.name.StartsWith(m1.name)) {
+            if (!spMainRenderer.material.name.StartsWith(arcMaterial.name)) {
                 DestroyImmediate(spMainRenderer.material);
                 DestroyImmediate(spAnaglyphRenderer.material);
-                spMainRenderer.material = m1;
-                spAnaglyphRenderer.material = m1;
+                spMainRenderer.material = arcMaterial;
+                spAnaglyphRenderer.material = arcMaterial;
             }
             // Maps 0.4..1 to 100..106 degrees. For example, 0.7 gives 103.
             angleSpeed = 100 + (angleSpeed - 0.4f) * 10;
@@ -90,9 +90,9 @@ public class Protuberance : MonoBehaviour {
 
     private void Start() {
         // The shared materials are loaded once for all flares, and Activate reads their names.
-        if (m1 == null) {
-            m1 = (Material)Resources.Load("Materials/Protuberance1", (typeof(Material)));
-            m2 = (Material)Resources.Load("Materials/Protuberance2", (typeof(Material)));
+        if (arcMaterial == null) {
+            arcMaterial = (Material)Resources.Load("Materials/Protuberance1", (typeof(Material)));
+            stillMaterial = (Material)Resources.Load("Materials/Protuberance2", (typeof(Material)));
         }
         gameObject.SetActive(false);
         gameObject.transform.parent = protoStorage.gameObject.transform;
