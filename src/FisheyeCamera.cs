@@ -60,7 +60,7 @@ public class FisheyeCamera : MonoBehaviour {
 		
 	}
 
-	private class ButtonSorter : IComparer {
+	private class DepthSorter : IComparer {
 
 		int IComparer.Compare( System.Object x, System.Object y ) {
 			// Orders rigs by ascending depth, so a lower depth comes earlier in listOfCamerasSet.
@@ -80,7 +80,7 @@ public class FisheyeCamera : MonoBehaviour {
 			}
 
 			// Sorting happens after binding, and RenderWithShader walks the array in this order.
-			System.Array.Sort(listOfCamerasSet, new ButtonSorter());
+			System.Array.Sort(listOfCamerasSet, new DepthSorter());
 			
 		}
 		
