@@ -119,20 +119,20 @@ public class FlaresManager : MonoBehaviour
 
 		// Half the HUD height times the sun's screen size, used as a pixel margin so a sun partly
 		// past an edge still counts as on screen.
-		float exposition = cameraHudPixelHeight / 2 * sun.PlanetScreenSize;
+		float sunPixelSize = cameraHudPixelHeight / 2 * sun.PlanetScreenSize;
 		Vector3 v = projCamera.WorldToViewportPoint(p);
 		v.x *= cameraHudPixelWidth;
 		v.y *= cameraHudPixelHeight;
 
 		// A negative z means the sun is behind the camera.
-		bool onScreen = v.x > -exposition &&
-		                v.x < cameraHudPixelWidth + exposition &&
-		                v.y > -exposition &&
-		                v.y < cameraHudPixelHeight + exposition &&
+		bool onScreen = v.x > -sunPixelSize &&
+		                v.x < cameraHudPixelWidth + sunPixelSize &&
+		                v.y > -sunPixelSize &&
+		                v.y < cameraHudPixelHeight + sunPixelSize &&
 		                v.z > 0;
 
 		// Flares are lit only while the sun looks smaller than 40 pixels.
-		if (onScreen && exposition < 40)
+		if (onScreen && sunPixelSize < 40)
 		{
 			luminance = sun.SunIntersection(sunToCamera, camPos, distance, sun.Radius, ref p);
 			// do exaggerate sun's center intersection to diminish z fighting with its screen mesh
