@@ -217,25 +217,25 @@ public class FlaresManager : MonoBehaviour
 
             for (int i = 0; i < flares.Count; i++)
             {
-                GameObject original1 = (GameObject)Instantiate(flares[i].gameObject);
-                GameObject original2 = (GameObject)Instantiate(flares[i].gameObject);
+                GameObject leftCopy = Instantiate(flares[i].gameObject);
+                GameObject rightCopy = Instantiate(flares[i].gameObject);
 
-                Transform leftTransform = original1.transform;
+                Transform leftTransform = leftCopy.transform;
                 Transform parent = flares[i];
                 // As children the copies follow the flare's position and its SetActive toggling.
-                original2.transform.parent = parent;
+                rightCopy.transform.parent = parent;
                 leftTransform.parent = parent;
 
-                Transform rightTransform = original1.transform;
+                Transform rightTransform = leftCopy.transform;
                 Vector3 lt = Vector3.zero;
-                original2.transform.localPosition = lt;
+                rightCopy.transform.localPosition = lt;
                 rightTransform.localPosition = lt;
 
-                original1.layer = LayerMask.NameToLayer("HudL");
-                original2.layer = LayerMask.NameToLayer("HudR");
+                leftCopy.layer = LayerMask.NameToLayer("HudL");
+                rightCopy.layer = LayerMask.NameToLayer("HudR");
 
-                original1.SetActive(true);
-                original2.SetActive(true);
+                leftCopy.SetActive(true);
+                rightCopy.SetActive(true);
             }
         }
         else
@@ -249,9 +249,9 @@ public class FlaresManager : MonoBehaviour
             for (int i = 0; i < flares.Count; i++)
             {
                 // Children of a flare are only the stereo copies, so this removes exactly those.
-                foreach (Transform child1 in flares[i].transform)
+                foreach (Transform child in flares[i].transform)
                 {
-                    Destroy(child1.gameObject);
+                    Destroy(child.gameObject);
                 }
             }
         }
