@@ -66,9 +66,9 @@ public class RunApplication : MonoBehaviour
 		}
 		else
 		{
-			GameObject l =  (GameObject)Instantiate(loadingPrefab);
-			l.name = "LoadingCamera";
-			loadingCam = l.GetComponent<LoadingCamera>();
+			GameObject loadingObject =  Instantiate(loadingPrefab);
+			loadingObject.name = "LoadingCamera";
+			loadingCam = loadingObject.GetComponent<LoadingCamera>();
 		}
             
         // Activation is sent only from the init callback, because the SDK has to finish
