@@ -15,7 +15,7 @@ public class ProtoStorage : MonoBehaviour {
         GameObject protPrefab = (GameObject)Resources.Load("Protuberance");
         _allProtos = new Protuberance[count];
         for (int i = 0; i < _allProtos.Length; i++) {
-            GameObject go = (GameObject)Instantiate(protPrefab);
+            GameObject go = Instantiate(protPrefab);
             Protuberance prt = go.GetComponent<Protuberance>();
             prt.protoStorage = this;
             prt.transform.parent = transform;
