@@ -126,24 +126,23 @@ public class TouchEvents : MonoBehaviour
                     }
                     else
                     {
-                        float mh = Vector2.Distance(swipeStart, touch.position);
-                        if (mh < Screen.width / 40)
+                        float distance = Vector2.Distance(swipeStart, touch.position);
+                        if (distance < Screen.width / 40)
                         {
                             // одиночное касание
                             return;
                         }
-                        double ms = Time.time - swipeStartTime;
-                        float msh = (float)(mh / ms);
+                        double elapsed = Time.time - swipeStartTime;
+                        float averageSpeed = (float)(distance / elapsed);
                         // A swipe is dropped if its average speed or this frame's speed is under
                         // 1/10 of the screen width per second.
-                        if (msh < Screen.width / 10)
+                        if (averageSpeed < Screen.width / 10)
                         {
                             isSwipping = false;
                             return;
                         }
-                        Vector2 tm = touch.deltaPosition;
-                        float msc = tm.magnitude / touch.deltaTime;
-                        if (msc < Screen.width / 10)
+                        float speed = touch.deltaPosition.magnitude / touch.deltaTime;
+                        if (speed < Screen.width / 10)
                         {
                             isSwipping = false;
                             return;
