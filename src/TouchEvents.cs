@@ -260,8 +260,7 @@ public class TouchEvents : MonoBehaviour
 			}
 			moveTime = Time.time;
 			moveType = MoveType.Move2;
-			var minf = new MoveInfo(pos, delta, deltaTime);
-			gameObject.SendMessageUpwards("OnGestureMove2", minf, SendMessageOptions.DontRequireReceiver);
+			gameObject.SendMessageUpwards("OnGestureMove2", new MoveInfo(pos, delta, deltaTime), SendMessageOptions.DontRequireReceiver);
 		}
 		else if (deltaScale > 0.5f * deltaRotate)
 		{
