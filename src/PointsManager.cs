@@ -271,13 +271,13 @@ public class PointsManager
             {
                 break;
             }
-            // This value is overwritten a few lines below; only the rounded step a00 is used.
+            // This value is overwritten a few lines below; only the rounded step angleStep is used.
             a1 = (a0 + 2 * square / (r1 * r1 - r0 * r0));
             s = 2 * square / (r1 * r1 - r0 * r0);
             // The step is rounded so that a whole number of cells fills the ring exactly. For
             // example, s = 0.9 gives ceil(6.98) = 7 cells, each 0.898 rad wide.
-            float a00 = 2 * Mathf.PI / Mathf.Ceil(2 * Mathf.PI / s);
-            a1 = a0 + a00;
+            float angleStep = 2 * Mathf.PI / Mathf.Ceil(2 * Mathf.PI / s);
+            a1 = a0 + angleStep;
             if (a1 > 2 * Mathf.PI)
             {
                 r0 += width;
