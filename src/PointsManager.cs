@@ -298,8 +298,7 @@ public class PointsManager
                 float distf = point.magnitude;
                 // Size falls off as 1/distance from the Sun and is capped at 3E+12. Points within
                 // about 2.7E+12 of the Sun all get the cap.
-                float re = Mathf.Min(8E+24f / distf, 3E+12f);
-                points.Sizes[i] = re;
+                points.Sizes[i] = Mathf.Min(8E+24f / distf, 3E+12f);
                 float color = (float)SolarSystem.rnd.NextDouble() / 4.0f + 0.3f;
                 points.Colors[i] = new ColorByte(color, color, color, 0.1f);
             }
@@ -329,9 +328,9 @@ public class PointsManager
         hudPointsData = new GLPointsData();
         // The arrays are copied, so later changes to PlanetLoader do not reach the VBO unless this
         // method is called again.
-        hudPointsData.Points = (PlanetLoader.Points).ToArray();
+        hudPointsData.Points = PlanetLoader.Points.ToArray();
         hudPointsData.Colors = PlanetLoader.Colors.ToArray();
-        hudPointsData.Sizes = (PlanetLoader.Sizes).ToArray();
+        hudPointsData.Sizes = PlanetLoader.Sizes.ToArray();
         hudPointsData.Params = _config.HudParams;
         hudPointsData.Active = true;
         hudPointsData.name = "_hudPointsData";
