@@ -85,11 +85,8 @@ public class GLLineRenderer : MonoBehaviour
 				// new transform matrix
 				Matrix4x4 per_line_matrix = transformMatrix * line.transform.localToWorldMatrix;
 
-				// get linear array
-				System.Runtime.InteropServices.GCHandle linePointer = line.LineHandle;
-
 				// pass arrays to platform
-				__DrawLinesES20_part2(ref per_line_matrix, linePointer.AddrOfPinnedObject(), line.ColorsHandle.AddrOfPinnedObject(), (int)line.start, line.colors_start, (int)line.count, ref line.color);
+				__DrawLinesES20_part2(ref per_line_matrix, line.LineHandle.AddrOfPinnedObject(), line.ColorsHandle.AddrOfPinnedObject(), (int)line.start, line.colors_start, (int)line.count, ref line.color);
 			}
 
 			// Runs after the loop even when every line was skipped.
