@@ -26,8 +26,7 @@ public class CamControl : MonoBehaviour {
 		System.Collections.Generic.List<string> varNames = new System.Collections.Generic.List<string>();
 		varNames.Add("_MainTex");
 		varNames.Add("_BumpTex");
-		string url = "Surface/PlanetBump";
-		hdsurf.AddLayer(varNames, url, "MainSurface");
+		hdsurf.AddLayer(varNames, "Surface/PlanetBump", "MainSurface");
 		if (name == "Venus") {
 			System.Collections.Generic.List<string> varNames2 = new System.Collections.Generic.List<string>();
 			varNames2.Add("_CloudsTex");
