@@ -101,10 +101,10 @@ public class SLW_SceneMain : MonoBehaviour
 			LightmapData[] lightmap = new LightmapData[lightmaps.Length];
 			LightmapSettings.lightmapsMode = LightmapsMode.NonDirectional;
 			int index = 0;
-			foreach(Texture2D l in lightmaps)
+			foreach(Texture2D texture in lightmaps)
 			{
 				lightmap[index] = new LightmapData();
-				lightmap[index].lightmapFar = l;
+				lightmap[index].lightmapFar = texture;
 				index++;
 			}	
 			LightmapSettings.lightmaps = lightmap;
