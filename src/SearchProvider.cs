@@ -235,33 +235,32 @@ public class SearchProvider
     {
         if (groupNumber == -1)
         {
-            string smallType = groupType;
-            string smallGrpType = smallType + "small" + ext;
-            Texture itemImage = Resources.Load("Textures/Interface/Search/Planets/" + smallGrpType) as Texture;
+            string smallGrpType = groupType + "small" + ext;
+            Texture groupImage = Resources.Load("Textures/Interface/Search/Planets/" + smallGrpType) as Texture;
 
-            SearchEntry planet = new SearchEntry(Localization.Localize(smallType), smallType, true, itemImage);
-            planet.parentIndex = -1;
-            planet.tabIndex = 0;
-            planet.isAccessible = true;
-            planet.isSelectable = false;
+            SearchEntry group = new SearchEntry(Localization.Localize(groupType), groupType, true, groupImage);
+            group.parentIndex = -1;
+            group.tabIndex = 0;
+            group.isAccessible = true;
+            group.isSelectable = false;
 
             groupNumber = searchItems.Count;
-            searchItems.Add(planet);
-            tabItems[planet.tabIndex].Add(groupNumber);
+            searchItems.Add(group);
+            tabItems[group.tabIndex].Add(groupNumber);
 
             indexPathToChildrenIndeces.Add(groupNumber, new List<int>(0));
         }
         
-        string smallType1 = name + "small" + ext;
-        Texture itemImage1 = Resources.Load("Textures/Interface/Search/Dwarfs&Comets/" + smallType1) as Texture;
+        string smallType = name + "small" + ext;
+        Texture itemImage = Resources.Load("Textures/Interface/Search/Dwarfs&Comets/" + smallType) as Texture;
 
-        SearchEntry comet = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage1);
+        SearchEntry child = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage);
         indexPathToChildrenIndeces[groupNumber].Add(searchItems.Count);
-        searchItems.Add(comet);
+        searchItems.Add(child);
 
-        comet.parentIndex = groupNumber;
-        comet.tabIndex = 0;
-        comet.isAccessible = available;
+        child.parentIndex = groupNumber;
+        child.tabIndex = 0;
+        child.isAccessible = available;
     }
 
     public void AddComet(string name, bool available)
