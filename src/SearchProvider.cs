@@ -278,13 +278,13 @@ public class SearchProvider
         // If localizing the "long" key returns something other than the key itself, a translation
         // exists, and it is added as an extra search text.
         string longName = name + "long";
-        string faviteName = Localization.Localize(longName);
+        string localizedLongName = Localization.Localize(longName);
 
         string smallType = name + ext;
         Texture itemImage = Resources.Load("Textures/Interface/Search/Satellites/" + smallType) as Texture;
 
         SearchEntry sat = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage);
-        if (longName != faviteName) sat.searchTexts.Add(faviteName);
+        if (longName != localizedLongName) sat.searchTexts.Add(localizedLongName);
         sat.parentIndex = -1;
         sat.tabIndex = 1;
         sat.isAccessible = available;
@@ -300,9 +300,8 @@ public class SearchProvider
             String smallType = "Star" + ext;
             starImage = Resources.Load("Textures/Interface/Search/Stars/" + smallType) as Texture;
         }
-        Texture itemImage = starImage;
 
-        SearchEntry star = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage);
+        SearchEntry star = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, starImage);
         star.parentIndex = -1;
         star.tabIndex = 2;
         star.isAccessible = available;
