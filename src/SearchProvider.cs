@@ -12,7 +12,7 @@ public class SearchProvider
 {
     private List<SearchEntry> searchItems = new List<SearchEntry>();
 
-    Dictionary<int, List<int>> indexPathToChildrenIndeces = new Dictionary<int, List<int>>();
+    Dictionary<int, List<int>> indexPathToChildrenIndices = new Dictionary<int, List<int>>();
     List<int> searchResults = new List<int>();
 
     List<List<int>> tabItems = new List<List<int>>();
@@ -90,7 +90,7 @@ public class SearchProvider
             // search results
             if (CurrentGroup == -1)
                 return searchResults.Count;
-            return indexPathToChildrenIndeces[CurrentGroup].Count;
+            return indexPathToChildrenIndices[CurrentGroup].Count;
         }
         else
             return tabItems[tabIndex].Count;
@@ -122,7 +122,7 @@ public class SearchProvider
             if (CurrentGroup == -1)
                 entry = searchItems[searchResults[index]];
             else
-                entry = searchItems[indexPathToChildrenIndeces[CurrentGroup][index]];
+                entry = searchItems[indexPathToChildrenIndices[CurrentGroup][index]];
         }
         else
             entry = searchItems[tabItems[tabIndex][index]];
@@ -224,7 +224,7 @@ public class SearchProvider
             }
         }
 
-        indexPathToChildrenIndeces.Add(planetIndex, planetChildren);
+        indexPathToChildrenIndices.Add(planetIndex, planetChildren);
     }
 
     /// <summary>
@@ -248,14 +248,14 @@ public class SearchProvider
             searchItems.Add(group);
             tabItems[group.tabIndex].Add(groupNumber);
 
-            indexPathToChildrenIndeces.Add(groupNumber, new List<int>(0));
+            indexPathToChildrenIndices.Add(groupNumber, new List<int>(0));
         }
         
         string smallType = name + "small" + ext;
         Texture itemImage = Resources.Load("Textures/Interface/Search/Dwarfs&Comets/" + smallType) as Texture;
 
         SearchEntry child = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage);
-        indexPathToChildrenIndeces[groupNumber].Add(searchItems.Count);
+        indexPathToChildrenIndices[groupNumber].Add(searchItems.Count);
         searchItems.Add(child);
 
         child.parentIndex = groupNumber;
