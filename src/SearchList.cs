@@ -99,7 +99,7 @@ public class SearchList : Evrerel.Interface.ListControl
         }
         else
         {
-            item_go = (GameObject)GameObject.Instantiate((GameObject)Resources.Load(searchItemPrefabPath));
+            item_go = GameObject.Instantiate((GameObject)Resources.Load(searchItemPrefabPath));
 
             // A new row starts at the list's position so it appears in the panel until the list
             // lays it out.

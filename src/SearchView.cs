@@ -94,7 +94,7 @@ public class SearchView : Panel
         // right.
         Shift = 0.0f;
 
-        GameObject panelShadow = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/Interface/PanelShadow"));
+        GameObject panelShadow = Instantiate((GameObject)Resources.Load("Prefabs/Interface/PanelShadow"));
         panelShadow.transform.parent = transform;
     }
 

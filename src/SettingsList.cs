@@ -232,7 +232,7 @@ public class SettingsList : ListControl
 
 	public override Control CreateHeader( int section )
 	{
-		GameObject go = (GameObject)GameObject.Instantiate((UnityEngine.Object)Resources.Load("Prefabs/Interface/Header"));
+		GameObject go = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Interface/Header"));
 		go.transform.parent = this.transform;
 
 		SpriteText title = go.transform.Find("title").GetComponent<SpriteText>();
