@@ -30,12 +30,12 @@ public class SearchView : Panel
     {
         base.Awake();
 
-        Orientation []objects = FindObjectsOfType(typeof(Orientation)) as Orientation[];
-        if (objects.Length > 0)
+        Orientation []orientations = FindObjectsOfType(typeof(Orientation)) as Orientation[];
+        if (orientations.Length > 0)
         {
             // Scrolls both lists back to the top when the first Orientation object reports a
             // change.
-            objects[0].OrientationChanged += ScrollToStart;
+            orientations[0].OrientationChanged += ScrollToStart;
         }
 
         searchProvider.Init();
@@ -102,9 +102,9 @@ public class SearchView : Panel
     {
         base.OnDestroy();
         editText.OnTextChanged -= OnSearchTextChanged;
-        Orientation []objects = FindObjectsOfType(typeof(Orientation)) as Orientation[];
-        if (objects.Length > 0)
-            objects[0].OrientationChanged -= ScrollToStart;
+        Orientation []orientations = FindObjectsOfType(typeof(Orientation)) as Orientation[];
+        if (orientations.Length > 0)
+            orientations[0].OrientationChanged -= ScrollToStart;
     }
 
     private void ScrollToStart()
