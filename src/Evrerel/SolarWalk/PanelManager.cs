@@ -98,7 +98,7 @@ namespace Evrerel.SolarWalk
 		
         string ApplicationIdentifier
         {
-            get { return ApplicationIdentifierMain + ApplicationIdetifierSuffix; }
+            get { return ApplicationIdentifierMain + ApplicationIdentifierSuffix; }
         }
 
         string ApplicationIdentifierMain
@@ -109,7 +109,7 @@ namespace Evrerel.SolarWalk
             }
         }
 
-        string ApplicationIdetifierSuffix
+        string ApplicationIdentifierSuffix
         {
             get
             {
