@@ -412,17 +412,17 @@ namespace Evrerel.SolarWalk
                 return;
             }
 
-            PanelType index = PanelType.AlertOkCancel;
+            PanelType alertType = PanelType.AlertOkCancel;
             // A null cancel title selects the single-button alert.
             if (cancelTitle == null)
-                index = PanelType.AlertOk;
+                alertType = PanelType.AlertOk;
 
-            if (!panels.ContainsKey(index) || panels[index] == null)
+            if (!panels.ContainsKey(alertType) || panels[alertType] == null)
             {
-                LoadPanel(index);
+                LoadPanel(alertType);
             }
 
-            Alert alert = panels[index] as Alert;
+            Alert alert = panels[alertType] as Alert;
 
             alert.Title = title;
             alert.Text = text;
@@ -436,7 +436,7 @@ namespace Evrerel.SolarWalk
                 }
                 // The alert closes itself after the caller's handler runs, whichever button was
                 // pressed.
-                Close(index);
+                Close(alertType);
             };
 
             if (shiftAnimation.Processing)
@@ -449,13 +449,13 @@ namespace Evrerel.SolarWalk
                     shiftAnimation.OnFinish -= onFinish;
                     shiftAnimation = newShiftAnimation;
 
-                    Open(panels[index]);
+                    Open(panels[alertType]);
                 };
                 shiftAnimation.OnFinish += onFinish;
             }
             else
             {
-                Open(panels[index]);
+                Open(panels[alertType]);
             }
 
         }
