@@ -84,7 +84,7 @@ namespace Evrerel.Interface
 		}
 
 		/// The list's size in design units.
-		public Vector2 get_size(bool visible)
+		public Vector2 GetSize(bool visible)
 		{
 			return size;
 		}

@@ -121,7 +121,7 @@ namespace Evrerel.SolarWalk
                 thumbSprite.uv_size = new Vector2(1f, 1f);
 
                 thumbSprite.Anchor = new Control.anchor[] { Control.anchor.MIN_SIDE, Control.anchor.CENTER };
-                float itemWidth = get_size(true).x;
+                float itemWidth = GetSize(true).x;
                 // Centres the thumbnail in its slot; width 330 with 3 per row and thumb 100 gives
                 // slot 110, so i = 1 sits at 110 + 5 = 115.
                 thumbSprite.BorderMin.x = itemWidth / picsInRow * i + (itemWidth / picsInRow - thumbSizeX) / 2.0f;
@@ -202,13 +202,13 @@ namespace Evrerel.SolarWalk
         {
             // Rebuild only when the size changes; the 1.1 factor leaves about ten percent gap:
             // width 330 with thumb 100 gives 3 per row.
-            if (prevSize != get_size(true))
+            if (prevSize != GetSize(true))
             {
-                prevSize = get_size(true);
+                prevSize = GetSize(true);
 
                 thumbSizeX = InfoProvider.ThumbSize.x;
                 float itemWidth = 1.1f * thumbSizeX;
-                picsInRow = Math.Max((int)(get_size(true).x / itemWidth), 1);
+                picsInRow = Math.Max((int)(GetSize(true).x / itemWidth), 1);
 
                 Debug.Log("Layout gallery list - pics in row = " + picsInRow);
 
@@ -225,7 +225,7 @@ namespace Evrerel.SolarWalk
             {
                 float itemWidth = 1.1f * InfoProvider.ThumbSize.x;
 
-                return Math.Max((int)(get_size(true).x / itemWidth), 1);
+                return Math.Max((int)(GetSize(true).x / itemWidth), 1);
             }
         }
         
