@@ -235,14 +235,13 @@ public class HudObject: MonoBehaviour
 
                     if (_pointIndex != -1)
                     {
-                        Vector3 _point = _owner.LastPosition;
                         SolarSystem.Instance.pointsManager.hudPointsData.SetPointColor(_pointIndex, c);
-						SolarSystem.Instance.pointsManager.hudPointsData.SetPointPosition(_pointIndex, _point);
+						SolarSystem.Instance.pointsManager.hudPointsData.SetPointPosition(_pointIndex, _owner.LastPosition);
                     }
 				
-					CameraManager _camera_manager = SolarSystem.Instance.SolarCameraManager;
+					CameraManager cameraManager = SolarSystem.Instance.SolarCameraManager;
 				
-					_lastHudPosition = _camera_manager.MainToScreen(_owner.LastPosition);
+					_lastHudPosition = cameraManager.MainToScreen(_owner.LastPosition);
 					
 					_hudTargetObject.transform.localPosition = _lastHudPosition;
 					
@@ -251,10 +250,10 @@ public class HudObject: MonoBehaviour
 						// The threshold is compared as a squared length: 40000*10^12 equals
 						// (2*10^8)^2. Beyond that distance, both eyes reuse the mono screen
 						// position.
-						if (_camera_manager.Main.Left.transform.position.sqrMagnitude <= 40000f * 1000000f * 1000000f) {
+						if (cameraManager.Main.Left.transform.position.sqrMagnitude <= 40000f * 1000000f * 1000000f) {
 						
-							_hudTargetObjectL.transform.localPosition = _camera_manager.LeftToScreen(_owner.LastPosition);
-							_hudTargetObjectR.transform.localPosition = _camera_manager.RightToScreen(_owner.LastPosition);
+							_hudTargetObjectL.transform.localPosition = cameraManager.LeftToScreen(_owner.LastPosition);
+							_hudTargetObjectR.transform.localPosition = cameraManager.RightToScreen(_owner.LastPosition);
 						
 						} else {
 							_hudTargetObjectL.transform.localPosition = _lastHudPosition;
@@ -286,8 +285,8 @@ public class HudObject: MonoBehaviour
 						float h = Screen.height;
 						if (SolarSystem.Instance)
 						{
-							CameraManager camera_manager = SolarSystem.Instance.SolarCameraManager;
-							h = Mathf.Min(camera_manager.HudCameraPixelHeight, camera_manager.HudCameraPixelWidth);
+							CameraManager cameraManager = SolarSystem.Instance.SolarCameraManager;
+							h = Mathf.Min(cameraManager.HudCameraPixelHeight, cameraManager.HudCameraPixelWidth);
 						}
 
 						// The caption is pushed below the planet's disc. size is taken as a
