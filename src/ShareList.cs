@@ -60,19 +60,19 @@ public class ShareList : ListControl
 			ShareItem item = new ShareItem { ItemType = shareItemType, Name = name };
 			items.Add(item);
 			
-			var obj = (GameObject) GameObject.Instantiate(Resources.Load("Prefabs/Interface/Share/ShareItem"));
-			obj.transform.parent = transform;
+			var row = (GameObject) GameObject.Instantiate(Resources.Load("Prefabs/Interface/Share/ShareItem"));
+			row.transform.parent = transform;
 			
 			// Only z is changed, pushing the row to depth 100 while keeping its x and y.
-			obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y,100);
+			row.transform.localPosition = new Vector3(row.transform.localPosition.x, row.transform.localPosition.y,100);
 			
-			var title = obj.transform.Find("title").GetComponent<SpriteText>();
+			var title = row.transform.Find("title").GetComponent<SpriteText>();
 			title.Text = Localization.Localize(localizeTags[name]);
 			
-			item.ControlScript = obj.GetComponent<Control>();
+			item.ControlScript = row.GetComponent<Control>();
 			item.ControlScript.SetActive(false);
 			
-			var icon = obj.transform.Find("icon").GetComponent<Evrerel.Interface.Sprite>();
+			var icon = row.transform.Find("icon").GetComponent<Evrerel.Interface.Sprite>();
 			
 			// Picks the icon by horizontal offset in a shared atlas; other types keep the prefab's
 			// offset.
