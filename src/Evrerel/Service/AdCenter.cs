@@ -119,8 +119,7 @@ namespace Evrerel.Service
 
         void PrintError(string name, string message)
         {
-            var msg = "AdCenter.{0}: {1}";
-            Debug.LogError(string.Format(msg, name, message));
+            Debug.LogError(string.Format("AdCenter.{0}: {1}", name, message));
         }
     
         /// <summary>
