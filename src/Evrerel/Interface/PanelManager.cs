@@ -81,7 +81,7 @@ namespace Evrerel.Interface
         {
             // Throws KeyNotFoundException when the type was never registered.
             string path = _panelsPaths[typeof(T)];
-            T panel = ((GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Interface/" + path))).GetComponent<T>();
+            T panel = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Interface/" + path)).GetComponent<T>();
 
             // Only the last path segment is used, so "Shop/Main" names the object "Main".
             panel.name = Path.GetFileName(path);
