@@ -89,7 +89,7 @@ public class HudObject: MonoBehaviour
 		if (_hudTargetObject == null)
 			return null;
 		
-		GameObject go = Instantiate(_hudTargetObject) as GameObject;
+		GameObject go = Instantiate(_hudTargetObject);
 		go.transform.parent = _hudTargetObject.transform.parent;
         if (!_hudTargetObject.activeSelf)
 			go.SetActive(false);
