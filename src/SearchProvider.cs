@@ -154,7 +154,7 @@ public class SearchProvider
         return (!entry.isSelectable) && entry.hasChildren;
     }
 
-    public void UpdateSearchResults(String str)
+    public void UpdateSearchResults(String query)
     {
         // Any new query closes the open group.
         _currentGroup = -1;
@@ -162,7 +162,7 @@ public class SearchProvider
 
         // The query must match at the start of a word; the escaping makes regex characters match
         // literally. A null or empty query matches every non-empty search text.
-        String pattern = "(\\s|^)" + Regex.Escape(str ?? string.Empty);
+        String pattern = "(\\s|^)" + Regex.Escape(query ?? string.Empty);
 
         for (int i = 0; i < searchItems.Count; i++)
         {
