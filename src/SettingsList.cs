@@ -317,8 +317,7 @@ public class SettingsList : ListControl
 	{
 		if( _externalScreenTab != null )
 		{
-			string selectedTab = GetSelectedExternalScreenTab();
-			_externalScreenTab.SelectElement( selectedTab );
+			_externalScreenTab.SelectElement( GetSelectedExternalScreenTab() );
 			SetMirroringCheckBox( ExternalScreenManager.HasExternalTexture );
 		}
 	}
