@@ -30,12 +30,12 @@ public class SearchView : Panel
     {
         base.Awake();
 
-        Orientation []objects = FindObjectsOfType(typeof(Orientation)) as Orientation[];
-        if (objects.Length > 0)
+        Orientation []orientations = FindObjectsOfType(typeof(Orientation)) as Orientation[];
+        if (orientations.Length > 0)
         {
             // Scrolls both lists back to the top when the first Orientation object reports a
             // change.
-            objects[0].OrientationChanged += ScrollToStart;
+            orientations[0].OrientationChanged += ScrollToStart;
         }
 
         searchProvider.Init();
@@ -94,7 +94,7 @@ public class SearchView : Panel
         // right.
         Shift = 0.0f;
 
-        GameObject panelShadow = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/Interface/PanelShadow"));
+        GameObject panelShadow = Instantiate((GameObject)Resources.Load("Prefabs/Interface/PanelShadow"));
         panelShadow.transform.parent = transform;
     }
 
@@ -102,9 +102,9 @@ public class SearchView : Panel
     {
         base.OnDestroy();
         editText.OnTextChanged -= OnSearchTextChanged;
-        Orientation []objects = FindObjectsOfType(typeof(Orientation)) as Orientation[];
-        if (objects.Length > 0)
-            objects[0].OrientationChanged -= ScrollToStart;
+        Orientation []orientations = FindObjectsOfType(typeof(Orientation)) as Orientation[];
+        if (orientations.Length > 0)
+            orientations[0].OrientationChanged -= ScrollToStart;
     }
 
     private void ScrollToStart()

@@ -4,43 +4,6 @@ using UnityEngine;
 using System.Text.RegularExpressions;
 using Evrerel.Astronomy;
 
-
-
-public class SearchEntry
-{
-    public string displayName; // name in list - localized, may presents once more in searchstring as well
-    public string original;
-    public List<string> searchTexts; // always contain displayname at first, then may be extending with another wariant of searching (i.e. genitive case, or english)
-    public Texture itemImage;
-
-    public bool hasChildren;
-    public bool isAccessible;
-    public bool isSelectable;
-    public int parentIndex; // entry in searchItems list which contain it as child
-    public int tabIndex;
-
-    public SearchEntry (string dispName, string orig, bool hasCh, Texture tex)
-    {
-        displayName = dispName;
-        original = orig;
-        searchTexts = new List<string>();
-        searchTexts.Add(dispName);
-        itemImage = tex;
-        hasChildren = hasCh;
-        isSelectable = true;
-    }
-}
-
-
-public class SearchItem
-{
-    public string Title;
-    public string Comment;
-    public bool IsGroup;
-    public bool IsSelectable;
-    public Texture Icon;
-}
-
 /// <summary>
 /// searchItems holds every entry. tabItems and the children map store indices into it, and entries
 /// are only ever appended, so those indices stay valid.
@@ -49,7 +12,7 @@ public class SearchProvider
 {
     private List<SearchEntry> searchItems = new List<SearchEntry>();
 
-    Dictionary<int, List<int>> indexPathToChildrenIndeces = new Dictionary<int, List<int>>();
+    Dictionary<int, List<int>> indexPathToChildrenIndices = new Dictionary<int, List<int>>();
     List<int> searchResults = new List<int>();
 
     List<List<int>> tabItems = new List<List<int>>();
@@ -127,7 +90,7 @@ public class SearchProvider
             // search results
             if (CurrentGroup == -1)
                 return searchResults.Count;
-            return indexPathToChildrenIndeces[CurrentGroup].Count;
+            return indexPathToChildrenIndices[CurrentGroup].Count;
         }
         else
             return tabItems[tabIndex].Count;
@@ -159,7 +122,7 @@ public class SearchProvider
             if (CurrentGroup == -1)
                 entry = searchItems[searchResults[index]];
             else
-                entry = searchItems[indexPathToChildrenIndeces[CurrentGroup][index]];
+                entry = searchItems[indexPathToChildrenIndices[CurrentGroup][index]];
         }
         else
             entry = searchItems[tabItems[tabIndex][index]];
@@ -191,7 +154,7 @@ public class SearchProvider
         return (!entry.isSelectable) && entry.hasChildren;
     }
 
-    public void UpdateSearchResults(String str)
+    public void UpdateSearchResults(String query)
     {
         // Any new query closes the open group.
         _currentGroup = -1;
@@ -199,7 +162,7 @@ public class SearchProvider
 
         // The query must match at the start of a word; the escaping makes regex characters match
         // literally. A null or empty query matches every non-empty search text.
-        String pattern = "(\\s|^)" + Regex.Escape(str ?? string.Empty);
+        String pattern = "(\\s|^)" + Regex.Escape(query ?? string.Empty);
 
         for (int i = 0; i < searchItems.Count; i++)
         {
@@ -261,7 +224,7 @@ public class SearchProvider
             }
         }
 
-        indexPathToChildrenIndeces.Add(planetIndex, planetChildren);
+        indexPathToChildrenIndices.Add(planetIndex, planetChildren);
     }
 
     /// <summary>
@@ -272,33 +235,32 @@ public class SearchProvider
     {
         if (groupNumber == -1)
         {
-            string smallType = groupType;
-            string smallGrpType = smallType + "small" + ext;
-            Texture itemImage = Resources.Load("Textures/Interface/Search/Planets/" + smallGrpType) as Texture;
+            string smallGrpType = groupType + "small" + ext;
+            Texture groupImage = Resources.Load("Textures/Interface/Search/Planets/" + smallGrpType) as Texture;
 
-            SearchEntry planet = new SearchEntry(Localization.Localize(smallType), smallType, true, itemImage);
-            planet.parentIndex = -1;
-            planet.tabIndex = 0;
-            planet.isAccessible = true;
-            planet.isSelectable = false;
+            SearchEntry group = new SearchEntry(Localization.Localize(groupType), groupType, true, groupImage);
+            group.parentIndex = -1;
+            group.tabIndex = 0;
+            group.isAccessible = true;
+            group.isSelectable = false;
 
             groupNumber = searchItems.Count;
-            searchItems.Add(planet);
-            tabItems[planet.tabIndex].Add(groupNumber);
+            searchItems.Add(group);
+            tabItems[group.tabIndex].Add(groupNumber);
 
-            indexPathToChildrenIndeces.Add(groupNumber, new List<int>(0));
+            indexPathToChildrenIndices.Add(groupNumber, new List<int>(0));
         }
         
-        string smallType1 = name + "small" + ext;
-        Texture itemImage1 = Resources.Load("Textures/Interface/Search/Dwarfs&Comets/" + smallType1) as Texture;
+        string smallType = name + "small" + ext;
+        Texture itemImage = Resources.Load("Textures/Interface/Search/Dwarfs&Comets/" + smallType) as Texture;
 
-        SearchEntry comet = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage1);
-        indexPathToChildrenIndeces[groupNumber].Add(searchItems.Count);
-        searchItems.Add(comet);
+        SearchEntry child = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage);
+        indexPathToChildrenIndices[groupNumber].Add(searchItems.Count);
+        searchItems.Add(child);
 
-        comet.parentIndex = groupNumber;
-        comet.tabIndex = 0;
-        comet.isAccessible = available;
+        child.parentIndex = groupNumber;
+        child.tabIndex = 0;
+        child.isAccessible = available;
     }
 
     public void AddComet(string name, bool available)
@@ -316,13 +278,13 @@ public class SearchProvider
         // If localizing the "long" key returns something other than the key itself, a translation
         // exists, and it is added as an extra search text.
         string longName = name + "long";
-        string faviteName = Localization.Localize(longName);
+        string localizedLongName = Localization.Localize(longName);
 
         string smallType = name + ext;
         Texture itemImage = Resources.Load("Textures/Interface/Search/Satellites/" + smallType) as Texture;
 
         SearchEntry sat = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage);
-        if (longName != faviteName) sat.searchTexts.Add(faviteName);
+        if (longName != localizedLongName) sat.searchTexts.Add(localizedLongName);
         sat.parentIndex = -1;
         sat.tabIndex = 1;
         sat.isAccessible = available;
@@ -338,9 +300,8 @@ public class SearchProvider
             String smallType = "Star" + ext;
             starImage = Resources.Load("Textures/Interface/Search/Stars/" + smallType) as Texture;
         }
-        Texture itemImage = starImage;
 
-        SearchEntry star = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, itemImage);
+        SearchEntry star = new SearchEntry(Localization.Localize("name_" + name, "name"), name, false, starImage);
         star.parentIndex = -1;
         star.tabIndex = 2;
         star.isAccessible = available;
