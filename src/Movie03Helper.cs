@@ -25,28 +25,28 @@ public class Movie03Helper : MonoBehaviour
 		formMovie.VoicePath = "Voice/audio03";
         //// camera clear color
         Keyframe[] rColor = new Keyframe[] {
-            new Keyframe((float)(0 / fps), 0.0f / 255.0f, 0, 0),
-            new Keyframe((float)(150 / fps), 16.0f / 255.0f, 0, 0),
-            new Keyframe((float)(250 / fps), 32.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3050 / fps), 32.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3150 / fps), 16.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3300 / fps), 16.0f / 255.0f, 0, 0)
+            new Keyframe(0 / fps, 0.0f / 255.0f, 0, 0),
+            new Keyframe(150 / fps, 16.0f / 255.0f, 0, 0),
+            new Keyframe(250 / fps, 32.0f / 255.0f, 0, 0),
+            new Keyframe(3050 / fps, 32.0f / 255.0f, 0, 0),
+            new Keyframe(3150 / fps, 16.0f / 255.0f, 0, 0),
+            new Keyframe(3300 / fps, 16.0f / 255.0f, 0, 0)
         };
         Keyframe[] gColor = new Keyframe[] {
-            new Keyframe((float)(0 / fps), 0.0f / 255.0f, 0, 0),
-            new Keyframe((float)(150 / fps), 16.0f / 255.0f, 0, 0),
-            new Keyframe((float)(250 / fps), 40.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3050 / fps), 40.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3150 / fps), 16.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3300 / fps), 16.0f / 255.0f, 0, 0)
+            new Keyframe(0 / fps, 0.0f / 255.0f, 0, 0),
+            new Keyframe(150 / fps, 16.0f / 255.0f, 0, 0),
+            new Keyframe(250 / fps, 40.0f / 255.0f, 0, 0),
+            new Keyframe(3050 / fps, 40.0f / 255.0f, 0, 0),
+            new Keyframe(3150 / fps, 16.0f / 255.0f, 0, 0),
+            new Keyframe(3300 / fps, 16.0f / 255.0f, 0, 0)
         };
         Keyframe[] bColor = new Keyframe[] {
-            new Keyframe((float)(0 / fps), 0.0f / 255.0f, 0, 0),
-            new Keyframe((float)(150 / fps), 16.0f / 255.0f, 0, 0),
-            new Keyframe((float)(250 / fps), 50.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3050 / fps), 50.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3150 / fps), 16.0f / 255.0f, 0, 0),
-            new Keyframe((float)(3300 / fps), 16.0f / 255.0f, 0, 0)
+            new Keyframe(0 / fps, 0.0f / 255.0f, 0, 0),
+            new Keyframe(150 / fps, 16.0f / 255.0f, 0, 0),
+            new Keyframe(250 / fps, 50.0f / 255.0f, 0, 0),
+            new Keyframe(3050 / fps, 50.0f / 255.0f, 0, 0),
+            new Keyframe(3150 / fps, 16.0f / 255.0f, 0, 0),
+            new Keyframe(3300 / fps, 16.0f / 255.0f, 0, 0)
         };
         // All three tangents are 0, so the colour eases into each key instead of overshooting
         // between them.
@@ -65,57 +65,57 @@ public class Movie03Helper : MonoBehaviour
         // This curve only fades alpha. Its 810 to 1050 span matches the activity envelope above,
         // so the object is visible for the whole fade.
         AnimationCurve envShadowStep01Alpha = new AnimationCurve();
-        envShadowStep01Alpha.AddKey(new Keyframe((float)(810 / fps), 0));
-        envShadowStep01Alpha.AddKey(new Keyframe((float)(860 / fps), 1));
-        envShadowStep01Alpha.AddKey(new Keyframe((float)(1000 / fps), 1));
-        envShadowStep01Alpha.AddKey(new Keyframe((float)(1050 / fps), 0));
+        envShadowStep01Alpha.AddKey(new Keyframe(810 / fps, 0));
+        envShadowStep01Alpha.AddKey(new Keyframe(860 / fps, 1));
+        envShadowStep01Alpha.AddKey(new Keyframe(1000 / fps, 1));
+        envShadowStep01Alpha.AddKey(new Keyframe(1050 / fps, 0));
         formMovie.AddMaterialAlphaCurve("movie/shad_earth", envShadowStep01Alpha);
 
         // step 2
         AnimationCurve envShadowStep02Alpha = new AnimationCurve();
-        envShadowStep02Alpha.AddKey(new Keyframe((float)(400 / fps), 0));
-        envShadowStep02Alpha.AddKey(new Keyframe((float)(450 / fps), 1));
-        envShadowStep02Alpha.AddKey(new Keyframe((float)(1000 / fps), 1));
-        envShadowStep02Alpha.AddKey(new Keyframe((float)(1120 / fps), 0));
+        envShadowStep02Alpha.AddKey(new Keyframe(400 / fps, 0));
+        envShadowStep02Alpha.AddKey(new Keyframe(450 / fps, 1));
+        envShadowStep02Alpha.AddKey(new Keyframe(1000 / fps, 1));
+        envShadowStep02Alpha.AddKey(new Keyframe(1120 / fps, 0));
         // One curve drives both penumbra and umbra materials, fading in over 400 to 450 and out
         // over 1000 to 1120.
         formMovie.AddMaterialAlphaCurve("movie/shad_penumbra/penumbra", envShadowStep02Alpha);
         formMovie.AddMaterialAlphaCurve("movie/shad_umbra/umbra", envShadowStep02Alpha);
 
         AnimationCurve envShadowStep02Step1UmbraAlpha = new AnimationCurve();
-        envShadowStep02Step1UmbraAlpha.AddKey(new Keyframe((float)(300 / fps), 0));
-        envShadowStep02Step1UmbraAlpha.AddKey(new Keyframe((float)(350 / fps), 1));
-        envShadowStep02Step1UmbraAlpha.AddKey(new Keyframe((float)(1000 / fps), 1));
-        envShadowStep02Step1UmbraAlpha.AddKey(new Keyframe((float)(1120 / fps), 0));
+        envShadowStep02Step1UmbraAlpha.AddKey(new Keyframe(300 / fps, 0));
+        envShadowStep02Step1UmbraAlpha.AddKey(new Keyframe(350 / fps, 1));
+        envShadowStep02Step1UmbraAlpha.AddKey(new Keyframe(1000 / fps, 1));
+        envShadowStep02Step1UmbraAlpha.AddKey(new Keyframe(1120 / fps, 0));
         // A second alpha curve is added to the umbra, which fades in earlier (300 to 350). Which
         // curve wins depends on how FormMovie handles two curves on one path.
         formMovie.AddMaterialAlphaCurve("movie/shad_umbra/umbra", envShadowStep02Step1UmbraAlpha);
 
         // step 3
         AnimationCurve envShadowStep03Alpha = new AnimationCurve();
-        envShadowStep03Alpha.AddKey(new Keyframe((float)(1540 / fps), 0));
-        envShadowStep03Alpha.AddKey(new Keyframe((float)(1600 / fps), 1));
-        envShadowStep03Alpha.AddKey(new Keyframe((float)(3100 / fps), 1));
-        envShadowStep03Alpha.AddKey(new Keyframe((float)(3180 / fps), 0));
+        envShadowStep03Alpha.AddKey(new Keyframe(1540 / fps, 0));
+        envShadowStep03Alpha.AddKey(new Keyframe(1600 / fps, 1));
+        envShadowStep03Alpha.AddKey(new Keyframe(3100 / fps, 1));
+        envShadowStep03Alpha.AddKey(new Keyframe(3180 / fps, 0));
         // The moon shadow spheres fade in from 1540 to 1600, the frame at which their parent
         // shadow node turns on (env08LinesActivity).
         formMovie.AddMaterialAlphaCurve("movie/Potate_round360/pot_360/potate_global10/pot_rounde360/pot_360 1/moon/pot_25/pot/shadow/pSphere7", envShadowStep03Alpha);
         formMovie.AddMaterialAlphaCurve("movie/Potate_round360/pot_360/potate_global10/pot_rounde360/pot_360 1/moon/pot_25/pot/shadow/pSphere8", envShadowStep03Alpha);
 
         AnimationCurve env04Alpha = new AnimationCurve();
-        env04Alpha.AddKey(new Keyframe((float)(1480 / fps), 0));
-        env04Alpha.AddKey(new Keyframe((float)(1530 / fps), 1));
-        env04Alpha.AddKey(new Keyframe((float)(3000 / fps), 1));
-        env04Alpha.AddKey(new Keyframe((float)(3080 / fps), 0));
+        env04Alpha.AddKey(new Keyframe(1480 / fps, 0));
+        env04Alpha.AddKey(new Keyframe(1530 / fps, 1));
+        env04Alpha.AddKey(new Keyframe(3000 / fps, 1));
+        env04Alpha.AddKey(new Keyframe(3080 / fps, 0));
         // orb_earth fades in over 1480 to 1530. Its activity (envMoonActivity) turns on at 1480
         // and off at 3180, after the fade ends at 3080.
         formMovie.AddMaterialAlphaCurve("movie/orb_earth", env04Alpha);
 
         AnimationCurve env05Alpha = new AnimationCurve();
-        env05Alpha.AddKey(new Keyframe((float)(1510 / fps), 0));
-        env05Alpha.AddKey(new Keyframe((float)(1560 / fps), 1));
-        env05Alpha.AddKey(new Keyframe((float)(3100 / fps), 1));
-        env05Alpha.AddKey(new Keyframe((float)(3180 / fps), 0));
+        env05Alpha.AddKey(new Keyframe(1510 / fps, 0));
+        env05Alpha.AddKey(new Keyframe(1560 / fps, 1));
+        env05Alpha.AddKey(new Keyframe(3100 / fps, 1));
+        env05Alpha.AddKey(new Keyframe(3180 / fps, 0));
         
         formMovie.AddMaterialAlphaCurve("movie/Potate_round360/pot_360/potate_global10/orb_moon01", env05Alpha);
         formMovie.AddMaterialAlphaCurve("movie/Potate_round360/pot_360/potate_global10/orb_moon02", env05Alpha);
@@ -162,31 +162,31 @@ public class Movie03Helper : MonoBehaviour
 
 
         EnvelopeBoolean envSunLinesActivity = new EnvelopeBoolean();
-        envSunLinesActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envSunLinesActivity.Keys.Add(new SimpleKey<bool>((float)(350 / fps), true))
+        envSunLinesActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envSunLinesActivity.Keys.Add(new SimpleKey<bool>(350 / fps, true))
             ;
-        envSunLinesActivity.Keys.Add(new SimpleKey<bool>((float)(630 / fps), false));
+        envSunLinesActivity.Keys.Add(new SimpleKey<bool>(630 / fps, false));
         formMovie.AddObjectActivityCurve("movie/sun_lines", envSunLinesActivity);
 
         // umbra shadow
         EnvelopeBoolean envUmbraActivity = new EnvelopeBoolean();
-        envUmbraActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envUmbraActivity.Keys.Add(new SimpleKey<bool>((float)(350 / fps), true));
-        envUmbraActivity.Keys.Add(new SimpleKey<bool>((float)(1120 / fps), false));
+        envUmbraActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envUmbraActivity.Keys.Add(new SimpleKey<bool>(350 / fps, true));
+        envUmbraActivity.Keys.Add(new SimpleKey<bool>(1120 / fps, false));
         formMovie.AddObjectActivityCurve("movie/shad_umbra", envUmbraActivity);
 
         // Same keys and path as the umbra envelope above, so a second identical curve is added to
         // shad_umbra.
         EnvelopeBoolean envUmbraSecondActivity = new EnvelopeBoolean();
-        envUmbraSecondActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envUmbraSecondActivity.Keys.Add(new SimpleKey<bool>((float)(350 / fps), true));
-        envUmbraSecondActivity.Keys.Add(new SimpleKey<bool>((float)(1120 / fps), false));
+        envUmbraSecondActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envUmbraSecondActivity.Keys.Add(new SimpleKey<bool>(350 / fps, true));
+        envUmbraSecondActivity.Keys.Add(new SimpleKey<bool>(1120 / fps, false));
         formMovie.AddObjectActivityCurve("movie/shad_umbra", envUmbraSecondActivity);
 
         EnvelopeBoolean envUmbraNameActiovity = new EnvelopeBoolean();
-        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>((float)(350 / fps), true));
-        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>((float)(630 / fps), false));
+        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>(350 / fps, true));
+        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>(630 / fps, false));
         // Umbra labels and lines share one envelope and hide at 630, earlier than the umbra itself
         // at 1120.
         formMovie.AddObjectActivityCurve("movie/shad_umbra/name_um", envUmbraNameActiovity);
@@ -195,16 +195,16 @@ public class Movie03Helper : MonoBehaviour
 
         // penumbra shadow
         EnvelopeBoolean envPenumbraActivity = new EnvelopeBoolean();
-        envPenumbraActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
+        envPenumbraActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
         // Shown from 400, where its alpha curve starts to fade it in.
-        envPenumbraActivity.Keys.Add(new SimpleKey<bool>((float)(400 / fps), true));
-        envPenumbraActivity.Keys.Add(new SimpleKey<bool>((float)(1120 / fps), false));
+        envPenumbraActivity.Keys.Add(new SimpleKey<bool>(400 / fps, true));
+        envPenumbraActivity.Keys.Add(new SimpleKey<bool>(1120 / fps, false));
         formMovie.AddObjectActivityCurve("movie/shad_penumbra", envPenumbraActivity);
 
         EnvelopeBoolean envPenumbraNameActiovity = new EnvelopeBoolean();
-        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>((float)(450 / fps), true));
-        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>((float)(630 / fps), false));
+        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>(450 / fps, true));
+        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>(630 / fps, false));
         formMovie.AddObjectActivityCurve("movie/shad_penumbra/line01", envPenumbraNameActiovity);
         formMovie.AddObjectActivityCurve("movie/shad_penumbra/line02", envPenumbraNameActiovity);
         formMovie.AddObjectActivityCurve("movie/shad_penumbra/name_pen", envPenumbraNameActiovity);
@@ -212,40 +212,40 @@ public class Movie03Helper : MonoBehaviour
         // Phases
        
         EnvelopeBoolean envPunkWinterActivity = new EnvelopeBoolean();
-        envPunkWinterActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envPunkWinterActivity.Keys.Add(new SimpleKey<bool>((float)(1740 / fps), true));
-        envPunkWinterActivity.Keys.Add(new SimpleKey<bool>((float)(3180 / fps), false));
+        envPunkWinterActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envPunkWinterActivity.Keys.Add(new SimpleKey<bool>(1740 / fps, true));
+        envPunkWinterActivity.Keys.Add(new SimpleKey<bool>(3180 / fps, false));
         formMovie.AddObjectActivityCurve("movie/punk_win", envPunkWinterActivity);
 
         EnvelopeBoolean envPunkSpringActivity = new EnvelopeBoolean();
-        envPunkSpringActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envPunkSpringActivity.Keys.Add(new SimpleKey<bool>((float)(2090 / fps), true));
-        envPunkSpringActivity.Keys.Add(new SimpleKey<bool>((float)(2150 / fps), false));
+        envPunkSpringActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envPunkSpringActivity.Keys.Add(new SimpleKey<bool>(2090 / fps, true));
+        envPunkSpringActivity.Keys.Add(new SimpleKey<bool>(2150 / fps, false));
         formMovie.AddObjectActivityCurve("movie/punk_spr", envPunkSpringActivity);
 
         EnvelopeBoolean envPunkSummerActivity = new EnvelopeBoolean();
-        envPunkSummerActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envPunkSummerActivity.Keys.Add(new SimpleKey<bool>((float)(2440 / fps), true));
-        envPunkSummerActivity.Keys.Add(new SimpleKey<bool>((float)(3180 / fps), false));
+        envPunkSummerActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envPunkSummerActivity.Keys.Add(new SimpleKey<bool>(2440 / fps, true));
+        envPunkSummerActivity.Keys.Add(new SimpleKey<bool>(3180 / fps, false));
         formMovie.AddObjectActivityCurve("movie/punk_sum", envPunkSummerActivity);
 
         EnvelopeBoolean envPunkAutumActivity = new EnvelopeBoolean();
-        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>((float)(2740 / fps), true));
-        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>((float)(2800 / fps), false));
+        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>(2740 / fps, true));
+        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>(2800 / fps, false));
         formMovie.AddObjectActivityCurve("movie/punk_aut", envPunkAutumActivity);
 
         // blue
         EnvelopeBoolean envBlueWinterActivity = new EnvelopeBoolean();
-        envBlueWinterActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envBlueWinterActivity.Keys.Add(new SimpleKey<bool>((float)(1802 / fps), true));
-        envBlueWinterActivity.Keys.Add(new SimpleKey<bool>((float)(2998 / fps), false));
+        envBlueWinterActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envBlueWinterActivity.Keys.Add(new SimpleKey<bool>(1802 / fps, true));
+        envBlueWinterActivity.Keys.Add(new SimpleKey<bool>(2998 / fps, false));
         formMovie.AddObjectActivityCurve("movie/blue_win", envBlueWinterActivity);
 
         EnvelopeBoolean envBlueSummerActivity = new EnvelopeBoolean();
-        envBlueSummerActivity.Keys.Add(new SimpleKey<bool>((float)(0 / fps), false));
-        envBlueSummerActivity.Keys.Add(new SimpleKey<bool>((float)(2503 / fps), true));
-        envBlueSummerActivity.Keys.Add(new SimpleKey<bool>((float)(3180 / fps), false));
+        envBlueSummerActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envBlueSummerActivity.Keys.Add(new SimpleKey<bool>(2503 / fps, true));
+        envBlueSummerActivity.Keys.Add(new SimpleKey<bool>(3180 / fps, false));
         formMovie.AddObjectActivityCurve("movie/blue_sum", envBlueSummerActivity);
 	}
 }

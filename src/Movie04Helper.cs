@@ -67,12 +67,12 @@ public class Movie04Helper : MonoBehaviour, AnimateGenericResponder
         // Keys hold a camera index: 0 until frame 647, 1 from 648 (27 s), 2 from 3360 (140 s) to
         // 3960. One-frame gaps with zero tangents give near-instant switches.
         AnimationCurve envFrame1 = new AnimationCurve();
-        envFrame1.AddKey(new Keyframe((float)(0 / fps), 0, 0, 0));
-        envFrame1.AddKey(new Keyframe((float)(647 / fps), 0, 0, 0));
-        envFrame1.AddKey(new Keyframe((float)(648 / fps), 1, 0, 0));
-        envFrame1.AddKey(new Keyframe((float)(3359 / fps), 1, 0, 0));
-        envFrame1.AddKey(new Keyframe((float)(3360 / fps), 2, 0, 0));
-        envFrame1.AddKey(new Keyframe((float)(3960 / fps), 2, 0, 0));
+        envFrame1.AddKey(new Keyframe(0 / fps, 0, 0, 0));
+        envFrame1.AddKey(new Keyframe(647 / fps, 0, 0, 0));
+        envFrame1.AddKey(new Keyframe(648 / fps, 1, 0, 0));
+        envFrame1.AddKey(new Keyframe(3359 / fps, 1, 0, 0));
+        envFrame1.AddKey(new Keyframe(3360 / fps, 2, 0, 0));
+        envFrame1.AddKey(new Keyframe(3960 / fps, 2, 0, 0));
         // Channel 0. Each value is sent to Animate, which casts it to an index into cameras, so
         // cameras needs at least three entries.
         _formMovie.AddGenericAnimation(
