@@ -87,11 +87,11 @@ public class Movie02Helper : MonoBehaviour
         envEarthInclActivity.Keys.Add(new SimpleKey<bool>(2800 / fps, false));
         formMovie.AddObjectActivityCurve("movie/box1/all_earth/earth_os", envEarthInclActivity);
 
-        EnvelopeBoolean envEarthRorationActivity = new EnvelopeBoolean();
-        envEarthRorationActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
-        envEarthRorationActivity.Keys.Add(new SimpleKey<bool>(1580 / fps, true));
-        envEarthRorationActivity.Keys.Add(new SimpleKey<bool>(2600 / fps, false));
-        formMovie.AddObjectActivityCurve("movie/box1/all_earth/ecvator", envEarthRorationActivity);
+        EnvelopeBoolean envEarthRotationActivity = new EnvelopeBoolean();
+        envEarthRotationActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envEarthRotationActivity.Keys.Add(new SimpleKey<bool>(1580 / fps, true));
+        envEarthRotationActivity.Keys.Add(new SimpleKey<bool>(2600 / fps, false));
+        formMovie.AddObjectActivityCurve("movie/box1/all_earth/ecvator", envEarthRotationActivity);
 
         // earth vectors
         EnvelopeBoolean envSunDistanceActivity = new EnvelopeBoolean();

@@ -183,15 +183,15 @@ public class Movie03Helper : MonoBehaviour
         envUmbraSecondActivity.Keys.Add(new SimpleKey<bool>(1120 / fps, false));
         formMovie.AddObjectActivityCurve("movie/shad_umbra", envUmbraSecondActivity);
 
-        EnvelopeBoolean envUmbraNameActiovity = new EnvelopeBoolean();
-        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
-        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>(350 / fps, true));
-        envUmbraNameActiovity.Keys.Add(new SimpleKey<bool>(630 / fps, false));
+        EnvelopeBoolean envUmbraNameActivity = new EnvelopeBoolean();
+        envUmbraNameActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envUmbraNameActivity.Keys.Add(new SimpleKey<bool>(350 / fps, true));
+        envUmbraNameActivity.Keys.Add(new SimpleKey<bool>(630 / fps, false));
         // Umbra labels and lines share one envelope and hide at 630, earlier than the umbra itself
         // at 1120.
-        formMovie.AddObjectActivityCurve("movie/shad_umbra/name_um", envUmbraNameActiovity);
-        formMovie.AddObjectActivityCurve("movie/shad_umbra/line03", envUmbraNameActiovity);
-        formMovie.AddObjectActivityCurve("movie/shad_umbra/line04", envUmbraNameActiovity);
+        formMovie.AddObjectActivityCurve("movie/shad_umbra/name_um", envUmbraNameActivity);
+        formMovie.AddObjectActivityCurve("movie/shad_umbra/line03", envUmbraNameActivity);
+        formMovie.AddObjectActivityCurve("movie/shad_umbra/line04", envUmbraNameActivity);
 
         // penumbra shadow
         EnvelopeBoolean envPenumbraActivity = new EnvelopeBoolean();
@@ -201,13 +201,13 @@ public class Movie03Helper : MonoBehaviour
         envPenumbraActivity.Keys.Add(new SimpleKey<bool>(1120 / fps, false));
         formMovie.AddObjectActivityCurve("movie/shad_penumbra", envPenumbraActivity);
 
-        EnvelopeBoolean envPenumbraNameActiovity = new EnvelopeBoolean();
-        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
-        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>(450 / fps, true));
-        envPenumbraNameActiovity.Keys.Add(new SimpleKey<bool>(630 / fps, false));
-        formMovie.AddObjectActivityCurve("movie/shad_penumbra/line01", envPenumbraNameActiovity);
-        formMovie.AddObjectActivityCurve("movie/shad_penumbra/line02", envPenumbraNameActiovity);
-        formMovie.AddObjectActivityCurve("movie/shad_penumbra/name_pen", envPenumbraNameActiovity);
+        EnvelopeBoolean envPenumbraNameActivity = new EnvelopeBoolean();
+        envPenumbraNameActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envPenumbraNameActivity.Keys.Add(new SimpleKey<bool>(450 / fps, true));
+        envPenumbraNameActivity.Keys.Add(new SimpleKey<bool>(630 / fps, false));
+        formMovie.AddObjectActivityCurve("movie/shad_penumbra/line01", envPenumbraNameActivity);
+        formMovie.AddObjectActivityCurve("movie/shad_penumbra/line02", envPenumbraNameActivity);
+        formMovie.AddObjectActivityCurve("movie/shad_penumbra/name_pen", envPenumbraNameActivity);
 
         // Phases
        
@@ -229,11 +229,11 @@ public class Movie03Helper : MonoBehaviour
         envPunkSummerActivity.Keys.Add(new SimpleKey<bool>(3180 / fps, false));
         formMovie.AddObjectActivityCurve("movie/punk_sum", envPunkSummerActivity);
 
-        EnvelopeBoolean envPunkAutumActivity = new EnvelopeBoolean();
-        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
-        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>(2740 / fps, true));
-        envPunkAutumActivity.Keys.Add(new SimpleKey<bool>(2800 / fps, false));
-        formMovie.AddObjectActivityCurve("movie/punk_aut", envPunkAutumActivity);
+        EnvelopeBoolean envPunkAutumnActivity = new EnvelopeBoolean();
+        envPunkAutumnActivity.Keys.Add(new SimpleKey<bool>(0 / fps, false));
+        envPunkAutumnActivity.Keys.Add(new SimpleKey<bool>(2740 / fps, true));
+        envPunkAutumnActivity.Keys.Add(new SimpleKey<bool>(2800 / fps, false));
+        formMovie.AddObjectActivityCurve("movie/punk_aut", envPunkAutumnActivity);
 
         // blue
         EnvelopeBoolean envBlueWinterActivity = new EnvelopeBoolean();
