@@ -52,33 +52,33 @@ public class Movie04Helper : MonoBehaviour, AnimateGenericResponder
 
         // Every moon tag's start and end is moved 0.75 s earlier. The first tag runs from 9.25 to
         // 10.25 s.
-        float YOffset = 0.75f;
+        float timeOffset = 0.75f;
         if(MoonTagPrefab!=null) {
-            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE2", "movies"), 10 - YOffset, 11 - YOffset));
-            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE3", "movies"), 11.1f - YOffset, 12.1f - YOffset));
-            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE4", "movies"), 12.25f - YOffset, 13.25f - YOffset));
-            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE5", "movies"), 13.5f - YOffset, 14.50f - YOffset));
-            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE6", "movies"), 15 - YOffset, 16 - YOffset));
-            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE7", "movies"), 16.2f - YOffset, 17.2f - YOffset));
-            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE8", "movies"), 17.5f - YOffset, 18.5f - YOffset));
-            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE9", "movies"), 19 - YOffset, 20 - YOffset));
+            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE2", "movies"), 10 - timeOffset, 11 - timeOffset));
+            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE3", "movies"), 11.1f - timeOffset, 12.1f - timeOffset));
+            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE4", "movies"), 12.25f - timeOffset, 13.25f - timeOffset));
+            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE5", "movies"), 13.5f - timeOffset, 14.50f - timeOffset));
+            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE6", "movies"), 15 - timeOffset, 16 - timeOffset));
+            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE7", "movies"), 16.2f - timeOffset, 17.2f - timeOffset));
+            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE8", "movies"), 17.5f - timeOffset, 18.5f - timeOffset));
+            _moonTags.Add(_formMovie.AddText(MoonTagPrefab, Localization.Localize("MOVIE04_TITLE9", "movies"), 19 - timeOffset, 20 - timeOffset));
         }
 
         // Keys hold a camera index: 0 until frame 647, 1 from 648 (27 s), 2 from 3360 (140 s) to
         // 3960. One-frame gaps with zero tangents give near-instant switches.
-        AnimationCurve envFrame1 = new AnimationCurve();
-        envFrame1.AddKey(new Keyframe(0 / fps, 0, 0, 0));
-        envFrame1.AddKey(new Keyframe(647 / fps, 0, 0, 0));
-        envFrame1.AddKey(new Keyframe(648 / fps, 1, 0, 0));
-        envFrame1.AddKey(new Keyframe(3359 / fps, 1, 0, 0));
-        envFrame1.AddKey(new Keyframe(3360 / fps, 2, 0, 0));
-        envFrame1.AddKey(new Keyframe(3960 / fps, 2, 0, 0));
+        AnimationCurve cameraIndex = new AnimationCurve();
+        cameraIndex.AddKey(new Keyframe(0 / fps, 0, 0, 0));
+        cameraIndex.AddKey(new Keyframe(647 / fps, 0, 0, 0));
+        cameraIndex.AddKey(new Keyframe(648 / fps, 1, 0, 0));
+        cameraIndex.AddKey(new Keyframe(3359 / fps, 1, 0, 0));
+        cameraIndex.AddKey(new Keyframe(3360 / fps, 2, 0, 0));
+        cameraIndex.AddKey(new Keyframe(3960 / fps, 2, 0, 0));
         // Channel 0. Each value is sent to Animate, which casts it to an index into cameras, so
         // cameras needs at least three entries.
         _formMovie.AddGenericAnimation(
             this, 
             0, 
-            envFrame1 );
+            cameraIndex );
 
         foreach (var cam in cameras) {
             _formMovie.camerasForExternalScreen.Add(cam);
