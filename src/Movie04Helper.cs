@@ -106,8 +106,7 @@ public class Movie04Helper : MonoBehaviour, AnimateGenericResponder
         }
         // PlanetFake components are searched on every call, so ones added later still get the
         // current camera.
-        var planetFake = GetComponentsInChildren<PlanetFake>();
-        foreach (PlanetFake fakePlanet in planetFake) {
+        foreach (PlanetFake fakePlanet in GetComponentsInChildren<PlanetFake>()) {
             fakePlanet.MainCamera = _formMovie.MainCameraCurrent;
         }
     }
