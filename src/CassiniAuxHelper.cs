@@ -19,40 +19,40 @@ public class CassiniAuxHelper : MonoBehaviour {
 		EnvelopeBoolean venusEnvelope = new EnvelopeBoolean();
 		// Each on/off switch uses paired keys one frame apart, so the change is a step rather than
 		// a blend.
-		venusEnvelope.Keys.Add(new SimpleKey<bool>(2390 / fps, false) as Key<bool>);
-		venusEnvelope.Keys.Add(new SimpleKey<bool>(2391 / fps, true) as Key<bool>);
-		venusEnvelope.Keys.Add(new SimpleKey<bool>(5108 / fps, true) as Key<bool>);
-		venusEnvelope.Keys.Add(new SimpleKey<bool>(5109 / fps, false) as Key<bool>);
+		venusEnvelope.Keys.Add(new SimpleKey<bool>(2390 / fps, false));
+		venusEnvelope.Keys.Add(new SimpleKey<bool>(2391 / fps, true));
+		venusEnvelope.Keys.Add(new SimpleKey<bool>(5108 / fps, true));
+		venusEnvelope.Keys.Add(new SimpleKey<bool>(5109 / fps, false));
 		formMovie.AddObjectActivityCurve(rootName + "/___Venus", venusEnvelope);
 
 		EnvelopeBoolean earthEnvelope = new EnvelopeBoolean();
-		earthEnvelope.Keys.Add(new SimpleKey<bool>(779 / fps, false) as Key<bool>);
-		earthEnvelope.Keys.Add(new SimpleKey<bool>(780 / fps, true) as Key<bool>);
-		earthEnvelope.Keys.Add(new SimpleKey<bool>(1810 / fps, true) as Key<bool>);
-		earthEnvelope.Keys.Add(new SimpleKey<bool>(1811 / fps, false) as Key<bool>);
-		earthEnvelope.Keys.Add(new SimpleKey<bool>(5680 / fps, false) as Key<bool>);
-		earthEnvelope.Keys.Add(new SimpleKey<bool>(5681 / fps, true) as Key<bool>);
-		earthEnvelope.Keys.Add(new SimpleKey<bool>(7219 / fps, true) as Key<bool>);
-		earthEnvelope.Keys.Add(new SimpleKey<bool>(7220 / fps, false) as Key<bool>);
+		earthEnvelope.Keys.Add(new SimpleKey<bool>(779 / fps, false));
+		earthEnvelope.Keys.Add(new SimpleKey<bool>(780 / fps, true));
+		earthEnvelope.Keys.Add(new SimpleKey<bool>(1810 / fps, true));
+		earthEnvelope.Keys.Add(new SimpleKey<bool>(1811 / fps, false));
+		earthEnvelope.Keys.Add(new SimpleKey<bool>(5680 / fps, false));
+		earthEnvelope.Keys.Add(new SimpleKey<bool>(5681 / fps, true));
+		earthEnvelope.Keys.Add(new SimpleKey<bool>(7219 / fps, true));
+		earthEnvelope.Keys.Add(new SimpleKey<bool>(7220 / fps, false));
 		formMovie.AddObjectActivityCurve(rootName + "/___Earth", earthEnvelope);
 
 		EnvelopeBoolean jupiterEnvelope = new EnvelopeBoolean();
-		jupiterEnvelope.Keys.Add(new SimpleKey<bool>(7685 / fps, false) as Key<bool>);
-		jupiterEnvelope.Keys.Add(new SimpleKey<bool>(7686 / fps, true) as Key<bool>);
-		jupiterEnvelope.Keys.Add(new SimpleKey<bool>(9213 / fps, true) as Key<bool>);
-		jupiterEnvelope.Keys.Add(new SimpleKey<bool>(9214 / fps, false) as Key<bool>);
+		jupiterEnvelope.Keys.Add(new SimpleKey<bool>(7685 / fps, false));
+		jupiterEnvelope.Keys.Add(new SimpleKey<bool>(7686 / fps, true));
+		jupiterEnvelope.Keys.Add(new SimpleKey<bool>(9213 / fps, true));
+		jupiterEnvelope.Keys.Add(new SimpleKey<bool>(9214 / fps, false));
 		formMovie.AddObjectActivityCurve(rootName + "/___Jupiter", jupiterEnvelope);
 
 		EnvelopeBoolean saturnEnvelope = new EnvelopeBoolean();
-		saturnEnvelope.Keys.Add(new SimpleKey<bool>(10077 / fps, false) as Key<bool>);
-		saturnEnvelope.Keys.Add(new SimpleKey<bool>(10078 / fps, true) as Key<bool>);
-		saturnEnvelope.Keys.Add(new SimpleKey<bool>(11500 / fps, true) as Key<bool>);
+		saturnEnvelope.Keys.Add(new SimpleKey<bool>(10077 / fps, false));
+		saturnEnvelope.Keys.Add(new SimpleKey<bool>(10078 / fps, true));
+		saturnEnvelope.Keys.Add(new SimpleKey<bool>(11500 / fps, true));
 		// Saturn has no closing off key, so it stays visible after frame 11500.
 		formMovie.AddObjectActivityCurve(rootName + "/___Saturn", saturnEnvelope);
 
 		EnvelopeBoolean routeActivity = new EnvelopeBoolean();
-		routeActivity.Keys.Add(new SimpleKey<bool>(5299 / fps, false) as Key<bool>);
-		routeActivity.Keys.Add(new SimpleKey<bool>(5300 / fps, true) as Key<bool>);
+		routeActivity.Keys.Add(new SimpleKey<bool>(5299 / fps, false));
+		routeActivity.Keys.Add(new SimpleKey<bool>(5300 / fps, true));
 		// way_3 turns on at frame 5300 and is never switched off again.
 		formMovie.AddObjectActivityCurve(rootName + "/all_ways/way_3", routeActivity);
 
