@@ -419,7 +419,7 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		this._pipStill.gameObject.SetActive(false);
 		_timeDisplay.transform.parent = this._formMovie.hudCamera.transform;
 		
-		this._starCamera2 = (Instantiate(this._formMovie.starsCamera.gameObject) as GameObject).GetComponent<Camera>();
+		this._starCamera2 = Instantiate(this._formMovie.starsCamera.gameObject).GetComponent<Camera>();
 		// The star camera is placed inside the scene at 1e-10 scale; Update scales its position
 		// back by 1e10 when feeding the galaxy model.
 		this._starCamera2.depth = 10f;
@@ -432,7 +432,7 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		_formMovie.pointsManager.LoadGala();
 		_formMovie.pointsManager.ApplyTextures(false);
 		this._starCamera2.GetComponent<GLPointRenderer>().ListPointsData.AddRange(
-			(IEnumerable<GLPointsData>) (this._formMovie.pointsManager.AllPoints1));
+			this._formMovie.pointsManager.AllPoints1);
 
 		this._formMovie.camerasForExternalScreen.Add(this._camera1);
 		this._formMovie.camerasForExternalScreen.Add(this._camera2);
@@ -519,10 +519,10 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		pr = _camera1.pixelRect;
 		// Borders are measured in frame pixel units and floored, from each screen edge to the
 		// camera rectangle.
-		_pipFrame.BorderMin.x = Mathf.Floor((float)pr.xMin / _pipFrame.PixelScale);
-		_pipFrame.BorderMin.y = Mathf.Floor((float)pr.yMin / _pipFrame.PixelScale);
-		_pipFrame.BorderMax.x = Mathf.Floor((float)(Screen.width - pr.xMax) / _pipFrame.PixelScale);
-		_pipFrame.BorderMax.y = Mathf.Floor((float)(Screen.height - pr.yMax) / _pipFrame.PixelScale);
+		_pipFrame.BorderMin.x = Mathf.Floor(pr.xMin / _pipFrame.PixelScale);
+		_pipFrame.BorderMin.y = Mathf.Floor(pr.yMin / _pipFrame.PixelScale);
+		_pipFrame.BorderMax.x = Mathf.Floor((Screen.width - pr.xMax) / _pipFrame.PixelScale);
+		_pipFrame.BorderMax.y = Mathf.Floor((Screen.height - pr.yMax) / _pipFrame.PixelScale);
 		_pipFrame.alpha = t;
 		
 		if(_starCamera2 != null) _starCamera2.pixelRect = _camera1.pixelRect;
