@@ -220,10 +220,8 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		
 		string pipname = "Missions/uiPip1024";
 		string displayname = "Missions/uiTimeDisplay";
-		object o = null;
 		GameObject go;
-		o = Instantiate(Resources.Load(pipname)) as GameObject;
-		go = o as GameObject;
+		go = Instantiate(Resources.Load(pipname)) as GameObject;
 		go.transform.parent = this.transform;
 		go.transform.localPosition = Vector3.zero;
 		go.name = "pip";
@@ -235,8 +233,7 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		
 		_shutter.gameObject.SetActive(false);
 		
-		o = Instantiate(Resources.Load(displayname)) as GameObject;
-		go = o as GameObject;
+		go = Instantiate(Resources.Load(displayname)) as GameObject;
 		go.name = "time_display";
 		_timeDisplay = go.GetComponent<SpriteText>();
 		_timeDisplay.SetColor(new Color(0f, 1f, 1f));
