@@ -279,12 +279,12 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		
 		//activity
 		
-		Liba.EnvelopeBoolean env1 = new Liba.EnvelopeBoolean();
+		Liba.EnvelopeBoolean modelActivity = new Liba.EnvelopeBoolean();
 
-		env1.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, false));
-		env1.Keys.Add(new Liba.SimpleKey<bool>( KF_BEGIN / fps, true));
-		env1.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, true));
-		this._formMovie.AddObjectActivityCurve("movie/Cas_model1", env1);
+		modelActivity.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, false));
+		modelActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_BEGIN / fps, true));
+		modelActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, true));
+		this._formMovie.AddObjectActivityCurve("movie/Cas_model1", modelActivity);
 
 		AnimationCurve AC_time = new AnimationCurve();
 		// The time display fades in over 30 frames from KF_BEGIN (600 to 630) and fades out over
@@ -299,22 +299,22 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		Debug.Log(timeDisPath);
 		_formMovie.ActiveAnimation[_formMovie.ActiveState].clip.SetCurve(timeDisPath, typeof(SpriteText), "alpha", AC_time);
 		
-		Liba.EnvelopeBoolean env2 = new Liba.EnvelopeBoolean();
-		env2.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, true));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_VENUS2_END / fps, true));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_VENUS2_BEGIN / fps, false));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_BEGIN / fps, false));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_END / fps, true));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, true));
-		this._formMovie.AddObjectActivityCurve("movie/planets_sphere/pl_Jup", env2);
+		Liba.EnvelopeBoolean jupiterActivity = new Liba.EnvelopeBoolean();
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, true));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_VENUS2_END / fps, true));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_VENUS2_BEGIN / fps, false));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_BEGIN / fps, false));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_END / fps, true));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, true));
+		this._formMovie.AddObjectActivityCurve("movie/planets_sphere/pl_Jup", jupiterActivity);
 		
-		Liba.EnvelopeBoolean env3 = new Liba.EnvelopeBoolean();
-		env3.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, false));
-		env3.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_BEGIN / fps, true));
-		env3.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_END / fps, false));
-		env3.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, false));
+		Liba.EnvelopeBoolean moonActivity = new Liba.EnvelopeBoolean();
+		moonActivity.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, false));
+		moonActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_BEGIN / fps, true));
+		moonActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_END / fps, false));
+		moonActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, false));
 		// The Moon is active only between KF_EARTH_BEGIN and KF_EARTH_END.
-		this._formMovie.AddObjectActivityCurve("movie/___Earth/___Moon", env3);
+		this._formMovie.AddObjectActivityCurve("movie/___Earth/___Moon", moonActivity);
 		
 		// Starts at 1 and drops to 0 by frame 150, which pulls the star camera in from far away
 		// (see __animateFlyByStarCamera).
