@@ -653,10 +653,10 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 				this._starsAlphaCoef = Mathf.Lerp(this._starsAlphaCoef, this._targetStarsAlphaCoef, 0.15f);
 				this._formMovie.pointsManager.starsPointsData.Params.MaxAlpha = _galaxyModel.StarsOpacity * this._starsAlphaCoef;
                 _formMovie.pointsManager.galaxyPointsData.Params.MaxAlpha = _galaxyModel.GalaxyParticlesOpacity;
-				foreach (GLPointsData allPoints1 in this._formMovie.pointsManager.AllPoints1)
+				foreach (GLPointsData points in this._formMovie.pointsManager.AllPoints1)
 				{
 					// Points whose alpha is 0.05 or below are switched off.
-					allPoints1.Active = allPoints1.Params.MaxAlpha > 0.05f;
+					points.Active = points.Params.MaxAlpha > 0.05f;
 				}
 			}
 		}
