@@ -41,18 +41,18 @@ public class MovieInterface : Control
 		{
 			GameObject timeGameObject = GameObject.Find("TimerText");
 			if(timeGameObject != null)
-				timerText = timeGameObject.GetComponent<SpriteText>() as SpriteText;
+				timerText = timeGameObject.GetComponent<SpriteText>();
 		
 			if(timerText != null)
 				timerText.Text = "Time: " + 0;
 		}
 		
 		// Each of these named objects must exist in the scene, or Awake throws here.
-		closeButton = GameObject.Find("CloseButton").GetComponent<Button>() as Button;
-		playbackCheckBox = GameObject.Find("PlaybackCheckBox").GetComponent<CheckBox>() as CheckBox;
-		slider = GameObject.Find("MovieSlider").GetComponent<Slider>() as Slider;
-		audioCheckBox = GameObject.Find("AudioCheckBox").GetComponent<CheckBox>() as CheckBox;
-		textCheckBox = GameObject.Find("TextCheckBox").GetComponent<CheckBox>() as CheckBox;
+		closeButton = GameObject.Find("CloseButton").GetComponent<Button>();
+		playbackCheckBox = GameObject.Find("PlaybackCheckBox").GetComponent<CheckBox>();
+		slider = GameObject.Find("MovieSlider").GetComponent<Slider>();
+		audioCheckBox = GameObject.Find("AudioCheckBox").GetComponent<CheckBox>();
+		textCheckBox = GameObject.Find("TextCheckBox").GetComponent<CheckBox>();
 
         // Subtitles and narration both default to on when no preference has been saved.
         if (PlayerPrefs.HasKey("subtitles")) 
