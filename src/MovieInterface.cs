@@ -153,8 +153,7 @@ public class MovieInterface : Control
 			// below 0.5 alpha, and the control is deactivated only at 0.
 			MathEx.go_to(ref c.alpha, hideInterface ? 0.0f : 1.0f, Time.deltaTime / 0.5f);
 			c.MouseControl = c.alpha > 0.5f;
-			var activeControl = c.alpha > 0.0f;
-			c.SetActive(activeControl); // speedup!!!
+			c.SetActive(c.alpha > 0.0f); // speedup!!!
         }
 		
 		playbackCheckBox.SetOn(!FormMovie.Instance.ActiveAnimation.isPlaying);
@@ -168,8 +167,7 @@ public class MovieInterface : Control
 		{
 			// Splits milliseconds into h:m:s,ms with zero padding; for example 3723.045 s shows
 			// "Time: 01:02:03,045".
-			double dtime = FormMovie.Instance.time;
-			long time = (long)Math.Floor(dtime * 1000.0);
+			long time = (long)Math.Floor(FormMovie.Instance.time * 1000.0);
 			long h = time / (60 * 60 * 1000);
 			time = time - h * (60 * 60 * 1000);
 			long m = time / (60 * 1000);
