@@ -92,10 +92,9 @@ public class MovieSlider : Evrerel.Interface.Control
 		RaycastHit hit = new RaycastHit();
 		if(GetComponent<Collider>().Raycast(ray, out hit, 10000000000.0f))
 		{
-			Vector3 localHitPoint = hit.point;
 			// World-space x relative to the slider centre, shifted by half-width and divided by
 			// full width; e.g. width 100, hit at centre gives (0+100)/200 = 0.5.
-			return Mathf.Clamp01((localHitPoint.x - transform.position.x + _rulerWidth) / (_rulerWidth * 2));
+			return Mathf.Clamp01((hit.point.x - transform.position.x + _rulerWidth) / (_rulerWidth * 2));
 		}
 		return -1;
 	}
