@@ -54,9 +54,7 @@ public class HtmlProvider
 	/// </summary>
 	public string LoadHtmlFromTemplate(WebView webView, string template)
 	{
-        string resultString = template;
-
-        string htmlName = webView.LocalHtmlPath() + "/About/" + resultString + ".html";
+        string htmlName = webView.LocalHtmlPath() + "/About/" + template + ".html";
         string header = webView.ReadTextLocalHtmlResource(htmlName);
 
         const string cssName = "About/starabout_iphone";
