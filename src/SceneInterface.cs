@@ -153,8 +153,8 @@ public class SceneInterface : Control, IInterfaceObject
 	{
 		if(focus)
 		{
-			using AndroidJavaObject processor = new AndroidJavaObject("com.vitotechnology.plugin.FullscreenPlugin");
-			processor?.Call("SetFullscreen", true);
+			using AndroidJavaObject plugin = new AndroidJavaObject("com.vitotechnology.plugin.FullscreenPlugin");
+			plugin?.Call("SetFullscreen", true);
 		}
 	}
 
