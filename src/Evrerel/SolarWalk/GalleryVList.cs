@@ -164,7 +164,7 @@ namespace Evrerel.SolarWalk
         {
             Debug.Log("Thumb update: " + imageId + ", path = " + InfoProvider.Instance.imagePath(imageId, true));
 
-            int index = infoProvider.galleryDescription.FindIndex((string gpdid) => { return gpdid == imageId; });
+            int index = infoProvider.galleryDescription.FindIndex((string id) => { return id == imageId; });
 
             if (index < 0 || index >= infoProvider.galleryDescription.Count)
                 return;
