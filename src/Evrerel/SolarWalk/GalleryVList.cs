@@ -174,9 +174,8 @@ namespace Evrerel.SolarWalk
             Control itemCtrl = GetItem(0, index / Math.Max(picsInRow, 1));
             if (itemCtrl != null)
             {
-                var itemGo = itemCtrl.gameObject;
                 // Relies on the "thumb" + index name given in CreateItem.
-                var thumbSprite = itemGo.transform.Find("thumb" + index).GetComponent<Sprite>();
+                var thumbSprite = itemCtrl.transform.Find("thumb" + index).GetComponent<Sprite>();
 
                 string thumbPath = InfoProvider.Instance.imagePath(imageId, true);
                
