@@ -538,9 +538,9 @@ namespace Evrerel
                         attachmentsSizes.Add(size);
                     }
 
-                    var att = attachments[attachmentName] as Dictionary<string, object>;
+                    var attachment = attachments[attachmentName] as Dictionary<string, object>;
 
-                    contentTypes[attachmentName] = att["content_type"] as string;
+                    contentTypes[attachmentName] = attachment["content_type"] as string;
                 }
 
                mediaData = new GalleryPictureData (id, attachmentsSizes.ToArray (), contentTypes, name, description, copyright);
