@@ -18,7 +18,7 @@ public class PictureItemStorage
         if (_inactive.Count == 0)
         {
             GameObject picPrefab = (GameObject)Resources.Load("PictureItem");
-            GameObject go = (GameObject)GameObject.Instantiate(picPrefab);
+            GameObject go = GameObject.Instantiate(picPrefab);
             go.transform.parent = GetTransform();
             PictureItem pic = go.GetComponent<PictureItem>();
             _inactive.Add(pic);

@@ -35,7 +35,7 @@ namespace Evrerel
             {
                 if (dummyMaterialThumb == null)
                 {
-                    dummyMaterialThumb = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material) as UnityEngine.Material;
+                    dummyMaterialThumb = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material);
                     string resourcePath = dummyResourcePath(true);
                     dummyMaterialThumb.mainTexture = UnityEngine.Resources.Load(resourcePath) as Texture2D;
                 }
@@ -45,7 +45,7 @@ namespace Evrerel
             {
                 if (dummyMaterial == null)
                 {
-                    dummyMaterial = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material) as UnityEngine.Material;
+                    dummyMaterial = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material);
                     string resourcePath = dummyResourcePath(false);
                     dummyMaterial.mainTexture = UnityEngine.Resources.Load(resourcePath) as Texture2D;
                 }
@@ -55,7 +55,7 @@ namespace Evrerel
 
         public UnityEngine.Material ImageMaterial()
         {
-            return UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColored") as UnityEngine.Material) as UnityEngine.Material;
+            return UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColored") as UnityEngine.Material);
         }
 
         /// <summary>
