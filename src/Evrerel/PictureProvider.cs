@@ -36,8 +36,7 @@ namespace Evrerel
                 if (dummyMaterialThumb == null)
                 {
                     dummyMaterialThumb = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material);
-                    string resourcePath = dummyResourcePath(true);
-                    dummyMaterialThumb.mainTexture = UnityEngine.Resources.Load(resourcePath) as Texture2D;
+                    dummyMaterialThumb.mainTexture = UnityEngine.Resources.Load(dummyResourcePath(true)) as Texture2D;
                 }
                 return dummyMaterialThumb;
             }
@@ -46,8 +45,7 @@ namespace Evrerel
                 if (dummyMaterial == null)
                 {
                     dummyMaterial = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material);
-                    string resourcePath = dummyResourcePath(false);
-                    dummyMaterial.mainTexture = UnityEngine.Resources.Load(resourcePath) as Texture2D;
+                    dummyMaterial.mainTexture = UnityEngine.Resources.Load(dummyResourcePath(false)) as Texture2D;
                 }
                 return dummyMaterial;
             }
