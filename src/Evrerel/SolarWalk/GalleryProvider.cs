@@ -294,8 +294,7 @@ namespace Evrerel.SolarWalk {
 				}
 			}
 			
-			string url = this.cdnUrl + imageId + "/" + selSize[0].ToString() + "x" + selSize[1].ToString();
-			return url;
+			return this.cdnUrl + imageId + "/" + selSize[0].ToString() + "x" + selSize[1].ToString();
 		}
 		
 		private static Vector2? _thumbSize = null;
