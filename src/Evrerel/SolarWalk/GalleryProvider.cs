@@ -530,9 +530,9 @@ namespace Evrerel.SolarWalk {
 		{
 			get
 			{
-				float longSide = (float)Math.Max(Screen.width, Screen.height);
-                float shortSide = (float)Math.Min(Screen.width, Screen.height);
-				float ratio = (float)longSide / (float)shortSide;
+				float longSide = Math.Max(Screen.width, Screen.height);
+                float shortSide = Math.Min(Screen.width, Screen.height);
+				float ratio = longSide / shortSide;
 				if (ratio < (4/3f + 3/2f)/2)
 				{
 					return 0;
