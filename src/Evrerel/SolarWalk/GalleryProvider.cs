@@ -282,15 +282,15 @@ namespace Evrerel.SolarWalk {
 				float imgRatio = (float)selSize[0] / selSize[1];
 				int thumbHeight = (int)(ThumbSize.x * Utils.PixelScale(1));
 			
-				int selDef = Int32.MaxValue;
+				int selDiff = Int32.MaxValue;
 				foreach (int[] s in galleryData.sizes)
 				{
 					if (s.Length != 2) continue;
-					int def = Math.Abs(Math.Min(s[0], s[1]) - thumbHeight);
-					if (def > selDef) continue;
+					int diff = Math.Abs(Math.Min(s[0], s[1]) - thumbHeight);
+					if (diff > selDiff) continue;
 					if (Math.Abs(((float)s[0] / (float)s[1]) - imgRatio) >= 0.05f) continue;
 					selSize = s;
-					selDef = def;
+					selDiff = diff;
 				}
 			}
 			
