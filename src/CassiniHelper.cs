@@ -610,7 +610,7 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 				mirrored(_pip1.center, width),
 				_pip.localScale);
 		
-		__animateCameraSwitch(0, _animParamCache[0]);
+		__animateCameraSwitch((int)AnimChannel.CameraSwitch, _animParamCache[(int)AnimChannel.CameraSwitch]);
     }
 	
 	private void UpdatePiP(int width, int height)
