@@ -386,8 +386,8 @@ namespace Evrerel
             {
                 json = Evrerel.Utils.ReadAllText(tagsPath);
 
-                IDictionary obj     = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
-                IList       rowsObj = obj["rows"] as List<object>;
+                IDictionary document = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+                IList       rowsObj  = document["rows"] as List<object>;
                 if (rowsObj != null)
                 {
                     foreach (IDictionary row in rowsObj)
@@ -428,8 +428,8 @@ namespace Evrerel
             {
                 json = Evrerel.Utils.ReadAllText(foldersPath);
 
-                IDictionary obj = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
-                IList rowsObj = obj["rows"] as List<object>;
+                IDictionary document = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+                IList rowsObj = document["rows"] as List<object>;
                 if (rowsObj != null)
                 {
                     foreach (IDictionary row in rowsObj)
@@ -469,8 +469,8 @@ namespace Evrerel
             {
                 json = Evrerel.Utils.ReadAllText(picsPath);
 
-                IDictionary obj = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
-                IList rowsObj = obj["rows"] as List<object>;
+                IDictionary document = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+                IList rowsObj = document["rows"] as List<object>;
                 if (rowsObj != null)
                 {
                     foreach (IDictionary row in rowsObj)
@@ -503,12 +503,12 @@ namespace Evrerel
             {
                 json = Evrerel.Utils.ReadAllText(mediaPath);
 
-                var obj = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
+                var document = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
 
-                var data = obj["data"] as Dictionary<string, object>;
-                var attachments = obj["_attachments"] as Dictionary<string, object>;
+                var data = document["data"] as Dictionary<string, object>;
+                var attachments = document["_attachments"] as Dictionary<string, object>;
 
-                string id = obj["_id"] as string;
+                string id = document["_id"] as string;
 
                 string name = null;
                 string description = null;
