@@ -367,12 +367,12 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 			SP(KF_SATURN_END, KF_END,               0,  0)
 		}));
 		
-		List<Keyframe> keyframes = new List<Keyframe>();
-		List<Keyframe> keyframes1 = new List<Keyframe>();
+		List<Keyframe> solarNumKeys = new List<Keyframe>();
+		List<Keyframe> photoSetKeys = new List<Keyframe>();
 		
 		// The extra key one frame before launch holds PhotoSet at -1 until the launch stage
 		// begins.
-		keyframes1.Add(kf(KF_LAUNCH_BEGIN - 1, -1));
+		photoSetKeys.Add(kf(KF_LAUNCH_BEGIN - 1, -1));
 		
 		int i = 0;
 		foreach (int key in new int[] {KF_LAUNCH_BEGIN, KF_VENUS1_BEGIN , KF_VENUS2_BEGIN, KF_EARTH_BEGIN, KF_JUPITER_BEGIN, KF_SATURN_BEGIN, KF_END})
@@ -383,8 +383,8 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		    {
 		        i--;
 		    }
-		    keyframes.Add(kf(key, i));
-		    keyframes1.Add(kf(key, i));
+		    solarNumKeys.Add(kf(key, i));
+		    photoSetKeys.Add(kf(key, i));
 		    i++;
 		}
 		
@@ -410,8 +410,8 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		this.blinkPositions.Add(new Vector2(332f / this.oldBBWidth * bb1.width, 74f / this.oldBBHeight * bb1.height));
 		this._pipBlink.GetComponent<ConstSprite>().UpdateMesh();
 		
-		_formMovie.AddGenericAnimation(this, (int)AnimChannel.StaticSolarNum, animCurve(keyframes));
-		_formMovie.AddGenericAnimation(this, (int)AnimChannel.PhotoSet, animCurve(keyframes1));
+		_formMovie.AddGenericAnimation(this, (int)AnimChannel.StaticSolarNum, animCurve(solarNumKeys));
+		_formMovie.AddGenericAnimation(this, (int)AnimChannel.PhotoSet, animCurve(photoSetKeys));
 		
 		this._pipStill.gameObject.SetActive(false);
 		_timeDisplay.transform.parent = this._formMovie.hudCamera.transform;
