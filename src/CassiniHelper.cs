@@ -388,26 +388,26 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		    i++;
 		}
 		
-		Billboard bb1 = _pipStill.GetComponent<Billboard>();
-		float aspect = bb1.width / bb1.height;
-		this.oldBBWidth = bb1.width;
-		this.oldBBHeight = bb1.height;
+		Billboard bbStill = _pipStill.GetComponent<Billboard>();
+		float aspect = bbStill.width / bbStill.height;
+		this.oldBBWidth = bbStill.width;
+		this.oldBBHeight = bbStill.height;
 		// The still picture is scaled to a quarter of the longer screen side, keeping its aspect.
 		// On a 1024×768 screen it becomes 256 wide and 256 / aspect high.
-		bb1.width = Mathf.Max(Screen.width, Screen.height) / 4;
-		bb1.height = bb1.width / aspect;
-		bb1.UpdateMesh();
-		this._stillSize = new Vector2(bb1.width, bb1.height);
+		bbStill.width = Mathf.Max(Screen.width, Screen.height) / 4;
+		bbStill.height = bbStill.width / aspect;
+		bbStill.UpdateMesh();
+		this._stillSize = new Vector2(bbStill.width, bbStill.height);
 		
 		// Marker points are given in pixels of the still at its original size and are rescaled to
 		// the new size. For example, if the original width is 400 and the new width is 256, x =
 		// 248 becomes 158.72. There must be one entry per StaticSolarNum value, 0..5.
-		this.blinkPositions.Add(new Vector2(248f / this.oldBBWidth * bb1.width, 217f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(133f / this.oldBBWidth * bb1.width, 125f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(161f / this.oldBBWidth * bb1.width, 87f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(84f / this.oldBBWidth * bb1.width, 182f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(221f / this.oldBBWidth * bb1.width, 202f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(332f / this.oldBBWidth * bb1.width, 74f / this.oldBBHeight * bb1.height));
+		this.blinkPositions.Add(new Vector2(248f / this.oldBBWidth * bbStill.width, 217f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(133f / this.oldBBWidth * bbStill.width, 125f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(161f / this.oldBBWidth * bbStill.width, 87f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(84f / this.oldBBWidth * bbStill.width, 182f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(221f / this.oldBBWidth * bbStill.width, 202f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(332f / this.oldBBWidth * bbStill.width, 74f / this.oldBBHeight * bbStill.height));
 		this._pipBlink.GetComponent<ConstSprite>().UpdateMesh();
 		
 		_formMovie.AddGenericAnimation(this, (int)AnimChannel.StaticSolarNum, animCurve(solarNumKeys));
