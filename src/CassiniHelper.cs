@@ -475,9 +475,9 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		
 		// The sign of the value chooses the side: positive uses _pip1 and negative uses its mirror
 		// _pip2. The size always comes from _pip1.
-		Bounds pip_ = ((value > 0) ? _pip1 : _pip2);
-		float x = SquaredInterp(_fullscreen.center.x, pip_.center.x, t);
-		float y = SquaredInterp(_fullscreen.center.y, pip_.center.y, t);
+		Bounds pipBounds = ((value > 0) ? _pip1 : _pip2);
+		float x = SquaredInterp(_fullscreen.center.x, pipBounds.center.x, t);
+		float y = SquaredInterp(_fullscreen.center.y, pipBounds.center.y, t);
 		
 		float w = SquaredInterp(_fullscreen.size.x, _pip1.size.x, t);
 		float h = SquaredInterp(_fullscreen.size.y, _pip1.size.y, t);
@@ -491,8 +491,8 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		// camera2 and the main star camera stay on, whatever the transition value is.
 		if(_coda)
 		{
-			x = pip_.center.x;
-			y = pip_.center.y;
+			x = pipBounds.center.x;
+			y = pipBounds.center.y;
 			
             w = _pip1.size.x;
             h = _pip1.size.y;
