@@ -220,10 +220,8 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		
 		string pipname = "Missions/uiPip1024";
 		string displayname = "Missions/uiTimeDisplay";
-		object o = null;
 		GameObject go;
-		o = Instantiate(Resources.Load(pipname)) as GameObject;
-		go = o as GameObject;
+		go = Instantiate(Resources.Load(pipname)) as GameObject;
 		go.transform.parent = this.transform;
 		go.transform.localPosition = Vector3.zero;
 		go.name = "pip";
@@ -235,8 +233,7 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		
 		_shutter.gameObject.SetActive(false);
 		
-		o = Instantiate(Resources.Load(displayname)) as GameObject;
-		go = o as GameObject;
+		go = Instantiate(Resources.Load(displayname)) as GameObject;
 		go.name = "time_display";
 		_timeDisplay = go.GetComponent<SpriteText>();
 		_timeDisplay.SetColor(new Color(0f, 1f, 1f));
@@ -282,12 +279,12 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		
 		//activity
 		
-		Liba.EnvelopeBoolean env1 = new Liba.EnvelopeBoolean();
+		Liba.EnvelopeBoolean modelActivity = new Liba.EnvelopeBoolean();
 
-		env1.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, false));
-		env1.Keys.Add(new Liba.SimpleKey<bool>( KF_BEGIN / fps, true));
-		env1.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, true));
-		this._formMovie.AddObjectActivityCurve("movie/Cas_model1", env1);
+		modelActivity.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, false));
+		modelActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_BEGIN / fps, true));
+		modelActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, true));
+		this._formMovie.AddObjectActivityCurve("movie/Cas_model1", modelActivity);
 
 		AnimationCurve AC_time = new AnimationCurve();
 		// The time display fades in over 30 frames from KF_BEGIN (600 to 630) and fades out over
@@ -302,22 +299,22 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		Debug.Log(timeDisPath);
 		_formMovie.ActiveAnimation[_formMovie.ActiveState].clip.SetCurve(timeDisPath, typeof(SpriteText), "alpha", AC_time);
 		
-		Liba.EnvelopeBoolean env2 = new Liba.EnvelopeBoolean();
-		env2.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, true));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_VENUS2_END / fps, true));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_VENUS2_BEGIN / fps, false));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_BEGIN / fps, false));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_END / fps, true));
-		env2.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, true));
-		this._formMovie.AddObjectActivityCurve("movie/planets_sphere/pl_Jup", env2);
+		Liba.EnvelopeBoolean jupiterActivity = new Liba.EnvelopeBoolean();
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, true));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_VENUS2_END / fps, true));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_VENUS2_BEGIN / fps, false));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_BEGIN / fps, false));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_END / fps, true));
+		jupiterActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, true));
+		this._formMovie.AddObjectActivityCurve("movie/planets_sphere/pl_Jup", jupiterActivity);
 		
-		Liba.EnvelopeBoolean env3 = new Liba.EnvelopeBoolean();
-		env3.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, false));
-		env3.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_BEGIN / fps, true));
-		env3.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_END / fps, false));
-		env3.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, false));
+		Liba.EnvelopeBoolean moonActivity = new Liba.EnvelopeBoolean();
+		moonActivity.Keys.Add(new Liba.SimpleKey<bool>( 0f / fps, false));
+		moonActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_BEGIN / fps, true));
+		moonActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_EARTH_END / fps, false));
+		moonActivity.Keys.Add(new Liba.SimpleKey<bool>( KF_END / fps, false));
 		// The Moon is active only between KF_EARTH_BEGIN and KF_EARTH_END.
-		this._formMovie.AddObjectActivityCurve("movie/___Earth/___Moon", env3);
+		this._formMovie.AddObjectActivityCurve("movie/___Earth/___Moon", moonActivity);
 		
 		// Starts at 1 and drops to 0 by frame 150, which pulls the star camera in from far away
 		// (see __animateFlyByStarCamera).
@@ -370,12 +367,12 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 			SP(KF_SATURN_END, KF_END,               0,  0)
 		}));
 		
-		List<Keyframe> keyframes = new List<Keyframe>();
-		List<Keyframe> keyframes1 = new List<Keyframe>();
+		List<Keyframe> solarNumKeys = new List<Keyframe>();
+		List<Keyframe> photoSetKeys = new List<Keyframe>();
 		
 		// The extra key one frame before launch holds PhotoSet at -1 until the launch stage
 		// begins.
-		keyframes1.Add(kf(KF_LAUNCH_BEGIN - 1, -1));
+		photoSetKeys.Add(kf(KF_LAUNCH_BEGIN - 1, -1));
 		
 		int i = 0;
 		foreach (int key in new int[] {KF_LAUNCH_BEGIN, KF_VENUS1_BEGIN , KF_VENUS2_BEGIN, KF_EARTH_BEGIN, KF_JUPITER_BEGIN, KF_SATURN_BEGIN, KF_END})
@@ -386,40 +383,40 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		    {
 		        i--;
 		    }
-		    keyframes.Add(kf(key, i));
-		    keyframes1.Add(kf(key, i));
+		    solarNumKeys.Add(kf(key, i));
+		    photoSetKeys.Add(kf(key, i));
 		    i++;
 		}
 		
-		Billboard bb1 = _pipStill.GetComponent<Billboard>();
-		float aspect = bb1.width / bb1.height;
-		this.oldBBWidth = bb1.width;
-		this.oldBBHeight = bb1.height;
+		Billboard bbStill = _pipStill.GetComponent<Billboard>();
+		float aspect = bbStill.width / bbStill.height;
+		this.oldBBWidth = bbStill.width;
+		this.oldBBHeight = bbStill.height;
 		// The still picture is scaled to a quarter of the longer screen side, keeping its aspect.
 		// On a 1024×768 screen it becomes 256 wide and 256 / aspect high.
-		bb1.width = Mathf.Max(Screen.width, Screen.height) / 4;
-		bb1.height = bb1.width / aspect;
-		bb1.UpdateMesh();
-		this._stillSize = new Vector2(bb1.width, bb1.height);
+		bbStill.width = Mathf.Max(Screen.width, Screen.height) / 4;
+		bbStill.height = bbStill.width / aspect;
+		bbStill.UpdateMesh();
+		this._stillSize = new Vector2(bbStill.width, bbStill.height);
 		
 		// Marker points are given in pixels of the still at its original size and are rescaled to
 		// the new size. For example, if the original width is 400 and the new width is 256, x =
 		// 248 becomes 158.72. There must be one entry per StaticSolarNum value, 0..5.
-		this.blinkPositions.Add(new Vector2(248f / this.oldBBWidth * bb1.width, 217f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(133f / this.oldBBWidth * bb1.width, 125f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(161f / this.oldBBWidth * bb1.width, 87f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(84f / this.oldBBWidth * bb1.width, 182f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(221f / this.oldBBWidth * bb1.width, 202f / this.oldBBHeight * bb1.height));
-		this.blinkPositions.Add(new Vector2(332f / this.oldBBWidth * bb1.width, 74f / this.oldBBHeight * bb1.height));
+		this.blinkPositions.Add(new Vector2(248f / this.oldBBWidth * bbStill.width, 217f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(133f / this.oldBBWidth * bbStill.width, 125f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(161f / this.oldBBWidth * bbStill.width, 87f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(84f / this.oldBBWidth * bbStill.width, 182f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(221f / this.oldBBWidth * bbStill.width, 202f / this.oldBBHeight * bbStill.height));
+		this.blinkPositions.Add(new Vector2(332f / this.oldBBWidth * bbStill.width, 74f / this.oldBBHeight * bbStill.height));
 		this._pipBlink.GetComponent<ConstSprite>().UpdateMesh();
 		
-		_formMovie.AddGenericAnimation(this, (int)AnimChannel.StaticSolarNum, animCurve(keyframes));
-		_formMovie.AddGenericAnimation(this, (int)AnimChannel.PhotoSet, animCurve(keyframes1));
+		_formMovie.AddGenericAnimation(this, (int)AnimChannel.StaticSolarNum, animCurve(solarNumKeys));
+		_formMovie.AddGenericAnimation(this, (int)AnimChannel.PhotoSet, animCurve(photoSetKeys));
 		
 		this._pipStill.gameObject.SetActive(false);
 		_timeDisplay.transform.parent = this._formMovie.hudCamera.transform;
 		
-		this._starCamera2 = (Instantiate(this._formMovie.starsCamera.gameObject) as GameObject).GetComponent<Camera>();
+		this._starCamera2 = Instantiate(this._formMovie.starsCamera.gameObject).GetComponent<Camera>();
 		// The star camera is placed inside the scene at 1e-10 scale; Update scales its position
 		// back by 1e10 when feeding the galaxy model.
 		this._starCamera2.depth = 10f;
@@ -432,7 +429,7 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		_formMovie.pointsManager.LoadGala();
 		_formMovie.pointsManager.ApplyTextures(false);
 		this._starCamera2.GetComponent<GLPointRenderer>().ListPointsData.AddRange(
-			(IEnumerable<GLPointsData>) (this._formMovie.pointsManager.AllPoints1));
+			this._formMovie.pointsManager.AllPoints1);
 
 		this._formMovie.camerasForExternalScreen.Add(this._camera1);
 		this._formMovie.camerasForExternalScreen.Add(this._camera2);
@@ -478,9 +475,9 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		
 		// The sign of the value chooses the side: positive uses _pip1 and negative uses its mirror
 		// _pip2. The size always comes from _pip1.
-		Bounds pip_ = ((value > 0) ? _pip1 : _pip2);
-		float x = SquaredInterp(_fullscreen.center.x, pip_.center.x, t);
-		float y = SquaredInterp(_fullscreen.center.y, pip_.center.y, t);
+		Bounds pipBounds = ((value > 0) ? _pip1 : _pip2);
+		float x = SquaredInterp(_fullscreen.center.x, pipBounds.center.x, t);
+		float y = SquaredInterp(_fullscreen.center.y, pipBounds.center.y, t);
 		
 		float w = SquaredInterp(_fullscreen.size.x, _pip1.size.x, t);
 		float h = SquaredInterp(_fullscreen.size.y, _pip1.size.y, t);
@@ -494,8 +491,8 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		// camera2 and the main star camera stay on, whatever the transition value is.
 		if(_coda)
 		{
-			x = pip_.center.x;
-			y = pip_.center.y;
+			x = pipBounds.center.x;
+			y = pipBounds.center.y;
 			
             w = _pip1.size.x;
             h = _pip1.size.y;
@@ -519,10 +516,10 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 		pr = _camera1.pixelRect;
 		// Borders are measured in frame pixel units and floored, from each screen edge to the
 		// camera rectangle.
-		_pipFrame.BorderMin.x = Mathf.Floor((float)pr.xMin / _pipFrame.PixelScale);
-		_pipFrame.BorderMin.y = Mathf.Floor((float)pr.yMin / _pipFrame.PixelScale);
-		_pipFrame.BorderMax.x = Mathf.Floor((float)(Screen.width - pr.xMax) / _pipFrame.PixelScale);
-		_pipFrame.BorderMax.y = Mathf.Floor((float)(Screen.height - pr.yMax) / _pipFrame.PixelScale);
+		_pipFrame.BorderMin.x = Mathf.Floor(pr.xMin / _pipFrame.PixelScale);
+		_pipFrame.BorderMin.y = Mathf.Floor(pr.yMin / _pipFrame.PixelScale);
+		_pipFrame.BorderMax.x = Mathf.Floor((Screen.width - pr.xMax) / _pipFrame.PixelScale);
+		_pipFrame.BorderMax.y = Mathf.Floor((Screen.height - pr.yMax) / _pipFrame.PixelScale);
 		_pipFrame.alpha = t;
 		
 		if(_starCamera2 != null) _starCamera2.pixelRect = _camera1.pixelRect;
@@ -613,7 +610,7 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 				mirrored(_pip1.center, width),
 				_pip.localScale);
 		
-		__animateCameraSwitch(0, _animParamCache[0]);
+		__animateCameraSwitch((int)AnimChannel.CameraSwitch, _animParamCache[(int)AnimChannel.CameraSwitch]);
     }
 	
 	private void UpdatePiP(int width, int height)
@@ -656,10 +653,10 @@ public class CassiniHelper : MonoBehaviour, AnimateGenericResponder
 				this._starsAlphaCoef = Mathf.Lerp(this._starsAlphaCoef, this._targetStarsAlphaCoef, 0.15f);
 				this._formMovie.pointsManager.starsPointsData.Params.MaxAlpha = _galaxyModel.StarsOpacity * this._starsAlphaCoef;
                 _formMovie.pointsManager.galaxyPointsData.Params.MaxAlpha = _galaxyModel.GalaxyParticlesOpacity;
-				foreach (GLPointsData allPoints1 in this._formMovie.pointsManager.AllPoints1)
+				foreach (GLPointsData points in this._formMovie.pointsManager.AllPoints1)
 				{
 					// Points whose alpha is 0.05 or below are switched off.
-					allPoints1.Active = allPoints1.Params.MaxAlpha > 0.05f;
+					points.Active = points.Params.MaxAlpha > 0.05f;
 				}
 			}
 		}

@@ -35,9 +35,8 @@ namespace Evrerel
             {
                 if (dummyMaterialThumb == null)
                 {
-                    dummyMaterialThumb = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material) as UnityEngine.Material;
-                    string resourcePath = dummyResourcePath(true);
-                    dummyMaterialThumb.mainTexture = UnityEngine.Resources.Load(resourcePath) as Texture2D;
+                    dummyMaterialThumb = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material);
+                    dummyMaterialThumb.mainTexture = UnityEngine.Resources.Load(dummyResourcePath(true)) as Texture2D;
                 }
                 return dummyMaterialThumb;
             }
@@ -45,9 +44,8 @@ namespace Evrerel
             {
                 if (dummyMaterial == null)
                 {
-                    dummyMaterial = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material) as UnityEngine.Material;
-                    string resourcePath = dummyResourcePath(false);
-                    dummyMaterial.mainTexture = UnityEngine.Resources.Load(resourcePath) as Texture2D;
+                    dummyMaterial = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColoredAlpha") as UnityEngine.Material);
+                    dummyMaterial.mainTexture = UnityEngine.Resources.Load(dummyResourcePath(false)) as Texture2D;
                 }
                 return dummyMaterial;
             }
@@ -55,7 +53,7 @@ namespace Evrerel
 
         public UnityEngine.Material ImageMaterial()
         {
-            return UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColored") as UnityEngine.Material) as UnityEngine.Material;
+            return UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Materials/SimpleColored") as UnityEngine.Material);
         }
 
         /// <summary>

@@ -282,20 +282,19 @@ namespace Evrerel.SolarWalk {
 				float imgRatio = (float)selSize[0] / selSize[1];
 				int thumbHeight = (int)(ThumbSize.x * Utils.PixelScale(1));
 			
-				int selDef = Int32.MaxValue;
+				int selDiff = Int32.MaxValue;
 				foreach (int[] s in galleryData.sizes)
 				{
 					if (s.Length != 2) continue;
-					int def = Math.Abs(Math.Min(s[0], s[1]) - thumbHeight);
-					if (def > selDef) continue;
+					int diff = Math.Abs(Math.Min(s[0], s[1]) - thumbHeight);
+					if (diff > selDiff) continue;
 					if (Math.Abs(((float)s[0] / (float)s[1]) - imgRatio) >= 0.05f) continue;
 					selSize = s;
-					selDef = def;
+					selDiff = diff;
 				}
 			}
 			
-			string url = this.cdnUrl + imageId + "/" + selSize[0].ToString() + "x" + selSize[1].ToString();
-			return url;
+			return this.cdnUrl + imageId + "/" + selSize[0].ToString() + "x" + selSize[1].ToString();
 		}
 		
 		private static Vector2? _thumbSize = null;
@@ -531,9 +530,9 @@ namespace Evrerel.SolarWalk {
 		{
 			get
 			{
-				float longSide = (float)Math.Max(Screen.width, Screen.height);
-                float shortSide = (float)Math.Min(Screen.width, Screen.height);
-				float ratio = (float)longSide / (float)shortSide;
+				float longSide = Math.Max(Screen.width, Screen.height);
+                float shortSide = Math.Min(Screen.width, Screen.height);
+				float ratio = longSide / shortSide;
 				if (ratio < (4/3f + 3/2f)/2)
 				{
 					return 0;
