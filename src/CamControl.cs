@@ -8,7 +8,7 @@ public class CamControl : MonoBehaviour {
 	private float scrollSpeed = 0.1f;
 	private float upSpeed = 0.01f;
 	private Transform myTrans;
-	public Obj6 hdsurf;
+	public HiSurface hdsurf;
 	public bool Play = false;
 	public bool PlayReverse = false;
 	public GameObject interior;

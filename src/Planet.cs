@@ -49,7 +49,7 @@ public class Planet : MonoBehaviour, IInfoObject {
     public float coefSize = 1.0f;
     public float tailVelocityCoef = -0.00611111f;
 
-    private Obj6 _hiSurface;
+    private HiSurface _hiSurface;
     private PlanetInterior planetInterior = new PlanetInterior();
     private int _cloudsLayerForHiSurface = -1;
     public HudObject Hud;
@@ -767,7 +767,7 @@ public class Planet : MonoBehaviour, IInfoObject {
             if (FeaturesAvailability.HiSurfaceCapable) {
                 GameObject hisurfgameobj = new GameObject();
                 hisurfgameobj.SetActive(false);
-                _hiSurface = hisurfgameobj.AddComponent<Obj6>();
+                _hiSurface = hisurfgameobj.AddComponent<HiSurface>();
                 int levels = ObjectTag == "Earth" ? 5 : 4;
                 int resolution = 5;
                 _hiSurface.Init(ObjectTag, levels, resolution);

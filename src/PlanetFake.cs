@@ -46,7 +46,7 @@ public class PlanetFake : MonoBehaviour {
     GameObject _surfaceTransformGameObject = null;
     //Hi Surface
     public bool useHiSurface = false;
-    private Obj6 _hiSurface = null;
+    private HiSurface _hiSurface = null;
     int _cloudsLayerForHiSurface = -1;
     //Others
     public float cameraTangent;
@@ -117,7 +117,7 @@ public class PlanetFake : MonoBehaviour {
             GameObject hiSurf = new GameObject();
             // The hi surface starts inactive; UpdateMesh switches it on.
             hiSurf.SetActive(false);
-            _hiSurface = hiSurf.AddComponent<Obj6>();
+            _hiSurface = hiSurf.AddComponent<HiSurface>();
             int nLODDistances = 3;
             int defaultSurface = 5;
 

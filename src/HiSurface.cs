@@ -7,7 +7,7 @@ using UnityEngine;
 /// loaded the surface is not ready and the planet keeps its normal surface. Nothing is drawn here,
 /// so the level limits and the layers' rotation are not kept.
 /// </summary>
-public class Obj6 : MonoBehaviour
+public class HiSurface : MonoBehaviour
 {
 	readonly List<Material> _layers = new List<Material>();
 
