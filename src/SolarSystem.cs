@@ -1792,10 +1792,9 @@ public class SolarSystem : Control
 			CleanAnimationLists();
 		}
 		SetActionKindToMove(true);
-		Vector3 tmp = new Vector3();
+		Vector3 ortho = new Vector3();
 		float angle = 0f;
-		var res = CalcOrthoAndAngle(pos - deltaPos, pos, ref tmp, ref angle);
-		if (!res)
+		if (!CalcOrthoAndAngle(pos - deltaPos, pos, ref ortho, ref angle))
 		{
 			return;
 		}
@@ -1803,13 +1802,13 @@ public class SolarSystem : Control
 
 		if (_currentState == State.InfoScreen)
 		{
-			tmp = Quaternion.AngleAxis(-57.29578f * SolarCameraManager.Alpha + 180f, Vector3.up) * tmp;
-			anRotPlanet.Target = Quaternion.AngleAxis(-angle, tmp);
+			ortho = Quaternion.AngleAxis(-57.29578f * SolarCameraManager.Alpha + 180f, Vector3.up) * ortho;
+			anRotPlanet.Target = Quaternion.AngleAxis(-angle, ortho);
 			RotPlanetTime.New = Time.time;
 		}
 		else
 		{
-			Vector3 dir = SolarCameraManager.MainCamera.transform.TransformDirection(tmp);
+			Vector3 dir = SolarCameraManager.MainCamera.transform.TransformDirection(ortho);
 			anRotCam.Target = Quaternion.AngleAxis(angle, dir);
 			MoveTime.New = Time.time;
 		}
@@ -2051,10 +2050,9 @@ public class SolarSystem : Control
 			var posdiff = (deltaPos[0] + deltaPos[1]) / 2.0f;
             var avepos = (pos[0] + pos[1]) / 2.0f;
             SetActionKindToMove(true);
-			Vector3 tmp = new Vector3();
+			Vector3 ortho = new Vector3();
 			float angle = 0f;
-			var res = CalcOrthoAndAngle(avepos - posdiff, avepos, ref tmp, ref angle);
-			if (!res)
+			if (!CalcOrthoAndAngle(avepos - posdiff, avepos, ref ortho, ref angle))
 			{
 				return;
 			}
@@ -2072,7 +2070,7 @@ public class SolarSystem : Control
 				}
 			}
 			//start
-			anQAdd.Target = Quaternion.AngleAxis(-angle * coef, tmp);
+			anQAdd.Target = Quaternion.AngleAxis(-angle * coef, ortho);
 			Quaternion q = anQAdd.Target;
 			if (QAddTime.IsActive())
 			{
@@ -2149,17 +2147,17 @@ public class SolarSystem : Control
 			double diff = newdist - od;
 			if (newdist < mindist)
 			{ 
-				double diffgrniz = mindist - newdist;
+				double belowMin = mindist - newdist;
 				// Inside the overshoot band the step is damped by (1-k)², with k growing to 0.5 at
 				// the band edge, giving a rubber-band feel.
-				float zoomtormog = Mathf.Clamp01(0.5f*(float)(diffgrniz/(mindist - vmindist)));
-				diff *= (1.0f - zoomtormog)*(1.0f - zoomtormog);
+				float brake = Mathf.Clamp01(0.5f*(float)(belowMin/(mindist - vmindist)));
+				diff *= (1.0f - brake)*(1.0f - brake);
             }
 			if (newdist > maxdist)
 			{
-				double diffverh = newdist - maxdist;
-				float zoomtormog = Mathf.Clamp01(0.5f*(float)(diffverh/(vmaxdist - maxdist)));
-				diff *= (1.0f - zoomtormog)*(1.0f - zoomtormog);
+				double aboveMax = newdist - maxdist;
+				float brake = Mathf.Clamp01(0.5f*(float)(aboveMax/(vmaxdist - maxdist)));
+				diff *= (1.0f - brake)*(1.0f - brake);
 			}
 			anCameraDistance.Target = diff;
 			ZoomTime.New = Time.time;
@@ -2202,10 +2200,9 @@ public class SolarSystem : Control
 		if (Time.time - _lastMove2Time < 0.6f)
 			return;
 
-		Vector3 tmp = new Vector3();
+		Vector3 ortho = new Vector3();
 		float angle = 0f;
-		bool res = CalcOrthoAndAngle(pos, pos - deltaPos, ref tmp, ref angle);
-		if (!res)
+		if (!CalcOrthoAndAngle(pos, pos - deltaPos, ref ortho, ref angle))
 		{
 			return;
 		}
@@ -2217,7 +2214,7 @@ public class SolarSystem : Control
 		float maxspeed = Mathf.Clamp(-angle / deltaTime, -180f, 180f);
 		StopCameraMovement();
 		_slideAngle = MathEx.RemapToRange(maxspeed, -180f, 180f, -7f, 7f);
-		_slideAxe = tmp;
+		_slideAxe = ortho;
 		if (_slideAxe.y < 0f)
 		{
 			_slideAxe *= -1f;
