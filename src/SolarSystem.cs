@@ -1120,24 +1120,24 @@ public class SolarSystem : Control
 		{
 			prevStarSystem = prevStarSystem.ParentPlanet;
 		}
-		Vector3 spn = SelectedPlanet.LastPosition;
+		Vector3 targetPosition = SelectedPlanet.LastPosition;
 		float animTime = 2.0f;
 		if (starSystem != SelectedPlanet && starSystem != prevStarSystem || SelectedPlanet.IsStar)
 		{
 			if (_currentState == State.OrreryMode)
 			{
-				spn = starSystem.LastPosition;
+				targetPosition = starSystem.LastPosition;
 			}
 			else if (SelectedPlanet.IsArtificialSatellite)
 			{
-				spn = starSystem.LastPosition;
+				targetPosition = starSystem.LastPosition;
 				animTime = 3.0f;
 			}
 		}
 		//получение координат камеры
 		var positionVec = SolarCameraManager.MainCamera.transform.position;
-		SolarCameraManager.Distance = Vector3.Distance(spn, positionVec);
-		SolarCameraManager.SetAlphaTheta(positionVec - spn);
+		SolarCameraManager.Distance = Vector3.Distance(targetPosition, positionVec);
+		SolarCameraManager.SetAlphaTheta(positionVec - targetPosition);
 		SolarCameraManager.UpdateDistanceLimits(SelectedPlanet.MinCameraDistanceToPlanet, SelectedPlanet.Radius, !SelectedPlanet.IsArtificialSatellite ? 1f: 1.5f);
 
 		if (_currentState != State.OrreryMode)
@@ -1156,7 +1156,7 @@ public class SolarSystem : Control
 			if (animated)
 			{
 				_cameraAnimator.SetDistanceLn(starSystem == prevStarSystem);
-				_cameraAnimator.StartAnimation(SolarCameraManager.Alpha, 0.0f, SolarCameraManager.OptimalDistance, spn,
+				_cameraAnimator.StartAnimation(SolarCameraManager.Alpha, 0.0f, SolarCameraManager.OptimalDistance, targetPosition,
 					TotalMultiplier, Vector3.up, previousPlanet == SelectedPlanet, true);
 			}
 			else
@@ -1189,7 +1189,7 @@ public class SolarSystem : Control
 			if (animated)
 			{
                _cameraAnimator.SetDistanceLn(true);
-                _cameraAnimator.StartAnimation(SolarCameraManager.Alpha, theta, od, spn,
+                _cameraAnimator.StartAnimation(SolarCameraManager.Alpha, theta, od, targetPosition,
                     starSystem.BaseGlobalMultiplier, Vector3.up, previousPlanet == SelectedPlanet, false);
             }
             else
@@ -1651,11 +1651,11 @@ public class SolarSystem : Control
 		}
 		else if (starFound != null)
 		{
-			float startand = Vector3.Distance(starFound.LastPosition, SolarCameraManager.MainCameraTransform.position);
-			float orrand = Vector3.Distance(foundPlanet.LastPosition, SolarCameraManager.MainCameraTransform.position);
-			if (startand < orrand)
+			float starDistance = Vector3.Distance(starFound.LastPosition, SolarCameraManager.MainCameraTransform.position);
+			float planetDistance = Vector3.Distance(foundPlanet.LastPosition, SolarCameraManager.MainCameraTransform.position);
+			if (starDistance < planetDistance)
 			{
-				min = startand;
+				min = starDistance;
 				foundPlanet = starFound;
 			}
 		}
