@@ -141,7 +141,7 @@ public class SolarSystem : Control
 	public float _slideAngle;
 	private float _cameraUpToUpAngle;
 	private float _slideAxeToUpAngle;
-	private float SPSS;
+	private float _selectedPlanetScreenSize;
 
 	private float rotAngleSpeed;
 	private float distanceSpeed;
@@ -1877,15 +1877,15 @@ public class SolarSystem : Control
 				anCameraDistance.Start = SolarCameraManager.Distance;
 			}
 		}
-		double tmp1 = anCameraDistance.End * time;
-		double tmp2 = anCameraDistance.Start + tmp1;
-		SolarCameraManager.Distance = (float)tmp2;
+		double step = anCameraDistance.End * time;
+		double distance = anCameraDistance.Start + step;
+		SolarCameraManager.Distance = (float)distance;
 		if (active)
 		{
 			if (updated)
 			{
-				anCameraDistance.End = anCameraDistance.End - tmp1 + anCameraDistance.Target;
-				anCameraDistance.Start = tmp2;
+				anCameraDistance.End = anCameraDistance.End - step + anCameraDistance.Target;
+				anCameraDistance.Start = distance;
 			}
 		}
 	}
@@ -2058,15 +2058,15 @@ public class SolarSystem : Control
 			}
 			angle = angle * rotCoef;
 			float coef = 1.0f;
-			if (SPSS > 1f)
+			if (_selectedPlanetScreenSize > 1f)
 			{
-				if (SPSS < 2f)
+				if (_selectedPlanetScreenSize < 2f)
 				{
-					coef = MathEx.RemapToRange(SPSS, 1f, 2f, 1f, 7f);
+					coef = MathEx.RemapToRange(_selectedPlanetScreenSize, 1f, 2f, 1f, 7f);
 				}
 				else
 				{
-					coef = MathEx.RemapToRange(SPSS, 2f, 7f, 7f, 30f);
+					coef = MathEx.RemapToRange(_selectedPlanetScreenSize, 2f, 7f, 7f, 30f);
 				}
 			}
 			//start
@@ -2734,16 +2734,16 @@ public class SolarSystem : Control
             // to 40° at 2 screens and is 80° above that, and the info screen allows only 1°.
             _qAddLimitAngle = 1f;
 
-            SPSS = SelectedPlanet.PlanetScreenSize;
+            _selectedPlanetScreenSize = SelectedPlanet.PlanetScreenSize;
             _qAddLimitAngle = 80;
-            if (SPSS < 1f)
+            if (_selectedPlanetScreenSize < 1f)
             {
-                _qAddLimitAngle = MathEx.RemapToRange(SPSS, 0f, 1f, 14f, 15f);//0.0915 - 14.64, 1.0 - 15.00
+                _qAddLimitAngle = MathEx.RemapToRange(_selectedPlanetScreenSize, 0f, 1f, 14f, 15f);//0.0915 - 14.64, 1.0 - 15.00
 
             }
-            else if (SPSS < 2.0)
+            else if (_selectedPlanetScreenSize < 2.0)
             {
-                _qAddLimitAngle = MathEx.RemapToRange(SPSS, 1f, 2f, 15f, 40f);//1.0 - 15.00, 2.0 - 40.00
+                _qAddLimitAngle = MathEx.RemapToRange(_selectedPlanetScreenSize, 1f, 2f, 15f, 40f);//1.0 - 15.00, 2.0 - 40.00
             }
             else
             {
@@ -2761,20 +2761,20 @@ public class SolarSystem : Control
             {
                 if (!ZoomTime.IsActive() && CanZoom)
                 {
-                    bool flag2 = false;
+                    bool outOfLimits = false;
 					float minDistance = SolarCameraManager.MinDistance;
 					float maxDistance = SolarCameraManager.MaxDistance;
                     if (SolarCameraManager.Distance < minDistance)
                     {
                         SolarCameraManager.Distance = Mathf.SmoothDamp(SolarCameraManager.Distance, minDistance, ref distanceSpeed, 0.5f);
-                        flag2 = true;
+                        outOfLimits = true;
                     }
                     if (SolarCameraManager.Distance > maxDistance)
                     {
                         SolarCameraManager.Distance = Mathf.SmoothDamp(SolarCameraManager.Distance, maxDistance, ref distanceSpeed, 0.5f);
-                        flag2 = true;
+                        outOfLimits = true;
                     }
-                    if (flag2 && Mathf.Approximately(distanceSpeed, 0.0f))
+                    if (outOfLimits && Mathf.Approximately(distanceSpeed, 0.0f))
                     {
                         SolarCameraManager.Distance = Mathf.Clamp(SolarCameraManager.Distance, minDistance, maxDistance);
                     }
