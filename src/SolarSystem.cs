@@ -2374,10 +2374,10 @@ public class SolarSystem : Control
 
 
 		string strResult = string.Empty;
-		int z = itemName.IndexOf('/');
-		if (z > 0)
+		int slash = itemName.IndexOf('/');
+		if (slash > 0)
 		{
-			itemName = itemName.Substring(z + 1, itemName.Length - z - 1);
+			itemName = itemName.Substring(slash + 1, itemName.Length - slash - 1);
 		}
 		foreach (var planet in AllPlanets)
 		{
@@ -2393,10 +2393,10 @@ public class SolarSystem : Control
 	public void SolarObjectSelectedFromSearch(string itemName)
 	{
 
-		int z = itemName.IndexOf('/');
-		if (z > 0)
+		int slash = itemName.IndexOf('/');
+		if (slash > 0)
 		{
-			itemName = itemName.Substring(z + 1, itemName.Length - z - 1);
+			itemName = itemName.Substring(slash + 1, itemName.Length - slash - 1);
 		}
 		foreach (var planet in AllPlanets)
 		{
@@ -3100,13 +3100,13 @@ public class SolarSystem : Control
 		writer.WriteLine(_actionIsZoom);
 		writer.WriteLine(_prevAutoMove);
 		writer.WriteLine(TimeMachineManager.JDMode);
-		string arcjdtle1 = string.Empty;
-		string arcjdtle2 = string.Empty;
+		string tle1 = string.Empty;
+		string tle2 = string.Empty;
 		if (SelectedPlanet.IsArtificialSatellite)
 		{
-			SelectedPlanet.GetCurrentTLE(ref arcjdtle1, ref arcjdtle2);
-			writer.WriteLine(arcjdtle1);
-			writer.WriteLine(arcjdtle2);
+			SelectedPlanet.GetCurrentTLE(ref tle1, ref tle2);
+			writer.WriteLine(tle1);
+			writer.WriteLine(tle2);
 		}
 		
 	}
@@ -3148,8 +3148,8 @@ public class SolarSystem : Control
 		{ 
 			jdmode = int.Parse(readJDMODE);
 		}
-		string arcjdtle1 = reader.ReadLine();
-		string arcjdtle2 = reader.ReadLine();
+		string tle1 = reader.ReadLine();
+		string tle2 = reader.ReadLine();
 		_previousJD = savedJD;
 		string planetname = planet;
         Planet nextPlanet = null;
@@ -3193,10 +3193,10 @@ public class SolarSystem : Control
 
 		if (nextPlanet == null) return;
 
-		if (nextPlanet.IsArtificialSatellite && arcjdtle1 != null && arcjdtle2 != null && arcjdtle1.Length > 0 && arcjdtle2.Length > 0)
+		if (nextPlanet.IsArtificialSatellite && tle1 != null && tle2 != null && tle1.Length > 0 && tle2.Length > 0)
 		{
 			nextPlanet.TrajectoryBookmarkSafe = nextPlanet.Trajectory;
-			TleOrbits.SetTLETrajectoryForSatellite(nextPlanet, nextPlanet.name, arcjdtle1, arcjdtle2);
+			TleOrbits.SetTLETrajectoryForSatellite(nextPlanet, nextPlanet.name, tle1, tle2);
 		}
 		nextPlanet.UpdatePosition(savedJD, nextPlanet);
 		TimeMachineManager.Now = false;
