@@ -845,7 +845,7 @@ public class SolarSystem : Control
 			foreach (var lod in Planet.LOD)
 			{
 				//set low resolution 
-				SolarCameraManager.Distance = SolarCameraManager.GetDistanceToObjectByScreenSize((float)lod + 0.01f, SelectedPlanet.Radius);
+				SolarCameraManager.Distance = SolarCameraManager.GetDistanceToObjectByScreenSize(lod + 0.01f, SelectedPlanet.Radius);
 				yield return new WaitForEndOfFrame();
 			}
 
@@ -2307,8 +2307,7 @@ public class SolarSystem : Control
 	public bool WantTimeMachine()
 	{
 		bool nearSun = SolarCameraManager.MainPosition.magnitude <= SOLAR_SYSTEM_SIZE;
-		bool result = nearSun && !SelectedPlanet.IsStar;
-		return result;
+		return nearSun && !SelectedPlanet.IsStar;
 	}
 
 	#region Camera Modes
@@ -3023,8 +3022,7 @@ public class SolarSystem : Control
 	private void OnApplicationDidBecomeActive()
 	{
 		var planet = SSystem.ExternalFunctions.TargetPlanet();
-		var applyResult = GoToObject(planet);
-		if (applyResult)
+		if (GoToObject(planet))
 		{
 			PlayerPrefs.SetString("planetaryMode", "none");
 		}
