@@ -487,7 +487,7 @@ public class Planet : MonoBehaviour, IInfoObject {
                 _hiSurface.objCamera = SolarSystem.Instance.SolarCameraManager.MainCamera;
                 _hiSurface.objLight = SolarSystem.Instance.sun.gameObject.transform;
             }
-            _hiSurface.distanceValue = (((Vector3) (_tiltTransform.position - _hiSurface.objCamera.transform.position)).magnitude)/Radius;
+            _hiSurface.distanceValue = ((_tiltTransform.position - _hiSurface.objCamera.transform.position).magnitude)/Radius;
             
             if (Selected || TimeMachineManager.JDPerSec == 0) {
                 _hiSurface.ResetDrawLevelLimit();
@@ -1437,12 +1437,12 @@ public class Planet : MonoBehaviour, IInfoObject {
     /// 1e-7 keeps the distance above zero, as CalculateSelfVisibility divides by it.
     /// </summary>
     private void MoveChildren(double jd, double maxJdPerSecond, float initialVisibility, float combinedVisibility, float thetaVisibility, Vector3 cameraPosition) {
-        float buf = 1e-7f + Vector3.Distance(cameraPosition, _lastPosition);
+        float cameraDistance = 1e-7f + Vector3.Distance(cameraPosition, _lastPosition);
         for (int i = 0; i != Children.Count; i++) {
             Planet p = Children[i];
             if (NeedToMoveChild(p)) {
-                float lav = ChildVisibility(p, initialVisibility, combinedVisibility, cameraPosition, buf);
-                p.Move(jd, maxJdPerSecond, lav, thetaVisibility, _lastPosition, cameraPosition);
+                float childVisibility = ChildVisibility(p, initialVisibility, combinedVisibility, cameraPosition, cameraDistance);
+                p.Move(jd, maxJdPerSecond, childVisibility, thetaVisibility, _lastPosition, cameraPosition);
             }
         }
     }
@@ -1711,10 +1711,10 @@ public class Planet : MonoBehaviour, IInfoObject {
                 // Texture scale is at least 1 and grows with the thickness ratio times the screen
                 // size, and the offset keeps the band centred. Example: ratio 6, screen size 0.5 →
                 // scale 3, offset -1. A ratio of 0 gives scale 2 and offset 0.
-                float var = Mathf.Max(1, _atmosphereThicknessRatio * PlanetScreenSize);
-                float val = _atmosphereThicknessRatio != 0 ? var : 2;
-                float offsetY = _atmosphereThicknessRatio != 0 ? 0.5f - 0.5f * var : 0;
-                _atmosphereMaterial.mainTextureScale = new Vector2(1, val);
+                float thicknessScale = Mathf.Max(1, _atmosphereThicknessRatio * PlanetScreenSize);
+                float scaleY = _atmosphereThicknessRatio != 0 ? thicknessScale : 2;
+                float offsetY = _atmosphereThicknessRatio != 0 ? 0.5f - 0.5f * thicknessScale : 0;
+                _atmosphereMaterial.mainTextureScale = new Vector2(1, scaleY);
                 _atmosphereMaterial.mainTextureOffset = new Vector3(1, offsetY);
                 if (_cometSmokeTransform != null) {
                     _cometSmokeTransform.rotation = _atmosphereTransform.rotation;
@@ -1950,14 +1950,14 @@ public class Planet : MonoBehaviour, IInfoObject {
         // a sphere of radius Radius.
         float lat = fd.lat;
         float fSize = fd.drawSize;
-        float cRadius = lat * Mathf.Deg2Rad;
+        float latRad = lat * Mathf.Deg2Rad;
         fSize /= 2;
-        float de1 = Mathf.Max(Mathf.Abs(Mathf.Cos(cRadius)), 0.001f);
-        float len = fSize / (2 * de1);
+        float cosLat = Mathf.Max(Mathf.Abs(Mathf.Cos(latRad)), 0.001f);
+        float len = fSize / (2 * cosLat);
         if (2 * len > Mathf.PI)
             len = Mathf.PI / 2;
-        float hSize = 2 * len * Radius * de1;
-        float ss = 1f;
+        float hSize = 2 * len * Radius * cosLat;
+        float targetScreenSize = 1f;
         float worldSize = hSize;
         const int steps = 60;
         float min = SolarSystem.Instance.SolarCameraManager.MinDistance - Radius;
@@ -1970,7 +1970,7 @@ public class Planet : MonoBehaviour, IInfoObject {
         for (int i = 0; i < steps; ++i) {
             dist = (min + max) / 2;
             res = SolarSystem.GetCircleScreenSizeByDistancePOI(worldSize, dist);
-            if (res > ss) {
+            if (res > targetScreenSize) {
                 min = dist;
             } else {
                 max = dist;
