@@ -62,7 +62,7 @@ public class PlanetFake : MonoBehaviour {
     void Start () {
         // This converts half the vertical FOV from degrees to radians. For FOV 60, tan gives 0.577
         // and the inverse 1.732.
-        cameraTangent = Mathf.Tan(0.017453292f * MainCamera.fieldOfView * 0.5f);
+        cameraTangent = Mathf.Tan(Mathf.Deg2Rad * MainCamera.fieldOfView * 0.5f);
         inverseCameraTangent = 1.0f / cameraTangent;
 
         if (TextureBaseName == null || TextureBaseName.Length == 0) {
@@ -341,7 +341,7 @@ public class PlanetFake : MonoBehaviour {
         if (RotateSpeed != 0) {
             // The angle comes from total elapsed time, not per-frame steps, so the hi surface can
             // copy it exactly.
-            _surfaceTransform.localRotation = Quaternion.AngleAxis((float)MathEx.Remainder((double)(RotateSpeed * elapsedTime), 360), Vector3.up);
+            _surfaceTransform.localRotation = Quaternion.AngleAxis((float)MathEx.Remainder(RotateSpeed * elapsedTime, 360), Vector3.up);
             if (HiSurfActive) {
                 _hiSurface.transform.localRotation = _surfaceTransform.localRotation;
             }
@@ -431,8 +431,8 @@ public class PlanetFake : MonoBehaviour {
         // moved toward the camera.
         float d32 = R2 / cameraDistance;
         float r = Mathf.Sqrt(R2 - d32 * d32);
-        float temp = cameraDistance - d32;
-        r *= (temp - shift) / temp;
+        float planeDistance = cameraDistance - d32;
+        r *= (planeDistance - shift) / planeDistance;
 
         Vector3 globalShiftPosition = (cameraPosition - center).normalized * (d32 + shift);
         float scale = r;
