@@ -88,12 +88,10 @@ public class AtlasProvider
         }
         else if(CurrentGroup == -1)
         {
-            int itemCount = CurrentAtlas.CategoriesCount;
-            return itemCount;
+            return CurrentAtlas.CategoriesCount;
         }else
         {
-            int itemCount = CurrentAtlas.GetItemsCountInCategory(CurrentGroup);
-            return itemCount;
+            return CurrentAtlas.GetItemsCountInCategory(CurrentGroup);
 
         }
     }
@@ -147,8 +145,7 @@ public class AtlasProvider
         else
         {
             // Simple mode
-            int index2 = CurrentAtlas.GetItemIndexByIndexInCategory(index, CurrentGroup);
-            SolarSystem.Instance.SelectPOI(index2);
+            SolarSystem.Instance.SelectPOI(CurrentAtlas.GetItemIndexByIndexInCategory(index, CurrentGroup));
         }
     }
 

@@ -76,7 +76,7 @@ public class PlanetAtlas {
             for (int i = 0; i < _data.Length; i++) {
                 // Sizes become a fraction of the planet radius: Radius in Earth radii times 6371
                 // km. For example, 637.1 km on a planet of Radius 1 gives 0.1.
-                _data[i].realSize /= (float)(planet.Radius * 6371);
+                _data[i].realSize /= planet.Radius * 6371;
                 _data[i].drawSize = Mathf.Max(0.005f, _data[i].realSize);
                 // Zero-size features get 0.004, just under the 0.005 floor for sized ones.
                 if (_data[i].realSize == 0) _data[i].drawSize = 0.004f;
@@ -159,9 +159,9 @@ public class PlanetAtlas {
                     count++;
                 } 
                 POIItem p = _data[i].poi.GetComponent<POIItem>();
-                Color tmpc = p.spriteText.textColor;
-                tmpc.a = newTextColor.a;
-                p.spriteText.SetColor(tmpc);
+                Color labelColor = p.spriteText.textColor;
+                labelColor.a = newTextColor.a;
+                p.spriteText.SetColor(labelColor);
                 // caulculate visibility
                 bool isVisible = false;
                 // A label is shown if any of its three baseline points faces the camera and lies
@@ -181,13 +181,13 @@ public class PlanetAtlas {
     }
 
     public FeatureData[] GetScenes() {
-        System.Collections.Generic.List<FeatureData> ll = new System.Collections.Generic.List<FeatureData>();
+        System.Collections.Generic.List<FeatureData> scenes = new System.Collections.Generic.List<FeatureData>();
         for (int i = 0; i < _data.Length; i++) {
             if (_data[i].name.StartsWith("Scene")) {
-                ll.Add(_data[i]);
+                scenes.Add(_data[i]);
             }
         }
-        return ll.ToArray();
+        return scenes.ToArray();
     }
 
 }

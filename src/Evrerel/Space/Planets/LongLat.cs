@@ -156,10 +156,10 @@ namespace Evrerel.Space.Planets
                     var lat = GetFloat(ref line);
                     var longitude = GetFloat(ref line);
                     var categoryName = GetQuotedString(ref line);
-                    var j = categoryName.Split(new string[] { ", " }, System.StringSplitOptions.RemoveEmptyEntries);
-                    if (j.Length == 2)
+                    var parts = categoryName.Split(new string[] { ", " }, System.StringSplitOptions.RemoveEmptyEntries);
+                    if (parts.Length == 2)
                     {
-                        categoryName = j[1];
+                        categoryName = parts[1];
                         categoryName = char.ToUpper(categoryName[0]) + categoryName.Substring(1);
                     }
                     var categoryCode = GetUnquotedString(ref line);
