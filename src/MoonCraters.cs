@@ -209,9 +209,9 @@ public class MoonCraters : MonoBehaviour
             var dirToLoc2 = (loc - _mainCamera.transform.position).normalized;
             var cameraDir = _mainCamera.transform.forward;
             var camToPlanetCenter = (_parentPlanet.SurfaceTransform.position - _mainCamera.transform.position).normalized;
-            var camToPlanetCenterDotCamDir = Vector3.Dot(cameraDir, dirToLoc2);
+            var camDirDotCamToLoc = Vector3.Dot(cameraDir, dirToLoc2);
             var dirToLocDotsToCam = Vector3.Dot(-camToPlanetCenter, dirToLoc);
-            var visible = ((camToPlanetCenterDotCamDir >= MinDotProduct) && (dirToLocDotsToCam >= MinDotProduct));
+            var visible = ((camDirDotCamToLoc >= MinDotProduct) && (dirToLocDotsToCam >= MinDotProduct));
             var clr = cratersColor;
             // The facing dot, clamped to [0.7, 0.95], maps to alpha [0.1, 0.95]. A dot of 0.825
             // gives 0.525 before the scale and InterfaceAlpha factors.

@@ -21,14 +21,14 @@ public class POIItemStorage : MonoBehaviour {
             GameObject prefab = (GameObject)Resources.Load("POIItem");
             GameObject newItem = (GameObject)Instantiate(prefab);
             newItem.transform.parent = GetTransform();
-            POIItem newObj = newItem.GetComponent<POIItem>();
-            newObj.spriteText.OnUpdateMesh += newObj.MakeSphericalMesh;
-            inactive.Add(newObj);
+            POIItem newPOI = newItem.GetComponent<POIItem>();
+            newPOI.spriteText.OnUpdateMesh += newPOI.MakeSphericalMesh;
+            inactive.Add(newPOI);
         }
-        POIItem i = inactive[0];
-        i.Activate(parent, data);
+        POIItem item = inactive[0];
+        item.Activate(parent, data);
         inactive.RemoveAt(0);
-        return i;
+        return item;
     }
 
     public static void DeactivateItem(POIItem item) {

@@ -250,8 +250,8 @@ public class StarLabels : MonoBehaviour
 				{
 					int otherId = _sortedStars[i].Index;
 					Vector3 currentSunStarPosCurDiff = _starInfos[id].Position - _starInfos[otherId].Position;
-					float currentSunStarPosDiffSqrMagnitude = currentSunStarPosCurDiff.magnitude;
-					float ratio = currentSunStarPosDiffSqrMagnitude / sunStarLen;
+					float currentSunStarPosDiffMagnitude = currentSunStarPosCurDiff.magnitude;
+					float ratio = currentSunStarPosDiffMagnitude / sunStarLen;
 					if (ratio < visibilityRadius)
 					{
 						deltaAlphaVal = -1;
