@@ -373,18 +373,18 @@ public class PlanetTrajectory
       if (_orbitAlphaInvDir == -1) {
         if (TimeMachineManager.SliderSpeed > 0) {
           if (i <= startHeadIndex) {
-            alpha = (byte)(255);
+            alpha = 255;
           }
         }
         else {
           if (i >= startHeadIndex) {
-            alpha = (byte)(255);
+            alpha = 255;
           }
         }
       } 
       else if (_orbitAlphaInvDir == 1) {
         if (i > startHeadIndex)
-          alpha = (byte)(255);
+          alpha = 255;
       }
       colors[i].a = alpha;
     }
@@ -754,8 +754,7 @@ public class PlanetTrajectory
       Quaternion qrotn = qrot * lq;
 
       // Turns the right-handed astronomy rotation into Unity's left-handed frame.
-      Quaternion unityrot = Mathfx.Rh2LhAndConjugate(qrotn);
-      return unityrot;
+      return Mathfx.Rh2LhAndConjugate(qrotn);
     }
     return Quaternion.identity;
   }
