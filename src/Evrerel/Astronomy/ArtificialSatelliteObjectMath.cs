@@ -26,11 +26,11 @@ public partial class ArtificialSatelliteObjectMath : IBodyMath
 			// clamps to them.
 			minDate = _orbit.Epoch.Date - 365;
 			maxDate = _orbit.Epoch.Date + 365;
-			var prev = GetPosition(_orbit.Epoch.Date);
+			var atEpoch = GetPosition(_orbit.Epoch.Date);
 			// Half a period apart gives roughly opposite points, so the distance approximates the
 			// orbit's diameter in Earth radii.
-			var ps = GetPosition(_orbit.Epoch.Date + OrbitPeriod(0) * 0.5);
-			_orbitSize = Vector3D.Distance(prev, ps) ;
+			var halfPeriodLater = GetPosition(_orbit.Epoch.Date + OrbitPeriod(0) * 0.5);
+			_orbitSize = Vector3D.Distance(atEpoch, halfPeriodLater) ;
 			
 		}
 	
@@ -69,13 +69,13 @@ public partial class ArtificialSatelliteObjectMath : IBodyMath
 			var v3 = pos.Position;
 			// Converts km to Earth radii, using 6371 km per radius.
 			v3.Mul(1.0/6371);
-			var tmp = new Vector3D(-v3.X,v3.Z,-v3.Y);
-			tmp = J2000EquatorFrameRot * tmp;
+			var position = new Vector3D(-v3.X,v3.Z,-v3.Y);
+			position = J2000EquatorFrameRot * position;
 			// Keeps the point at least 1.08 radii from the centre, so a 1.0 result becomes 1.08.
-			if(tmp.magnitude < 1.08f)
-				tmp = 1.08f * tmp.normalized;
+			if(position.magnitude < 1.08f)
+				position = 1.08f * position.normalized;
 
-			return tmp;
+			return position;
 		}
 		
 		public virtual double OrbitPeriod (double jd)
