@@ -165,8 +165,7 @@ public class MoonCraters : MonoBehaviour
                 if (locs[i].collider != null)
                 {
                     var hit = new RaycastHit();
-                    var hits = locs[i].collider.Raycast(ray, out hit, 1e10f);
-                    if (hits) return locs[i].name;
+                    if (locs[i].collider.Raycast(ray, out hit, 1e10f)) return locs[i].name;
                 }
             }
         }
