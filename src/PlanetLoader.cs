@@ -575,11 +575,11 @@ public class PlanetLoader {
         var hiResModelRequested = FeaturesAvailability.UseDetailedSatellitesModels;
         var sat10967 = Planet.CreatePlanet(GetSatelliteObject("10967", hiResModelRequested));
         sat10967.ShaderString = "Surface/SolidNoLit";
-        var sOrbit = tleOrbits["sat10967"];
+        var orbit10967 = tleOrbits["sat10967"];
         sat10967.Init(
             SolarSystem.Instance.earth,
             "10967",
-            new ArtificialSatelliteObjectMath(sOrbit),
+            new ArtificialSatelliteObjectMath(orbit10967),
             0.00047088369172814315, // a bit larger to reduce artifacts
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
@@ -588,152 +588,152 @@ public class PlanetLoader {
             true);
         // Copies the two TLE lines onto the body after Init. The other satellites repeat this
         // step.
-        sOrbit.getTLEStrings(out sat10967.tle1, out sat10967.tle2);
+        orbit10967.getTLEStrings(out sat10967.tle1, out sat10967.tle2);
         sat10967.minCameraDistanceToPlanet = 4f;
         sat10967.maxJDPerSecond = 0.005f;
 
         // 15354
         var sat15354 = Planet.CreatePlanet(GetSatelliteObject("15354", hiResModelRequested));
         sat15354.ShaderString = "Surface/SolidNoLit";
-        var sOrbit2 = tleOrbits["sat15354"];
+        var orbit15354 = tleOrbits["sat15354"];
         sat15354.Init(
             SolarSystem.Instance.earth,
             "15354",
-            new ArtificialSatelliteObjectMath(sOrbit2),
+            new ArtificialSatelliteObjectMath(orbit15354),
             0.00047088369172814315, // a bit larger to reduce artifacts
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
             40,
             40f,
             true);
-        sOrbit2.getTLEStrings(out sat15354.tle1, out sat15354.tle2);
+        orbit15354.getTLEStrings(out sat15354.tle1, out sat15354.tle2);
         sat15354.minCameraDistanceToPlanet = 5f;
         sat15354.maxJDPerSecond = 0.005f;
 
         // 20580
         var sat20580 = Planet.CreatePlanet(GetSatelliteObject("20580", hiResModelRequested));
         sat20580.ShaderString = "Surface/SolidNoLit";
-        var sOrbit3 = tleOrbits["sat20580"];
+        var orbit20580 = tleOrbits["sat20580"];
         sat20580.Init(
             SolarSystem.Instance.earth,
             "20580",
-            new ArtificialSatelliteObjectMath(sOrbit3),
+            new ArtificialSatelliteObjectMath(orbit20580),
             0.00047088369172814315, // a bit larger to reduce artifacts
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
             40,
             40f,
             true);
-        sOrbit3.getTLEStrings(out sat20580.tle1, out sat20580.tle2);
+        orbit20580.getTLEStrings(out sat20580.tle1, out sat20580.tle2);
         sat20580.minCameraDistanceToPlanet = 3f;
         sat20580.maxJDPerSecond = 0.005f;
 
         // 25544
         var sat25544 = Planet.CreatePlanet(GetSatelliteObject("25544", hiResModelRequested));
         sat25544.ShaderString = "Surface/SolidNoLit";
-        var sOrbit4 = tleOrbits["sat25544"];
+        var orbit25544 = tleOrbits["sat25544"];
         // This radius is ten times that of the other satellites.
         sat25544.Init(
             SolarSystem.Instance.earth,
             "25544",
-            new ArtificialSatelliteObjectMath(sOrbit4),
+            new ArtificialSatelliteObjectMath(orbit25544),
             0.0047088369172814315, // more large to disable visible switching of LOD
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
             40,
             40f,
             true);
-        sOrbit4.getTLEStrings(out sat25544.tle1, out sat25544.tle2);
+        orbit25544.getTLEStrings(out sat25544.tle1, out sat25544.tle2);
         sat25544.minCameraDistanceToPlanet = 1.5f;
         sat25544.maxJDPerSecond = 0.005f;
         
         // 27386
         var sat27386 = Planet.CreatePlanet(GetSatelliteObject("27386", hiResModelRequested));
         sat27386.ShaderString = "Surface/SolidNoLit";
-        var sOrbit5 = tleOrbits["sat27386"];
+        var orbit27386 = tleOrbits["sat27386"];
         sat27386.Init(
             SolarSystem.Instance.earth,
             "27386",
-            new ArtificialSatelliteObjectMath(sOrbit5),
+            new ArtificialSatelliteObjectMath(orbit27386),
             0.00047088369172814315, // a bit larger to reduce artifacts
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
             40,
             40f,
             true);
-        sOrbit5.getTLEStrings(out sat27386.tle1, out sat27386.tle2);
+        orbit27386.getTLEStrings(out sat27386.tle1, out sat27386.tle2);
         sat27386.minCameraDistanceToPlanet = 6f;
         sat27386.maxJDPerSecond = 0.005f;
         
         // 27424
         var sat27424 = Planet.CreatePlanet(GetSatelliteObject("27424", hiResModelRequested));
         sat27424.ShaderString = "Surface/SolidNoLit";
-        var sOrbit6 = tleOrbits["sat27424"];
+        var orbit27424 = tleOrbits["sat27424"];
         sat27424.Init(
             SolarSystem.Instance.earth,
             "27424",
-            new ArtificialSatelliteObjectMath(sOrbit6),
+            new ArtificialSatelliteObjectMath(orbit27424),
             0.00047088369172814315, // a bit larger to reduce artifacts
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
             40,
             40f,
             true);
-        sOrbit6.getTLEStrings(out sat27424.tle1, out sat27424.tle2);
+        orbit27424.getTLEStrings(out sat27424.tle1, out sat27424.tle2);
         sat27424.minCameraDistanceToPlanet = 5f;
         sat27424.maxJDPerSecond = 0.005f;
         
         // 28773
         var sat28773 = Planet.CreatePlanet(GetSatelliteObject("28773", hiResModelRequested));
         sat28773.ShaderString = "Surface/SolidNoLit";
-        var sOrbit7 = tleOrbits["sat28773"];
+        var orbit28773 = tleOrbits["sat28773"];
         sat28773.Init(
             SolarSystem.Instance.earth,
             "28773",
-            new ArtificialSatelliteObjectMath(sOrbit7),
+            new ArtificialSatelliteObjectMath(orbit28773),
             0.00047088369172814315, // a bit larger to reduce artifacts
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
             40,
             40f,
             true);
-        sOrbit7.getTLEStrings(out sat28773.tle1, out sat28773.tle2);
+        orbit28773.getTLEStrings(out sat28773.tle1, out sat28773.tle2);
         sat28773.minCameraDistanceToPlanet = 5f;
         sat28773.maxJDPerSecond = 0.005f;
         
         // 28931
         var sat28931 = Planet.CreatePlanet(GetSatelliteObject("28931", hiResModelRequested));
         sat28931.ShaderString = "Surface/SolidNoLit";
-        var sOrbit8 = tleOrbits["sat28931"];
+        var orbit28931 = tleOrbits["sat28931"];
         sat28931.Init(
             SolarSystem.Instance.earth,
             "28931",
-            new ArtificialSatelliteObjectMath(sOrbit8),
+            new ArtificialSatelliteObjectMath(orbit28931),
             0.0009731595996335169,
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
             40,
             40f,
             true);
-        sOrbit8.getTLEStrings(out sat28931.tle1, out sat28931.tle2);
+        orbit28931.getTLEStrings(out sat28931.tle1, out sat28931.tle2);
         sat28931.minCameraDistanceToPlanet = 8f;
         sat28931.maxJDPerSecond = 0.005f;
 
         // 33504
         var sat33504 = Planet.CreatePlanet(GetSatelliteObject("33504", hiResModelRequested));
         sat33504.ShaderString = "Surface/SolidNoLit";
-        var sOrbit9 = tleOrbits["sat33504"];
+        var orbit33504 = tleOrbits["sat33504"];
         sat33504.Init(
             SolarSystem.Instance.earth,
             "33504",
-            new ArtificialSatelliteObjectMath(sOrbit9),
+            new ArtificialSatelliteObjectMath(orbit33504),
             0.00047088369172814315, // a bit larger to reduce artifacts
             ToColor(115, 184, 245),
             ToColor(11, 67, 117),
             40,
             40f,
             true);
-        sOrbit9.getTLEStrings(out sat33504.tle1, out sat33504.tle2);
+        orbit33504.getTLEStrings(out sat33504.tle1, out sat33504.tle2);
         sat33504.minCameraDistanceToPlanet = 5f;
         sat33504.maxJDPerSecond = 0.005f;
 
