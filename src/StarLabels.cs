@@ -87,7 +87,7 @@ public class StarLabels : MonoBehaviour
 		// for every label anyway.
 		if (!_isAnyStarLabelVisible && newStarCameraDistance < _labelDistances[0]) return;
 		
-		Color sun = _starLabels[0].color;
+		Color sunColor = _starLabels[0].color;
 		
 		if(NumLabels > 1)
 		{
@@ -112,8 +112,8 @@ public class StarLabels : MonoBehaviour
 		}
 		
 		
-		sun.a = 0.0f;
-		_starLabels[0].color = sun;
+		sunColor.a = 0.0f;
+		_starLabels[0].color = sunColor;
 		
 		float alpha = RemapToUnit4(newStarCameraDistance, _labelDistances);
 		
@@ -223,7 +223,7 @@ public class StarLabels : MonoBehaviour
             animateSorting = _lastZoomTime > 0 && (Time.time - _lastZoomTime < timeForAnimation);
 		}
 
-        Color planet = _starLabels[_notSelectedStarIndex].shColor;
+        Color shadowColor = _starLabels[_notSelectedStarIndex].shColor;
 		for (int sortedId = 0; animateSorting && (sortedId < _sortedStars.Count); ++sortedId)
 		{
 			int id = _sortedStars[sortedId].Index;
@@ -232,7 +232,7 @@ public class StarLabels : MonoBehaviour
 			
 			float deltaAlphaVal = 1; 
 			float alphaVal = 1;
-			float curalpha = (id != index) ? planet.a : sun.a;
+			float curalpha = (id != index) ? shadowColor.a : sunColor.a;
 			
 			if (curalpha < alphaHideLimit)
 			{
