@@ -141,7 +141,7 @@ public class SolarSystem : Control
 	public float _slideAngle;
 	private float _cameraUpToUpAngle;
 	private float _slideAxeToUpAngle;
-	private float SPSS;
+	private float _selectedPlanetScreenSize;
 
 	private float rotAngleSpeed;
 	private float distanceSpeed;
@@ -845,7 +845,7 @@ public class SolarSystem : Control
 			foreach (var lod in Planet.LOD)
 			{
 				//set low resolution 
-				SolarCameraManager.Distance = SolarCameraManager.GetDistanceToObjectByScreenSize((float)lod + 0.01f, SelectedPlanet.Radius);
+				SolarCameraManager.Distance = SolarCameraManager.GetDistanceToObjectByScreenSize(lod + 0.01f, SelectedPlanet.Radius);
 				yield return new WaitForEndOfFrame();
 			}
 
@@ -1120,24 +1120,24 @@ public class SolarSystem : Control
 		{
 			prevStarSystem = prevStarSystem.ParentPlanet;
 		}
-		Vector3 spn = SelectedPlanet.LastPosition;
+		Vector3 targetPosition = SelectedPlanet.LastPosition;
 		float animTime = 2.0f;
 		if (starSystem != SelectedPlanet && starSystem != prevStarSystem || SelectedPlanet.IsStar)
 		{
 			if (_currentState == State.OrreryMode)
 			{
-				spn = starSystem.LastPosition;
+				targetPosition = starSystem.LastPosition;
 			}
 			else if (SelectedPlanet.IsArtificialSatellite)
 			{
-				spn = starSystem.LastPosition;
+				targetPosition = starSystem.LastPosition;
 				animTime = 3.0f;
 			}
 		}
 		//получение координат камеры
 		var positionVec = SolarCameraManager.MainCamera.transform.position;
-		SolarCameraManager.Distance = Vector3.Distance(spn, positionVec);
-		SolarCameraManager.SetAlphaTheta(positionVec - spn);
+		SolarCameraManager.Distance = Vector3.Distance(targetPosition, positionVec);
+		SolarCameraManager.SetAlphaTheta(positionVec - targetPosition);
 		SolarCameraManager.UpdateDistanceLimits(SelectedPlanet.MinCameraDistanceToPlanet, SelectedPlanet.Radius, !SelectedPlanet.IsArtificialSatellite ? 1f: 1.5f);
 
 		if (_currentState != State.OrreryMode)
@@ -1156,7 +1156,7 @@ public class SolarSystem : Control
 			if (animated)
 			{
 				_cameraAnimator.SetDistanceLn(starSystem == prevStarSystem);
-				_cameraAnimator.StartAnimation(SolarCameraManager.Alpha, 0.0f, SolarCameraManager.OptimalDistance, spn,
+				_cameraAnimator.StartAnimation(SolarCameraManager.Alpha, 0.0f, SolarCameraManager.OptimalDistance, targetPosition,
 					TotalMultiplier, Vector3.up, previousPlanet == SelectedPlanet, true);
 			}
 			else
@@ -1189,7 +1189,7 @@ public class SolarSystem : Control
 			if (animated)
 			{
                _cameraAnimator.SetDistanceLn(true);
-                _cameraAnimator.StartAnimation(SolarCameraManager.Alpha, theta, od, spn,
+                _cameraAnimator.StartAnimation(SolarCameraManager.Alpha, theta, od, targetPosition,
                     starSystem.BaseGlobalMultiplier, Vector3.up, previousPlanet == SelectedPlanet, false);
             }
             else
@@ -1651,11 +1651,11 @@ public class SolarSystem : Control
 		}
 		else if (starFound != null)
 		{
-			float startand = Vector3.Distance(starFound.LastPosition, SolarCameraManager.MainCameraTransform.position);
-			float orrand = Vector3.Distance(foundPlanet.LastPosition, SolarCameraManager.MainCameraTransform.position);
-			if (startand < orrand)
+			float starDistance = Vector3.Distance(starFound.LastPosition, SolarCameraManager.MainCameraTransform.position);
+			float planetDistance = Vector3.Distance(foundPlanet.LastPosition, SolarCameraManager.MainCameraTransform.position);
+			if (starDistance < planetDistance)
 			{
-				min = startand;
+				min = starDistance;
 				foundPlanet = starFound;
 			}
 		}
@@ -1792,10 +1792,9 @@ public class SolarSystem : Control
 			CleanAnimationLists();
 		}
 		SetActionKindToMove(true);
-		Vector3 tmp = new Vector3();
+		Vector3 ortho = new Vector3();
 		float angle = 0f;
-		var res = CalcOrthoAndAngle(pos - deltaPos, pos, ref tmp, ref angle);
-		if (!res)
+		if (!CalcOrthoAndAngle(pos - deltaPos, pos, ref ortho, ref angle))
 		{
 			return;
 		}
@@ -1803,13 +1802,13 @@ public class SolarSystem : Control
 
 		if (_currentState == State.InfoScreen)
 		{
-			tmp = Quaternion.AngleAxis(-57.29578f * SolarCameraManager.Alpha + 180f, Vector3.up) * tmp;
-			anRotPlanet.Target = Quaternion.AngleAxis(-angle, tmp);
+			ortho = Quaternion.AngleAxis(-57.29578f * SolarCameraManager.Alpha + 180f, Vector3.up) * ortho;
+			anRotPlanet.Target = Quaternion.AngleAxis(-angle, ortho);
 			RotPlanetTime.New = Time.time;
 		}
 		else
 		{
-			Vector3 dir = SolarCameraManager.MainCamera.transform.TransformDirection(tmp);
+			Vector3 dir = SolarCameraManager.MainCamera.transform.TransformDirection(ortho);
 			anRotCam.Target = Quaternion.AngleAxis(angle, dir);
 			MoveTime.New = Time.time;
 		}
@@ -1878,15 +1877,15 @@ public class SolarSystem : Control
 				anCameraDistance.Start = SolarCameraManager.Distance;
 			}
 		}
-		double tmp1 = anCameraDistance.End * time;
-		double tmp2 = anCameraDistance.Start + tmp1;
-		SolarCameraManager.Distance = (float)tmp2;
+		double step = anCameraDistance.End * time;
+		double distance = anCameraDistance.Start + step;
+		SolarCameraManager.Distance = (float)distance;
 		if (active)
 		{
 			if (updated)
 			{
-				anCameraDistance.End = anCameraDistance.End - tmp1 + anCameraDistance.Target;
-				anCameraDistance.Start = tmp2;
+				anCameraDistance.End = anCameraDistance.End - step + anCameraDistance.Target;
+				anCameraDistance.Start = distance;
 			}
 		}
 	}
@@ -2051,28 +2050,27 @@ public class SolarSystem : Control
 			var posdiff = (deltaPos[0] + deltaPos[1]) / 2.0f;
             var avepos = (pos[0] + pos[1]) / 2.0f;
             SetActionKindToMove(true);
-			Vector3 tmp = new Vector3();
+			Vector3 ortho = new Vector3();
 			float angle = 0f;
-			var res = CalcOrthoAndAngle(avepos - posdiff, avepos, ref tmp, ref angle);
-			if (!res)
+			if (!CalcOrthoAndAngle(avepos - posdiff, avepos, ref ortho, ref angle))
 			{
 				return;
 			}
 			angle = angle * rotCoef;
 			float coef = 1.0f;
-			if (SPSS > 1f)
+			if (_selectedPlanetScreenSize > 1f)
 			{
-				if (SPSS < 2f)
+				if (_selectedPlanetScreenSize < 2f)
 				{
-					coef = MathEx.RemapToRange(SPSS, 1f, 2f, 1f, 7f);
+					coef = MathEx.RemapToRange(_selectedPlanetScreenSize, 1f, 2f, 1f, 7f);
 				}
 				else
 				{
-					coef = MathEx.RemapToRange(SPSS, 2f, 7f, 7f, 30f);
+					coef = MathEx.RemapToRange(_selectedPlanetScreenSize, 2f, 7f, 7f, 30f);
 				}
 			}
 			//start
-			anQAdd.Target = Quaternion.AngleAxis(-angle * coef, tmp);
+			anQAdd.Target = Quaternion.AngleAxis(-angle * coef, ortho);
 			Quaternion q = anQAdd.Target;
 			if (QAddTime.IsActive())
 			{
@@ -2149,17 +2147,17 @@ public class SolarSystem : Control
 			double diff = newdist - od;
 			if (newdist < mindist)
 			{ 
-				double diffgrniz = mindist - newdist;
+				double belowMin = mindist - newdist;
 				// Inside the overshoot band the step is damped by (1-k)², with k growing to 0.5 at
 				// the band edge, giving a rubber-band feel.
-				float zoomtormog = Mathf.Clamp01(0.5f*(float)(diffgrniz/(mindist - vmindist)));
-				diff *= (1.0f - zoomtormog)*(1.0f - zoomtormog);
+				float brake = Mathf.Clamp01(0.5f*(float)(belowMin/(mindist - vmindist)));
+				diff *= (1.0f - brake)*(1.0f - brake);
             }
 			if (newdist > maxdist)
 			{
-				double diffverh = newdist - maxdist;
-				float zoomtormog = Mathf.Clamp01(0.5f*(float)(diffverh/(vmaxdist - maxdist)));
-				diff *= (1.0f - zoomtormog)*(1.0f - zoomtormog);
+				double aboveMax = newdist - maxdist;
+				float brake = Mathf.Clamp01(0.5f*(float)(aboveMax/(vmaxdist - maxdist)));
+				diff *= (1.0f - brake)*(1.0f - brake);
 			}
 			anCameraDistance.Target = diff;
 			ZoomTime.New = Time.time;
@@ -2202,10 +2200,9 @@ public class SolarSystem : Control
 		if (Time.time - _lastMove2Time < 0.6f)
 			return;
 
-		Vector3 tmp = new Vector3();
+		Vector3 ortho = new Vector3();
 		float angle = 0f;
-		bool res = CalcOrthoAndAngle(pos, pos - deltaPos, ref tmp, ref angle);
-		if (!res)
+		if (!CalcOrthoAndAngle(pos, pos - deltaPos, ref ortho, ref angle))
 		{
 			return;
 		}
@@ -2217,7 +2214,7 @@ public class SolarSystem : Control
 		float maxspeed = Mathf.Clamp(-angle / deltaTime, -180f, 180f);
 		StopCameraMovement();
 		_slideAngle = MathEx.RemapToRange(maxspeed, -180f, 180f, -7f, 7f);
-		_slideAxe = tmp;
+		_slideAxe = ortho;
 		if (_slideAxe.y < 0f)
 		{
 			_slideAxe *= -1f;
@@ -2310,8 +2307,7 @@ public class SolarSystem : Control
 	public bool WantTimeMachine()
 	{
 		bool nearSun = SolarCameraManager.MainPosition.magnitude <= SOLAR_SYSTEM_SIZE;
-		bool result = nearSun && !SelectedPlanet.IsStar;
-		return result;
+		return nearSun && !SelectedPlanet.IsStar;
 	}
 
 	#region Camera Modes
@@ -2377,10 +2373,10 @@ public class SolarSystem : Control
 
 
 		string strResult = string.Empty;
-		int z = itemName.IndexOf('/');
-		if (z > 0)
+		int slash = itemName.IndexOf('/');
+		if (slash > 0)
 		{
-			itemName = itemName.Substring(z + 1, itemName.Length - z - 1);
+			itemName = itemName.Substring(slash + 1, itemName.Length - slash - 1);
 		}
 		foreach (var planet in AllPlanets)
 		{
@@ -2396,10 +2392,10 @@ public class SolarSystem : Control
 	public void SolarObjectSelectedFromSearch(string itemName)
 	{
 
-		int z = itemName.IndexOf('/');
-		if (z > 0)
+		int slash = itemName.IndexOf('/');
+		if (slash > 0)
 		{
-			itemName = itemName.Substring(z + 1, itemName.Length - z - 1);
+			itemName = itemName.Substring(slash + 1, itemName.Length - slash - 1);
 		}
 		foreach (var planet in AllPlanets)
 		{
@@ -2737,16 +2733,16 @@ public class SolarSystem : Control
             // to 40° at 2 screens and is 80° above that, and the info screen allows only 1°.
             _qAddLimitAngle = 1f;
 
-            SPSS = SelectedPlanet.PlanetScreenSize;
+            _selectedPlanetScreenSize = SelectedPlanet.PlanetScreenSize;
             _qAddLimitAngle = 80;
-            if (SPSS < 1f)
+            if (_selectedPlanetScreenSize < 1f)
             {
-                _qAddLimitAngle = MathEx.RemapToRange(SPSS, 0f, 1f, 14f, 15f);//0.0915 - 14.64, 1.0 - 15.00
+                _qAddLimitAngle = MathEx.RemapToRange(_selectedPlanetScreenSize, 0f, 1f, 14f, 15f);//0.0915 - 14.64, 1.0 - 15.00
 
             }
-            else if (SPSS < 2.0)
+            else if (_selectedPlanetScreenSize < 2.0)
             {
-                _qAddLimitAngle = MathEx.RemapToRange(SPSS, 1f, 2f, 15f, 40f);//1.0 - 15.00, 2.0 - 40.00
+                _qAddLimitAngle = MathEx.RemapToRange(_selectedPlanetScreenSize, 1f, 2f, 15f, 40f);//1.0 - 15.00, 2.0 - 40.00
             }
             else
             {
@@ -2764,20 +2760,20 @@ public class SolarSystem : Control
             {
                 if (!ZoomTime.IsActive() && CanZoom)
                 {
-                    bool flag2 = false;
+                    bool outOfLimits = false;
 					float minDistance = SolarCameraManager.MinDistance;
 					float maxDistance = SolarCameraManager.MaxDistance;
                     if (SolarCameraManager.Distance < minDistance)
                     {
                         SolarCameraManager.Distance = Mathf.SmoothDamp(SolarCameraManager.Distance, minDistance, ref distanceSpeed, 0.5f);
-                        flag2 = true;
+                        outOfLimits = true;
                     }
                     if (SolarCameraManager.Distance > maxDistance)
                     {
                         SolarCameraManager.Distance = Mathf.SmoothDamp(SolarCameraManager.Distance, maxDistance, ref distanceSpeed, 0.5f);
-                        flag2 = true;
+                        outOfLimits = true;
                     }
-                    if (flag2 && Mathf.Approximately(distanceSpeed, 0.0f))
+                    if (outOfLimits && Mathf.Approximately(distanceSpeed, 0.0f))
                     {
                         SolarCameraManager.Distance = Mathf.Clamp(SolarCameraManager.Distance, minDistance, maxDistance);
                     }
@@ -3026,8 +3022,7 @@ public class SolarSystem : Control
 	private void OnApplicationDidBecomeActive()
 	{
 		var planet = SSystem.ExternalFunctions.TargetPlanet();
-		var applyResult = GoToObject(planet);
-		if (applyResult)
+		if (GoToObject(planet))
 		{
 			PlayerPrefs.SetString("planetaryMode", "none");
 		}
@@ -3103,13 +3098,13 @@ public class SolarSystem : Control
 		writer.WriteLine(_actionIsZoom);
 		writer.WriteLine(_prevAutoMove);
 		writer.WriteLine(TimeMachineManager.JDMode);
-		string arcjdtle1 = string.Empty;
-		string arcjdtle2 = string.Empty;
+		string tle1 = string.Empty;
+		string tle2 = string.Empty;
 		if (SelectedPlanet.IsArtificialSatellite)
 		{
-			SelectedPlanet.GetCurrentTLE(ref arcjdtle1, ref arcjdtle2);
-			writer.WriteLine(arcjdtle1);
-			writer.WriteLine(arcjdtle2);
+			SelectedPlanet.GetCurrentTLE(ref tle1, ref tle2);
+			writer.WriteLine(tle1);
+			writer.WriteLine(tle2);
 		}
 		
 	}
@@ -3151,8 +3146,8 @@ public class SolarSystem : Control
 		{ 
 			jdmode = int.Parse(readJDMODE);
 		}
-		string arcjdtle1 = reader.ReadLine();
-		string arcjdtle2 = reader.ReadLine();
+		string tle1 = reader.ReadLine();
+		string tle2 = reader.ReadLine();
 		_previousJD = savedJD;
 		string planetname = planet;
         Planet nextPlanet = null;
@@ -3196,10 +3191,10 @@ public class SolarSystem : Control
 
 		if (nextPlanet == null) return;
 
-		if (nextPlanet.IsArtificialSatellite && arcjdtle1 != null && arcjdtle2 != null && arcjdtle1.Length > 0 && arcjdtle2.Length > 0)
+		if (nextPlanet.IsArtificialSatellite && tle1 != null && tle2 != null && tle1.Length > 0 && tle2.Length > 0)
 		{
 			nextPlanet.TrajectoryBookmarkSafe = nextPlanet.Trajectory;
-			TleOrbits.SetTLETrajectoryForSatellite(nextPlanet, nextPlanet.name, arcjdtle1, arcjdtle2);
+			TleOrbits.SetTLETrajectoryForSatellite(nextPlanet, nextPlanet.name, tle1, tle2);
 		}
 		nextPlanet.UpdatePosition(savedJD, nextPlanet);
 		TimeMachineManager.Now = false;
