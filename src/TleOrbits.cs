@@ -5,8 +5,6 @@ using System.IO;
 
 using System.Collections.Generic;
 
-using System.Collections;
-
 using Zeptomoby.OrbitTools;
 
 using MiniJSON;
